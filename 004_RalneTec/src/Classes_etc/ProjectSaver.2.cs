@@ -1,0 +1,9 @@
+using System.Runtime.Serialization;
+
+namespace RalneTec.Classes_etc {
+  [DataContract]
+  public class ProjectSaver {
+    [DataMember(EmitDefaultValue=false)]
+    public WaterCoilSaver WaterCoilSaver;
+  }
+}
