@@ -170,7 +170,7 @@ namespace Updater
                     string text = streamReader.ReadToEnd();
                     document.LoadXml(text);
 
-                    Version version = AssemblyName.GetAssemblyName(AppDomain.CurrentDomain.BaseDirectory + "DorlaniaCoil.exe").Version;
+                    Version version = AssemblyName.GetAssemblyName(AppDomain.CurrentDomain.BaseDirectory + "ZendeNia.exe").Version;
                     Version serverVersion = Version.Parse(document["root"]["install"]["version"].InnerText);
 
                     if (version < serverVersion)
@@ -191,7 +191,7 @@ namespace Updater
                     {
                         //Старт старої версії aCoil програмы
                         ProcessStartInfo start = new ProcessStartInfo();
-                        start.FileName = AppDomain.CurrentDomain.BaseDirectory + "DorlaniaCoil.exe";
+                        start.FileName = AppDomain.CurrentDomain.BaseDirectory + "ZendeNia.exe";
                         Process proc = new Process();
                         proc.StartInfo = start;
                         try
@@ -309,7 +309,7 @@ namespace Updater
         {
             //Старт aCoil програмы
             ProcessStartInfo start = new ProcessStartInfo();
-            start.FileName = AppDomain.CurrentDomain.BaseDirectory + "DorlaniaCoil.exe";
+            start.FileName = AppDomain.CurrentDomain.BaseDirectory + "ZendeNia.exe";
             Process proc = new Process();
             proc.StartInfo = start;
             try
