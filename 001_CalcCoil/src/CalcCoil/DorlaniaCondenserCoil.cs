@@ -899,6 +899,8 @@ namespace CalcCoil
         /// </summary>
         private void circuitsCalculator(DorlaniaCondenserCoil koilas)
         {
+            // Typed circuits are kept.
+            if (koilas.CircuitsNumber != 0) { koilas.TotalCoilPd = totalPD(koilas, koilas.CircuitsNumber); return; }
             koilas.availableCircuits = CommonCoilCalculation.hydraulicCircuits(koilas._calculatedRowNumber, koilas.TubesNumberPerHeight);
 
             int noCircuits = koilas.availableCircuits.Length;
@@ -941,8 +943,9 @@ namespace CalcCoil
                 }                    
             }
 
-            int selectedindex = Array.IndexOf(availableCircuits, koilas._calculatedCircuitsNumber);
-            koilas.TotalCoilPd = Pdctic[selectedindex];
+            // A count lowered below the list has no drop in Pdctic yet.
+            int selectedindex = Array.IndexOf(koilas.availableCircuits, koilas._calculatedCircuitsNumber);
+            koilas.TotalCoilPd = selectedindex >= 0 ? Pdctic[selectedindex] : totalPD(koilas, koilas._calculatedCircuitsNumber);
         }
 
         private double totalPD(DorlaniaCondenserCoil koilas, int circNumber)
@@ -1209,7 +1212,8 @@ namespace CalcCoil
             do
             {
                 // eiluciu skaičius
-                koilas._calculatedRowNumber = CommonCoilCalculation.getCalculatedRowNumber(koilas._actualRowNumber);
+                // Typed rows (a coil whose geometry is fixed) are kept; otherwise the surface decides.
+                koilas._calculatedRowNumber = koilas.RowsNumber != 0 ? koilas.RowsNumber : CommonCoilCalculation.getCalculatedRowNumber(koilas._actualRowNumber);
                 // kontūrų skaičius pagal Pd
                 circuitsCalculator(koilas);
                 // totalPD leaves circuitsPerSteps set for the last candidate it tried. The split
@@ -1228,7 +1232,7 @@ namespace CalcCoil
                 // faktinio reikalingo eilučių skaičiaus suradimas
                 koilas._actualRowNumber = CommonCoilCalculation.getActualRowNumber(koilas.SurfaceNeeded, koilas._oneRowExternalSurfaceArea);
             }
-            while (koilas._calculatedRowNumber < CommonCoilCalculation.getCalculatedRowNumber(koilas._actualRowNumber));
+            while (koilas.RowsNumber == 0 && koilas._calculatedRowNumber < CommonCoilCalculation.getCalculatedRowNumber(koilas._actualRowNumber));
 
             // max galia
             koilas.MaxCapacityBySurface = CommonCoilCalculation.getMaxCapacity(koilas.TotalSurfaceArea, koilas._coilHeatTransferCoef, koilas._lmtd);

@@ -385,6 +385,8 @@ namespace CalcCoil
                                     circuitsPerSteps = new int[6];
 
                                     distribInDiameter = new int[6];
+                                    feedInDiameter = new double[6];
+                                    capLength = new double[6];
 
                                     feedAndDistribPD = new double[6];
 
@@ -439,7 +441,7 @@ namespace CalcCoil
             geometryCalc(koilas);
             if (koilas._errorCode != 0) return;
             nomenclature(koilas);
-            distributorPd(koilas);
+            pdCapcDist(koilas, false);
             priceAndWeightAndVolume(koilas);
             AirPdCalc(koilas); 
 
@@ -1794,7 +1796,7 @@ namespace CalcCoil
                 // repeats with the same size.
                 if (index < steps.Length - 1) koilas.InletConnectionSize[stepas] = steps[index + 1];
             }
-            else if (operacija == (-1) && index > 1)
+            else if (operacija == (-1) && index > 0)
             {
                 koilas.InletConnectionSize[stepas] = steps[index - 1];
             }
@@ -1836,6 +1838,11 @@ namespace CalcCoil
                 koilas.distributorDiam[i] = koilas.circuitsPerSteps[i] <= 7 ? 30 : koilas.circuitsPerSteps[i] * 9 / 3.14 + 8;
                 koilas.distributorAndCapilDiam[i] = Math.Ceiling(koilas.distributorDiam[i] * 1.5 / 10.0) * 10;
                 koilas.distributorLength[i] = (0.5 * koilas.distributorDiam[i] + 4) / Math.Tan(0.6108652381980153);
+                // The feed tubes start as the 2.9625 mm capillary of the thread-adaptor table;
+                // pdCapcDist may widen them to 4.35 mm. Their length in m is a standard value:
+                // 0.3 m plus half the finned height, from the distributor to the circuit inlets.
+                koilas.feedInDiameter[i] = 2.9625;
+                koilas.capLength[i] = 0.3 + 0.0005 * koilas.FinnedHeight;
             }
 
             // Unused step slots are zeroed. Max(), Distinct() and nomenclature read all six slots,
@@ -2563,7 +2570,7 @@ namespace CalcCoil
         {
             // Price-only path: rows and headers come from the caller and no thermal sizing is run,
             // so _stepsCount and circuit counts must already be valid.
-            userCoil.koiloRezimas = CommonCoilCalculation.KoiloRezimas.CD;
+            userCoil.koiloRezimas = CommonCoilCalculation.KoiloRezimas.DX;
             userCoil._calculatedRowNumber = userCoil.RowsNumber;
 
             for (int i = 0; i < userCoil._stepsCount; i++)

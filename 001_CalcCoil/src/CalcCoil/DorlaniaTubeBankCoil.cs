@@ -368,7 +368,7 @@ namespace CalcCoil
                                 {
                                     case 1: // EG vol%
                                         this.GlycolType = 2;
-                                        this.GlycolMassFraction = CommonCoilCalculation.MassRatioFromVol(this.WaterInT, 1, 0.01 * glycolRatio, this.AtmPressure);
+                                        this.GlycolMassFraction = CommonCoilCalculation.MassRatioFromVol(this.WaterInT, this.GlycolType, 0.01 * glycolRatio, this.AtmPressure);
                                         this.GlycolVolumeFraction = 0.01 * glycolRatio;
                                         break;
                                     case 2: // EG mass%
@@ -377,7 +377,7 @@ namespace CalcCoil
                                         break;
                                     case 3: // PG vol%
                                         this.GlycolType = 4;
-                                        this.GlycolMassFraction = CommonCoilCalculation.MassRatioFromVol(this.WaterInT, 2, 0.01 * glycolRatio, this.AtmPressure);
+                                        this.GlycolMassFraction = CommonCoilCalculation.MassRatioFromVol(this.WaterInT, this.GlycolType, 0.01 * glycolRatio, this.AtmPressure);
                                         this.GlycolVolumeFraction = 0.01 * glycolRatio;
                                         break;
                                     case 4: // PG mass%
