@@ -45,7 +45,7 @@ namespace RalneTec.Classes_etc {
     }
     public static int vietiniai() {
       try {
-        MySqlConnection mcon = new MySqlConnection("server=192.168.10.18; uid=coil;password=<password>;database=ZendeNia;");
+        MySqlConnection mcon = new MySqlConnection(Properties.Settings.Default.localConnectionString);
         mcon.Open();
         mcon.Close();
         return 1;

@@ -18,15 +18,15 @@ namespace CalcCoil
     {
 
 
-        private double LiquidVolFlowRateCubMeters;
+        internal double LiquidVolFlowRateCubMeters;
         private double LiquidMassFlowRate;
         private int GlycolType;
         private int GlycolTypeExtended;
         private double GlycolMassFraction;
         private double GlycolVolumeFraction;
 
-        private string PumpCodeName;
-        private string PumpCodeNameAlias;
+        internal string PumpCodeName;
+        internal string PumpCodeNameAlias;
         private double valvePD;
         private double PumpMaxPressure;
 
@@ -35,7 +35,7 @@ namespace CalcCoil
         private double dpOptimal;      //dp optimalaus vožtuvo
         private double pvSystemOptimal;     //pv optimalaus vožtuvo sistemoje
         private double pvCoilOptimal;       //pv optimalaus vožtuvo prie ritinio
-        private static double[] KvsList = new double[] { 0.4, 0.63, 1, 1.6, 2.5, 4, 6.3, 10, 16, 25, 40, 60, 90, 150 };
+        internal static double[] KvsList = new double[] { 0.4, 0.63, 1, 1.6, 2.5, 4, 6.3, 10, 16, 25, 40, 60, 90, 150 };
 
         private double kvOneSizeUp;    //padiduotas vožtuvas
         private double dpOneSizeUp;    //dp padidinto vožtuvo
@@ -66,7 +66,7 @@ namespace CalcCoil
         /// finalNames and finalPrices are parallel. Each name follows the same pattern that PPUCode
         /// builds.
         /// </summary>
-        private static string[] finalNames = new string[]
+        internal static string[] finalNames = new string[]
         {
             "PPU-HW-3R-15-0.4-W1",
             "PPU-HW-3R-15-0.63-W1",
@@ -93,7 +93,7 @@ namespace CalcCoil
             "PPU-HW-3R-50-40-W9"
         };
 
-        private static int[] finalPrices = new int[]
+        internal static int[] finalPrices = new int[]
         {
             411,
             411,
@@ -213,9 +213,9 @@ namespace CalcCoil
         /// <summary>
         /// DNlist and ConnectSizes are parallel to KvsList.
         /// </summary>
-        private static int[] DNlist = new int[] { 15, 15, 15, 15, 15, 20, 25, 25, 32, 40, 50, 50, 65, 80 };
+        internal static int[] DNlist = new int[] { 15, 15, 15, 15, 15, 20, 25, 25, 32, 40, 50, 50, 65, 80 };
 
-        private static string[] ConnectSizes = new string[] { "R½", "R½", "R½", "R½", "R½", "R¾", "R1", "R1", "R1¼ ", "R1½", "R2", "R2", "R2½", "R3" };
+        internal static string[] ConnectSizes = new string[] { "R½", "R½", "R½", "R½", "R½", "R¾", "R1", "R1", "R1¼ ", "R1½", "R2", "R2", "R2½", "R3" };
 
         #endregion
 
@@ -231,7 +231,7 @@ namespace CalcCoil
         public double FinalValvePD { get; private set; }
         public double LiquidVolFlowRate { get; private set; }
         public double TotalCapacity { get; private set; }
-        public double SecCircuitPD { get; private set; }
+        public double SecCircuitPD { get; internal set; }
         public double PrimCircPD { get; private set; }
         public double Authority { get; private set; }
         public string PumpFullCode { get; private set; }
@@ -257,6 +257,12 @@ namespace CalcCoil
 
         static Func<double, double> fy;
         static Func<double, double> fz;
+
+        /// <summary>
+        /// An empty unit for DorlaniaPPULCHX, which sets the flow and SecCircuitPD and calls
+        /// SiurblioSkaiciavimas to choose its pump.
+        /// </summary>
+        internal DorlaniaPPU() { }
 
         public DorlaniaPPU(double waterFlowRateCapacity, int flowCapacityType,
             double tempin, double tempout, double coilPresure, double pressDiff,
@@ -529,7 +535,7 @@ namespace CalcCoil
         /// from the additional table marks the unit as non-standard. When none fits, error 243 is
         /// set.
         /// </summary>
-        private void SiurblioSkaiciavimas(int indeksas)
+        internal void SiurblioSkaiciavimas(int indeksas)
         {
             // One row per entry of PumpNames, in the same order. The first three values give the
             // head in metres as a·q² + b·q + c, with q in m³/h. The fourth value is the cap on

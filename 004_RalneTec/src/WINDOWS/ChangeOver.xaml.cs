@@ -19,6 +19,8 @@ using System.Windows.Xps.Packaging;
 using System.IO.Packaging;
 using Settings = RalneTec.Properties.Settings;
 using System.IO;
+using System.Globalization;
+using System.Runtime.Serialization;
 using System.Windows.Xps;
 using PdfSharp.Xps;
 
@@ -530,7 +532,7 @@ namespace RalneTec
             //m9
             airVelocityResult.Text = manoKoilas.AirVelocity.ToString("0.0");
             //m10 
-            airPdResult.Text = manoKoilas.koiloRezimas == CommonCoilCalculation.KoiloRezimas.sausas ? manoKoilas.DryAirPressureDrop.ToString("0.0") : manoKoilas.WetAirPressureDrop.ToString("0.0");
+            airPdResult.Text = manoKoilas.koiloRezimas == CommonCoilCalculation.KoiloRezimas.HW ? manoKoilas.DryAirPressureDrop.ToString("0.0") : manoKoilas.WetAirPressureDrop.ToString("0.0");
             //m11
             airCondensResult.Text = manoKoilas.CondensateFlowRate.ToString("0.0");
             //m12
@@ -598,7 +600,7 @@ namespace RalneTec
             //m9
             airVelocityResultCooler.Text = kitasKoilas.AirVelocity.ToString("0.0");
             //m10 
-            airPdResultCooler.Text = kitasKoilas.koiloRezimas == CommonCoilCalculation.KoiloRezimas.sausas ? kitasKoilas.DryAirPressureDrop.ToString("0.0") : kitasKoilas.WetAirPressureDrop.ToString("0.0");
+            airPdResultCooler.Text = kitasKoilas.koiloRezimas == CommonCoilCalculation.KoiloRezimas.HW ? kitasKoilas.DryAirPressureDrop.ToString("0.0") : kitasKoilas.WetAirPressureDrop.ToString("0.0");
             //m11
             airCondensResultCooler.Text = kitasKoilas.CondensateFlowRate.ToString("0.0");
             //m12
@@ -1320,6 +1322,117 @@ namespace RalneTec
         private void help_Click(object sender, RoutedEventArgs e)
         {
             System.Diagnostics.Process.Start("manual.pdf");
+        }
+
+        private void OpenBtn_Click(object sender, RoutedEventArgs e)
+        {
+            Microsoft.Win32.OpenFileDialog openFile = new Microsoft.Win32.OpenFileDialog();
+            openFile.Filter = "ZendeNia FIles|*.acoil";
+            openFile.Title = "Open ZendeNia project";
+
+            if (openFile.ShowDialog() == true && openFile.FileName != string.Empty)
+            {
+                NuskaitomFaila(openFile.FileName);
+            }
+        }
+
+        private void SaveBtn_Click(object sender, RoutedEventArgs e)
+        {
+            Microsoft.Win32.SaveFileDialog saveFile = new Microsoft.Win32.SaveFileDialog();
+            saveFile.Filter = "ZendeNia FIles|*.acoil";
+            saveFile.Title = "Save ZendeNia project";
+
+            if (saveFile.ShowDialog() == true && saveFile.FileName != string.Empty)
+            {
+                // Combo choices are saved as indices and numeric fields as raw text in the current
+                // culture, as in WaterCoil.
+                var saveas = new ChangeOverSaver
+                {
+                    LengthType = coilLengthType.SelectedIndex, LengthValue = coilLengthValue.Text, HeightType = coilHeightType.SelectedIndex, HeightValue = coilHeightValue.Text,
+                    FinPitch = finPitchValue.SelectedIndex, HoldFP = holFinPitch.IsChecked.Value, NoOfCircuitsPD = noOfCircuitsPD.SelectedIndex, CircuitsValue = CircuitsValue.SelectedIndex, PDValue = PDValue.Text,
+                    CoilConnection = coilConnection.SelectedIndex, ReserveType = ReserveType.SelectedIndex, ReserveValue = inputtedReserve.Text, FlowRateDim = flowRateDimensions.SelectedIndex,
+                    AirFlowRateHeater = flowRateValueHeater.Text, AirFlowRateCooler = flowRateValueCooler.Text, AirInletTempHeater = airInletTempValueHeater.Text, AirInletTempCooler = airInletTempValueCooler.Text,
+                    AirInletRHHeater = airInletRelHumValueHeater.Text, AirInletRHCooler = airInletRelHumValueCooler.Text, OutletParameter = outletParameter.SelectedIndex,
+                    OutlTempCapacityRowsValueHeater = airOutlTempCapacityRowsValueHeater.Text, OutlTempCapacityRowsValueCooler = airOutlTempCapacityRowsValueCooler.Text,
+                    WaterInletTempHeater = waterInletTempValueHeater.Text, WaterInletTempCooler = waterInletTempValueCooler.Text, WaterOutParameter = waterOutTempFlow.SelectedIndex,
+                    WaterOutValueHeater = waterOutletTempFlowValueHeater.Text, WaterOutValueCooler = waterOutletTempFlowValueCooler.Text, FluidType = fluidTypeValue.SelectedIndex, GlycolRatio = glycol.Text,
+                    AtmPressure = atmPressureValue.Text, CoilType = coilTypeValue.SelectedIndex, FoilType = foilType.SelectedIndex, GeometryType = geometryType.SelectedIndex, Flange = topbottomFlangeValue.SelectedIndex,
+                    ConnectionLength = connectionLength.Text, FreezSensor = freezSensorValue.SelectedIndex, CasingDepthType = casingDepth.SelectedIndex, CasingDepth = casingDepthValue.Text,
+                    FlowVariant = flowVariant.SelectedIndex, InspectSide = inspectSide.SelectedIndex
+                };
+
+                DataContractSerializer serializer = new DataContractSerializer(saveas.GetType());
+                using (Stream stream = File.Create(saveFile.FileName))
+                {
+                    serializer.WriteObject(stream, saveas);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Restores a saved project. Returns silently when the file does not exist.
+        /// </summary>
+        public void NuskaitomFaila(string failas)
+        {
+            if (File.Exists(failas) == false) return;
+
+            DataContractSerializer serializer = new DataContractSerializer(typeof(ChangeOverSaver));
+            ChangeOverSaver saved;
+            using (Stream stream = File.OpenRead(failas))
+            {
+                saved = (ChangeOverSaver)serializer.ReadObject(stream);
+            }
+
+            // Type selectors are set before their values, because their change handlers reset
+            // ranges, clear text or repopulate lists (as in WaterCoil.NuskaitomFaila).
+            coilLengthType.SelectedIndex = saved.LengthType;
+            coilHeightType.SelectedIndex = saved.HeightType;
+            noOfCircuitsPD.SelectedIndex = saved.NoOfCircuitsPD;
+            coilConnection.SelectedIndex = saved.CoilConnection;
+            ReserveType.SelectedIndex = saved.ReserveType;
+            flowRateDimensions.SelectedIndex = saved.FlowRateDim;
+
+            // Both separators are mapped to the current culture's decimal separator, so files
+            // saved under another culture still parse.
+            coilLengthValue.Text = saved.LengthValue.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            coilHeightValue.Text = saved.HeightValue.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            finPitchValue.SelectedIndex = saved.FinPitch;
+            holFinPitch.IsChecked = saved.HoldFP;
+            PDValue.Text = saved.PDValue.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            atmPressureValue.Text = saved.AtmPressure.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            inputtedReserve.Text = saved.ReserveValue.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            flowRateValueHeater.Text = saved.AirFlowRateHeater.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            flowRateValueCooler.Text = saved.AirFlowRateCooler.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+
+            airInletTempValueHeater.Text = saved.AirInletTempHeater.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            airInletTempValueCooler.Text = saved.AirInletTempCooler.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            airInletRelHumValueHeater.Text = saved.AirInletRHHeater.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            airInletRelHumValueCooler.Text = saved.AirInletRHCooler.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            outletParameter.SelectedIndex = saved.OutletParameter;
+            airOutlTempCapacityRowsValueHeater.Text = saved.OutlTempCapacityRowsValueHeater.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            airOutlTempCapacityRowsValueCooler.Text = saved.OutlTempCapacityRowsValueCooler.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            // Restored after outletParameter, because switching to rows mode refills the circuit
+            // list.
+            CircuitsValue.SelectedIndex = saved.CircuitsValue;
+            waterInletTempValueHeater.Text = saved.WaterInletTempHeater.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            waterInletTempValueCooler.Text = saved.WaterInletTempCooler.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            waterOutTempFlow.SelectedIndex = saved.WaterOutParameter;
+            waterOutletTempFlowValueHeater.Text = saved.WaterOutValueHeater.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            waterOutletTempFlowValueCooler.Text = saved.WaterOutValueCooler.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+
+            fluidTypeValue.SelectedIndex = saved.FluidType;
+            glycol.Text = saved.GlycolRatio;
+
+            coilTypeValue.SelectedIndex = saved.CoilType;
+            foilType.SelectedIndex = saved.FoilType;
+            geometryType.SelectedIndex = saved.GeometryType;
+            topbottomFlangeValue.SelectedIndex = saved.Flange;
+            connectionLength.Text = saved.ConnectionLength.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            freezSensorValue.SelectedIndex = saved.FreezSensor;
+            casingDepth.SelectedIndex = saved.CasingDepthType;
+            casingDepthValue.Text = saved.CasingDepth.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            flowVariant.SelectedIndex = saved.FlowVariant;
+            inspectSide.SelectedIndex = saved.InspectSide;
         }
         /// <summary>
         /// The window can be dragged from any free area.
@@ -2418,11 +2531,11 @@ namespace RalneTec
 
             if (awc1.headerCount == 2)
             {
-                stepsConfiguration = CalcCoil.CommonCoilCalculation.RefrigerantStepsConfiguration.twoHeaders;
+                stepsConfiguration = CalcCoil.CommonCoilCalculation.RefrigerantStepsConfiguration.TwoStepsIL;
             }
             else
             {
-                stepsConfiguration = CalcCoil.CommonCoilCalculation.RefrigerantStepsConfiguration.oneHeader;
+                stepsConfiguration = CalcCoil.CommonCoilCalculation.RefrigerantStepsConfiguration.OneStep;
             }
 
             report = new FactoryReport(awc1.coilNomenclature, stepsConfiguration, awc1.ConnectionLength,"");

@@ -358,7 +358,7 @@ namespace RalneTec
             airVelocityResult.Text = manoKoilas.AirVelocity.ToString("0.0");
             // Heating coils run dry, so the dry air pressure drop is shown for them and the wet
             // one for every other mode.
-            airPdResult.Text = manoKoilas.koiloRezimas == CommonCoilCalculation.KoiloRezimas.Heating
+            airPdResult.Text = manoKoilas.koiloRezimas == CommonCoilCalculation.KoiloRezimas.HW
                 ? manoKoilas.DryAirPressureDrop.ToString("0.0")
                 : manoKoilas.WetAirPressureDrop.ToString("0.0");
             airCondensResult.Text = manoKoilas.CondensateFlowRate.ToString("0.0");
@@ -696,7 +696,7 @@ namespace RalneTec
                 nameNode.InnerText = Environment.UserName;
 
             ResourceDictionary res = Application.Current.Resources.MergedDictionaries[2];
-            bool heating = koilas.koiloRezimas == CommonCoilCalculation.KoiloRezimas.Heating;
+            bool heating = koilas.koiloRezimas == CommonCoilCalculation.KoiloRezimas.HW;
             FontFamily fontFamily;
             int fontSize = 12;
             // Calibri is used when installed, otherwise Times New Roman. The slogan font size
@@ -797,7 +797,7 @@ namespace RalneTec
             // Coil types 1 and 2 get an extra note, but only in cooling mode.
             if (koilas.CoilType == 1 || koilas.CoilType == 2)
             {
-                if (koilas.koiloRezimas == CommonCoilCalculation.KoiloRezimas.Cooling)
+                if (koilas.koiloRezimas == CommonCoilCalculation.KoiloRezimas.CW)
                     row.Cells[1].Blocks.Add(new Paragraph(new Run(res["repNoteInsulationCW"].ToString())));
             }
             row.Cells.Add(new TableCell(new Paragraph(new Run(res["repDiscount"].ToString()))));
@@ -1641,7 +1641,7 @@ namespace RalneTec
             // A coil with two headers is sent to the factory report as a two-step configuration;
             // any other count is sent as one step.
             if (awc.headerCount == 2)
-                stepsConfiguration = CommonCoilCalculation.RefrigerantStepsConfiguration.TwoSteps;
+                stepsConfiguration = CommonCoilCalculation.RefrigerantStepsConfiguration.TwoStepsIL;
             else
                 stepsConfiguration = CommonCoilCalculation.RefrigerantStepsConfiguration.OneStep;
 

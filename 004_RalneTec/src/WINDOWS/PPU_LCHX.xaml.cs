@@ -16,7 +16,6 @@ using System.Windows.Xps;
 using System.Windows.Xps.Packaging;
 using System.Xml;
 using System.Runtime.Serialization;
-using RalneTec.Annotations;
 using RalneTec.Classes_etc;
 using CalcCoil;
 using RalneTec.Properties;
@@ -482,31 +481,31 @@ namespace RalneTec
 
         private void passportView_Click(object sender, RoutedEventArgs e)
         {
+            valveDocument(@"Resources\VVP47_passport.pdf", @"Resources\VVP45_passport.pdf");
         }
 
         private void actuatorView_Click(object sender, RoutedEventArgs e)
         {
-
+            valveDocument(@"Resources\VVP47_actuator.pdf", @"Resources\VVP45_actuator.pdf");
         }
 
         private void valveView_Click(object sender, RoutedEventArgs e)
         {
-            string valveCatalog;
-            // Kvs below 4 opens the small-valve catalogue, anything from 4 up opens the larger
-            // one. Both PDFs are expected under Resources next to the executable, and the viewer
-            // is started by executable name.
-            if (apump.Kvs < 4)
-            {
-                valveCatalog = System.AppDomain.CurrentDomain.BaseDirectory + @"Resources\VVP47_0.25_2.5.pdf";
-            }
-            else
-            {
-                valveCatalog = System.AppDomain.CurrentDomain.BaseDirectory + @"Resources\VVP45_4.0_10.pdf";
-            }
+            valveDocument(@"Resources\VVP47_0.25_2.5.pdf", @"Resources\VVP45_4.0_10.pdf");
+        }
 
+        /// <summary>
+        /// Kvs below 4 opens the small valve's document, anything from 4 up the larger one's. The
+        /// PDFs are expected under Resources next to the executable, and the viewer is started by
+        /// executable name. They ship as placeholders, remade from 004_RalneTec with
+        /// for n in VVP47_0.25_2.5 VVP45_4.0_10 VVP47_passport VVP45_passport VVP47_actuator VVP45_actuator;
+        /// do python3 tools/make_placeholder_pdf.py src/Resources/$n.pdf "$n — placeholder"; done
+        /// </summary>
+        private void valveDocument(string smallValve, string largeValve)
+        {
             Process prc = new Process();
             prc.StartInfo.FileName = "AcroRd32.exe";
-            prc.StartInfo.Arguments = "\"" + valveCatalog + "\"";
+            prc.StartInfo.Arguments = "\"" + System.AppDomain.CurrentDomain.BaseDirectory + (apump.Kvs < 4 ? smallValve : largeValve) + "\"";
             prc.Start();
         }
 

@@ -3,7 +3,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using Units;
+using static RalneTec.Units;
 
 namespace RalneTec
 {

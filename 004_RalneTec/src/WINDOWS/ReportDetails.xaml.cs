@@ -222,7 +222,7 @@ namespace RalneTec {
             }
             
 
-            xw.Write(fDoc.DocumentPaginator);
+            xw.Write(((IDocumentPaginatorSource)fDoc).DocumentPaginator);
             parent.docViewer.Document = xpsd.GetFixedDocumentSequence();
             xpsd.Close();
         }

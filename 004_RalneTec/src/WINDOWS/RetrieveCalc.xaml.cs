@@ -13,7 +13,7 @@ namespace RalneTec
     /// <summary>
     /// Interaction logic for RetrieveCalc.xaml
     /// </summary>
-    public partial class RetrieveCalc : Elysium.Controls.Window
+    public partial class RetrieveCalc : Elysium.Controls.Window, IDisposable
     {
         public string FileToOpen { get; private set; }
 
@@ -73,6 +73,14 @@ namespace RalneTec
             Close();
         }
 
+
+        /// <summary>
+        /// The dialog holds nothing to release; ReversibleCoil opens it in a using block, which
+        /// only scopes it.
+        /// </summary>
+        public void Dispose()
+        {
+        }
 
         /// <summary>
         /// Selected file uit lijst verwijderen

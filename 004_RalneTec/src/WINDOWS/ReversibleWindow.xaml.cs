@@ -842,13 +842,13 @@ namespace RalneTec {
             }
             if (coilHeightTypeVal == 0) {
                 // The finned height is divided by 30 in integer division, and the result is passed
-                // to HydraulicCircuits together with the rows. For example, a 600 mm finned height
+                // to hydraulicCircuits together with the rows. For example, a 600 mm finned height
                 // gives 20.
                 geometryType = CommonCoilCalculation.FinnedHeight(CommonCoilCalculation.OverallHeightSelected(coilHeightValue1), topBottomFlangeVal) / 30;
             } else {
                 geometryType = CommonCoilCalculation.FinnedHeight(coilHeightValue1) / 30;
             }
-            int[] hydraulicCircuits = CommonCoilCalculation.HydraulicCircuits(rows, geometryType);
+            int[] hydraulicCircuits = CommonCoilCalculation.hydraulicCircuits(rows, geometryType);
             // With no valid combination, the combo box becomes editable so that a count can be
             // typed. The input check then requires it not to be empty.
             if (hydraulicCircuits.Length == 0) {
@@ -1968,7 +1968,7 @@ namespace RalneTec {
         private void factoryReportGenerator_Click(object sender, RoutedEventArgs e) {
             Classes_etc.FactoryReport fr = new Classes_etc.FactoryReport(
                 coilCooler.FreonResults.CoilNomenclature,
-                coilCooler.UsageDataFreon.StepsConfiguration,
+                (CommonCoilCalculation.RefrigerantStepsConfiguration)coilCooler.UsageDataFreon.StepsConfiguration,
                 coilCooler.FreonCoilDimensions.ConnectionLength,
                 "");
             fr.MakeReport(this);
@@ -2050,7 +2050,9 @@ namespace RalneTec {
                 Properties.Settings.Default.referenceNo
                 );
 
-            System.Runtime.Serialization.NetDataContractSerializer xs = new System.Runtime.Serialization.NetDataContractSerializer();
+            // Written with the serializer NuskaitomFaila reads it with.
+            System.Runtime.Serialization.DataContractSerializer xs = new System.Runtime.Serialization.DataContractSerializer(
+                typeof(Classes_etc.ReversibleSaver), null, int.MaxValue, false, true, null);
             using (Stream stream = System.IO.File.Create(filename)) {
                 xs.WriteObject(stream, s);
             }

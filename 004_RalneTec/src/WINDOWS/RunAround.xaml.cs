@@ -1,11 +1,13 @@
 using CalcCoil;
 using PdfSharp.Xps;
 using System;
+using System.Globalization;
 using System.IO;
 using System.IO.Packaging;
 using System.Linq;
 using System.Printing;
 using System.Reflection;
+using System.Runtime.Serialization;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows;
@@ -422,7 +424,7 @@ namespace RalneTec {
                     setResults(awc1, awc2);
                     // The combined cost of both coils is stored in application settings, which
                     // setDocument later reads for the quoted price.
-                    Properties.Settings.Default.primeCost = awc1.price + awc2.price;
+                    Properties.Settings.Default.primeCost = (double)(awc1.price + awc2.price);
                 } else {
                     vardas = (string)Application.Current.Resources.MergedDictionaries[2]["error"];
                     // Only one message is shown. The supply coil's error takes priority when both
@@ -464,7 +466,7 @@ namespace RalneTec {
             airVelocityResult.Text = (manoKoilas.AirVelocity).ToString("0.0");
             // The air pressure drop shown matches the coil's regime: the dry value when the coil
             // runs dry, otherwise the wet value.
-            airPdResult.Text = manoKoilas.koiloRezimas == CommonCoilCalculation.KoiloRezimas.sausas ?
+            airPdResult.Text = manoKoilas.koiloRezimas == CommonCoilCalculation.KoiloRezimas.HW ?
                 manoKoilas.DryAirPressureDrop.ToString("0.0") : manoKoilas.WetAirPressureDrop.ToString("0.0");
             airCondensResult.Text = (manoKoilas.CondensateFlowRate).ToString("0.0");
 
@@ -497,7 +499,7 @@ namespace RalneTec {
             airOutTempResultCooler.Text = (kitasKoilas.AirOutT).ToString("0.0");
             airOutRhResultCooler.Text = (kitasKoilas.AirOutRh).ToString("0.0");
             airVelocityResultCooler.Text = (kitasKoilas.AirVelocity).ToString("0.0");
-            airPdResultCooler.Text = kitasKoilas.koiloRezimas == CommonCoilCalculation.KoiloRezimas.sausas ?
+            airPdResultCooler.Text = kitasKoilas.koiloRezimas == CommonCoilCalculation.KoiloRezimas.HW ?
                 kitasKoilas.DryAirPressureDrop.ToString("0.0") : kitasKoilas.WetAirPressureDrop.ToString("0.0");
             airCondensResultCooler.Text = (kitasKoilas.CondensateFlowRate).ToString("0.0");
 
@@ -1096,6 +1098,114 @@ namespace RalneTec {
             System.Diagnostics.Process prc = new System.Diagnostics.Process();
             prc.StartInfo.FileName = url;
             prc.Start();
+        }
+
+        private void OpenBtn_Click(object sender, RoutedEventArgs e) {
+            Microsoft.Win32.OpenFileDialog openFile = new Microsoft.Win32.OpenFileDialog();
+            openFile.Filter = "ZendeNia FIles|*.acoil";
+            openFile.Title = "Open ZendeNia project";
+
+            if (openFile.ShowDialog() == true && openFile.FileName != string.Empty) {
+                NuskaitomFaila(openFile.FileName);
+            }
+        }
+
+        private void SaveBtn_Click(object sender, RoutedEventArgs e) {
+            Microsoft.Win32.SaveFileDialog saveFile = new Microsoft.Win32.SaveFileDialog();
+            saveFile.Filter = "ZendeNia FIles|*.acoil";
+            saveFile.Title = "Save ZendeNia project";
+
+            if (saveFile.ShowDialog() == true && saveFile.FileName != string.Empty) {
+                // Combo choices are saved as indices and numeric fields as raw text in the current
+                // culture, as in WaterCoil.
+                var saveas = new RunAroundSaver {
+                    LengthType = coilLengthType.SelectedIndex, LengthValueSupply = coilLengthValueSupply.Text, LengthValueExhaust = coilLengthValueExhaust.Text,
+                    HeightType = coilHeightType.SelectedIndex, HeightValueSupply = coilHeightValueSupply.Text, HeightValueExhaust = coilHeightValueExhaust.Text,
+                    FinPitchSupply = finPitchValueSupply.SelectedIndex, FinPitchExhaust = finPitchValueExhaust.SelectedIndex, NoOfCircuitsPD = noOfCircuitsPD.SelectedIndex,
+                    CircuitsValueSupply = CircuitsValueSupply.SelectedIndex, CircuitsValueExhaust = CircuitsValueExhaust.SelectedIndex, PDValueSupply = PDValueSupply.Text, PDValueExhaust = PDValueExhaust.Text,
+                    CoilConnection = coilConnection.SelectedIndex, FlowRateDim = flowRateDimensions.SelectedIndex, AirFlowRateSupply = flowRateValueSupply.Text, AirFlowRateExhaust = flowRateValueExhaust.Text,
+                    AirInletTempSupply = airInletTempValueSupply.Text, AirInletTempExhaust = airInletTempValueExhaust.Text, AirInletRHSupply = airInletRelHumValueSupply.Text, AirInletRHExhaust = airInletRelHumValueExhaust.Text,
+                    OutletParameter = outletParameter.SelectedIndex, OutlTempCapacityRowsValueSupply = airOutlTempCapacityRowsValueSupply.Text, OutlTempCapacityRowsValueExhaust = airOutlTempCapacityRowsValueExhaust.Text,
+                    WaterInParameter = waterInTemp.SelectedIndex, WaterInletTemp = waterInletTempValueSupply.Text, WaterOutParameter = waterOutTemp.SelectedIndex, WaterOutValue = waterOutletTempFlowValueSupply.Text,
+                    FluidType = fluidTypeValue.SelectedIndex, GlycolRatio = glycol.Text, AtmPressure = atmPressureValue.Text, FoilTypeSupply = foilTypeSupply.SelectedIndex, FoilTypeExhaust = foilTypeExhaust.SelectedIndex,
+                    GeometryTypeSupply = geometryTypeSupply.SelectedIndex, GeometryTypeExhaust = geometryTypeExhaust.SelectedIndex, FlangeSupply = topbottomFlangeValueSupply.SelectedIndex, FlangeExhaust = topbottomFlangeValueExhaust.SelectedIndex,
+                    CasingDepthType = casingDepth.SelectedIndex, CasingDepthSupply = casingDepthValueSupply.Text, CasingDepthExhaust = casingDepthValueExhaust.Text,
+                    FlowVariantSupply = flowVariantSupply.SelectedIndex, FlowVariantExhaust = flowVariantExhaust.SelectedIndex, InspectSideSupply = inspectSideSupply.SelectedIndex, InspectSideExhaust = inspectSideExhaust.SelectedIndex
+                };
+
+                DataContractSerializer serializer = new DataContractSerializer(saveas.GetType());
+                using (Stream stream = File.Create(saveFile.FileName)) {
+                    serializer.WriteObject(stream, saveas);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Restores a saved project. Returns silently when the file does not exist.
+        /// </summary>
+        public void NuskaitomFaila(string failas) {
+            if (File.Exists(failas) == false) return;
+
+            DataContractSerializer serializer = new DataContractSerializer(typeof(RunAroundSaver));
+            RunAroundSaver saved;
+            using (Stream stream = File.OpenRead(failas)) {
+                saved = (RunAroundSaver)serializer.ReadObject(stream);
+            }
+
+            // Type selectors are set before their values, because their change handlers reset
+            // ranges, clear text or repopulate lists (as in WaterCoil.NuskaitomFaila).
+            coilLengthType.SelectedIndex = saved.LengthType;
+            coilHeightType.SelectedIndex = saved.HeightType;
+            noOfCircuitsPD.SelectedIndex = saved.NoOfCircuitsPD;
+            coilConnection.SelectedIndex = saved.CoilConnection;
+            flowRateDimensions.SelectedIndex = saved.FlowRateDim;
+
+            // Both separators are mapped to the current culture's decimal separator, so files
+            // saved under another culture still parse.
+            coilLengthValueSupply.Text = saved.LengthValueSupply.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            coilLengthValueExhaust.Text = saved.LengthValueExhaust.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            coilHeightValueSupply.Text = saved.HeightValueSupply.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            coilHeightValueExhaust.Text = saved.HeightValueExhaust.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            finPitchValueSupply.SelectedIndex = saved.FinPitchSupply;
+            finPitchValueExhaust.SelectedIndex = saved.FinPitchExhaust;
+            PDValueSupply.Text = saved.PDValueSupply.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            PDValueExhaust.Text = saved.PDValueExhaust.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            atmPressureValue.Text = saved.AtmPressure.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            flowRateValueSupply.Text = saved.AirFlowRateSupply.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            flowRateValueExhaust.Text = saved.AirFlowRateExhaust.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+
+            airInletTempValueSupply.Text = saved.AirInletTempSupply.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            airInletTempValueExhaust.Text = saved.AirInletTempExhaust.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            airInletRelHumValueSupply.Text = saved.AirInletRHSupply.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            airInletRelHumValueExhaust.Text = saved.AirInletRHExhaust.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            outletParameter.SelectedIndex = saved.OutletParameter;
+            waterInTemp.SelectedIndex = saved.WaterInParameter;
+            airOutlTempCapacityRowsValueSupply.Text = saved.OutlTempCapacityRowsValueSupply.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            airOutlTempCapacityRowsValueExhaust.Text = saved.OutlTempCapacityRowsValueExhaust.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            // Restored after outletParameter, because switching to rows mode refills the circuit
+            // lists.
+            CircuitsValueSupply.SelectedIndex = saved.CircuitsValueSupply;
+            CircuitsValueExhaust.SelectedIndex = saved.CircuitsValueExhaust;
+            waterInletTempValueSupply.Text = saved.WaterInletTemp.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            waterOutTemp.SelectedIndex = saved.WaterOutParameter;
+            waterOutletTempFlowValueSupply.Text = saved.WaterOutValue.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+
+            fluidTypeValue.SelectedIndex = saved.FluidType;
+            glycol.Text = saved.GlycolRatio;
+
+            foilTypeSupply.SelectedIndex = saved.FoilTypeSupply;
+            foilTypeExhaust.SelectedIndex = saved.FoilTypeExhaust;
+            geometryTypeSupply.SelectedIndex = saved.GeometryTypeSupply;
+            geometryTypeExhaust.SelectedIndex = saved.GeometryTypeExhaust;
+            topbottomFlangeValueSupply.SelectedIndex = saved.FlangeSupply;
+            topbottomFlangeValueExhaust.SelectedIndex = saved.FlangeExhaust;
+            casingDepth.SelectedIndex = saved.CasingDepthType;
+            casingDepthValueSupply.Text = saved.CasingDepthSupply.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            casingDepthValueExhaust.Text = saved.CasingDepthExhaust.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            flowVariantSupply.SelectedIndex = saved.FlowVariantSupply;
+            flowVariantExhaust.SelectedIndex = saved.FlowVariantExhaust;
+            inspectSideSupply.SelectedIndex = saved.InspectSideSupply;
+            inspectSideExhaust.SelectedIndex = saved.InspectSideExhaust;
         }
 
         #region dėl mygtukų, projekto v1/v2, help
@@ -2267,16 +2377,16 @@ namespace RalneTec {
             FactoryReport fr;
             CommonCoilCalculation.RefrigerantStepsConfiguration refStepsConf;
 
-            // A coil with two headers is reported as having equal steps; any other header count is
-            // reported as asymmetric. One factory report is produced for each coil.
-            if (awc1.headerCount == 2) refStepsConf = CommonCoilCalculation.RefrigerantStepsConfiguration.LYGI;
-            else refStepsConf = CommonCoilCalculation.RefrigerantStepsConfiguration.NESIMETRISKAS;
+            // A coil with two headers is reported as two equal steps; any other header count as one
+            // step. One factory report is produced for each coil.
+            if (awc1.headerCount == 2) refStepsConf = CommonCoilCalculation.RefrigerantStepsConfiguration.TwoStepsIL;
+            else refStepsConf = CommonCoilCalculation.RefrigerantStepsConfiguration.OneStep;
 
             fr = new FactoryReport(awc1.coilNomenclature, refStepsConf, awc1.ConnectionLength, "");
             fr.MakeReport(this);
 
-            if (awc2.headerCount == 2) refStepsConf = CommonCoilCalculation.RefrigerantStepsConfiguration.LYGI;
-            else refStepsConf = CommonCoilCalculation.RefrigerantStepsConfiguration.NESIMETRISKAS;
+            if (awc2.headerCount == 2) refStepsConf = CommonCoilCalculation.RefrigerantStepsConfiguration.TwoStepsIL;
+            else refStepsConf = CommonCoilCalculation.RefrigerantStepsConfiguration.OneStep;
 
             fr = new FactoryReport(awc2.coilNomenclature, refStepsConf, awc2.ConnectionLength, "");
             fr.MakeReport(this);

@@ -682,39 +682,76 @@ namespace RalneTec
         private void Window_ContentRendered(object sender, EventArgs e)
         {
             var vadovas = Environment.GetCommandLineArgs();
-            if (vadovas.Length > 1)
+            if (vadovas.Length > 1 && ReadWindowsType(vadovas[1]))
             {
-                WindowTypes atejo = WindowTypes.wc;
-                switch (atejo)
-                {
-                    case WindowTypes.wc:
-                        WaterCoil wc = new WaterCoil();
-                        Elysium.Controls.Window.SetIsMainWindow(wc, true);
-                        wc.NuskaitomFaila(vadovas[1]);
-                        Close();
-                        wc.Show();
-                        break;
-                    case WindowTypes.co:
-                        break;
-                    case WindowTypes.ra:
-                        break;
-                    case WindowTypes.cc:
-                        break;
-                    case WindowTypes.ec:
-                        break;
-                    case WindowTypes.rc:
-                        break;
-                    case WindowTypes.pc:
-                        break;
-                    case WindowTypes.ct:
-                        break;
-                    case WindowTypes.ap:
-                        break;
-                    case WindowTypes.pt:
-                        break;
-
-                }
+                Close();
             }
+        }
+
+        /// <summary>
+        /// Opens a project file in the window of its type and returns true when one opened.
+        /// WaterCoil writes DataContractSerializer XML and the other windows NetDataContractSerializer
+        /// XML; both hold the window type as the root's element wt.
+        /// </summary>
+        public static bool ReadWindowsType(string file)
+        {
+            if (!File.Exists(file)) return false;
+            string wt;
+            try
+            {
+                wt = System.Xml.Linq.XDocument.Load(file).Root.Elements().FirstOrDefault(el => el.Name.LocalName == "wt")?.Value;
+            }
+            catch (XmlException)
+            {
+                return false;
+            }
+            if (!Enum.TryParse(wt ?? nameof(WindowTypes.wc), out WindowTypes atejo)) return false;
+            switch (atejo)
+            {
+                case WindowTypes.wc:
+                    WaterCoil wc = new WaterCoil();
+                    Elysium.Controls.Window.SetIsMainWindow(wc, true);
+                    wc.NuskaitomFaila(file);
+                    wc.Show();
+                    return true;
+                case WindowTypes.co:
+                    ChangeOver co = new ChangeOver();
+                    Elysium.Controls.Window.SetIsMainWindow(co, true);
+                    co.NuskaitomFaila(file);
+                    co.Show();
+                    return true;
+                case WindowTypes.ra:
+                    RunAround ra = new RunAround();
+                    Elysium.Controls.Window.SetIsMainWindow(ra, true);
+                    ra.NuskaitomFaila(file);
+                    ra.Show();
+                    return true;
+                case WindowTypes.cc:
+                    CondenserCoil cc = new CondenserCoil();
+                    Elysium.Controls.Window.SetIsMainWindow(cc, true);
+                    cc.NuskaitomFaila(file);
+                    cc.Show();
+                    return true;
+                case WindowTypes.ec:
+                    EvaporatorCoil ec = new EvaporatorCoil();
+                    Elysium.Controls.Window.SetIsMainWindow(ec, true);
+                    ec.NuskaitomFaila(file);
+                    ec.Show();
+                    return true;
+                case WindowTypes.rc:
+                    ReversibleCoil rc = new ReversibleCoil();
+                    Elysium.Controls.Window.SetIsMainWindow(rc, true);
+                    rc.NuskaitomFaila(file);
+                    rc.Show();
+                    return true;
+                case WindowTypes.pl:
+                    PPU_LCHX pl = new PPU_LCHX();
+                    Elysium.Controls.Window.SetIsMainWindow(pl, true);
+                    pl.NuskaitomFaila(file);
+                    pl.Show();
+                    return true;
+            }
+            return false;
         }
 
         private void Window_Initialized(object sender, EventArgs e)

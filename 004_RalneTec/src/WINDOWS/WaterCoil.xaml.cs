@@ -19,7 +19,6 @@ using System.Windows.Media;
 using System.Windows.Xps;
 using System.Windows.Xps.Packaging;
 using System.Xml;
-using CalcCoil.Model;
 using Elysium.Controls;
 using Microsoft.Win32;
 using MySql.Data.MySqlClient;
@@ -518,7 +517,7 @@ namespace RalneTec
             airOutRhResult.Text = manoKoilas.AirOutRh.ToString("0.0");
             airVelocityResult.Text = manoKoilas.AirVelocity.ToString("0.0");
             // Only the pressure drop that matches the coil's operating mode is shown.
-            airPdResult.Text = manoKoilas.koiloRezimas == CalcCoil.CommonCoilCalculation.KoiloRezimas.DrySystem ? manoKoilas.DryAirPressureDrop.ToString("0.0") : manoKoilas.WetAirPressureDrop.ToString("0.0");
+            airPdResult.Text = manoKoilas.koiloRezimas == CalcCoil.CommonCoilCalculation.KoiloRezimas.HW ? manoKoilas.DryAirPressureDrop.ToString("0.0") : manoKoilas.WetAirPressureDrop.ToString("0.0");
             airCondensResult.Text = manoKoilas.CondensateFlowRate.ToString("0.0");
 
             string fluidResultString = string.Empty;
@@ -1243,7 +1242,9 @@ namespace RalneTec
 
         private void Window_Closed(object sender, EventArgs e)
         {
-            
+            // The current inputs are saved on close; StartWindow reopens them from last/wc.acoil.
+            // The "last" folder must exist for File.Create to succeed.
+            IssaugomFaila(AppDomain.CurrentDomain.BaseDirectory + "last/wc.acoil");
         }
 
         private void fluidTypeValue_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -1300,7 +1301,7 @@ namespace RalneTec
 
             ResourceDictionary s1 = Application.Current.Resources.MergedDictionaries[2];
 
-            bool isSummer = koilas.koiloRezimas == CalcCoil.CommonCoilCalculation.KoiloRezimas.DrySystem;
+            bool isSummer = koilas.koiloRezimas == CalcCoil.CommonCoilCalculation.KoiloRezimas.HW;
 
             FontFamily tableLineFont;
             int pavadinimoSize = 12;
@@ -1412,7 +1413,7 @@ namespace RalneTec
             tr.Cells[1].RowSpan = 2;
             if (koilas.CoilType == 1 || koilas.CoilType == 2)
             {
-                if (koilas.koiloRezimas == CalcCoil.CommonCoilCalculation.KoiloRezimas.WetSystem)
+                if (koilas.koiloRezimas == CalcCoil.CommonCoilCalculation.KoiloRezimas.CW)
                 {
                     tr.Cells[1].Blocks.Add(new Paragraph(new Run(s1["repNoteInsulationCW"].ToString())));
                 }
@@ -2387,21 +2388,23 @@ namespace RalneTec
 
             if (saveFile.ShowDialog() == true && saveFile.FileName != string.Empty)
             {
-                // Combo choices are saved as indices and numeric fields as raw text in the current
-                // culture.
-                var saveas = new WaterCoilSaver(coilLengthType.SelectedIndex,coilLengthValue.Text,coilHeightType.SelectedIndex, coilHeightValue.Text, finPitchType.SelectedIndex, finPitchValue.SelectedIndex, holFinPitch.IsChecked.Value,noOfCircuitsPD.SelectedIndex, CircuitsValue.SelectedIndex, PDValue.Text, coilConnection.SelectedIndex, atmPressureValue.Text, ReserveType.SelectedIndex, inputtedReserve.Text, flowRateDimensions.SelectedIndex, flowRateValue.Text, airInletTempValue.Text, airInletRelHumValue.Text,outletParameter.SelectedIndex, airOutlTempCapacityRowsValue.Text, waterInletTempValue.Text, waterOutTempFlow.SelectedIndex, waterOutletTempFlowValue.Text, fluidTypeValue.SelectedIndex, glycol.Text,coilTypeValue.SelectedIndex,geometryType.SelectedIndex, topbottomFlangeValue.SelectedIndex, connectionLength.Text, freezSensorValue.SelectedIndex, casingDepth.SelectedIndex, casingDepthValue.Text, flowVariant.SelectedIndex, inspectSide.SelectedIndex, foilType.SelectedIndex);
+                IssaugomFaila(saveFile.FileName);
+            }
+        }
 
-                DataContractSerializer serializer = new DataContractSerializer(saveas.GetType());
-                using (Stream stream = File.Create(saveFile.FileName))
-                {
-                    serializer.WriteObject(stream, saveas);   
-                }
+        /// <summary>
+        /// Writes the current inputs to a project file (DataContractSerializer XML of WaterCoilSaver).
+        /// </summary>
+        private void IssaugomFaila(string failas)
+        {
+            // Combo choices are saved as indices and numeric fields as raw text in the current
+            // culture.
+            var saveas = new WaterCoilSaver(coilLengthType.SelectedIndex,coilLengthValue.Text,coilHeightType.SelectedIndex, coilHeightValue.Text, finPitchType.SelectedIndex, finPitchValue.SelectedIndex, holFinPitch.IsChecked.Value,noOfCircuitsPD.SelectedIndex, CircuitsValue.SelectedIndex, PDValue.Text, coilConnection.SelectedIndex, atmPressureValue.Text, ReserveType.SelectedIndex, inputtedReserve.Text, flowRateDimensions.SelectedIndex, flowRateValue.Text, airInletTempValue.Text, airInletRelHumValue.Text,outletParameter.SelectedIndex, airOutlTempCapacityRowsValue.Text, waterInletTempValue.Text, waterOutTempFlow.SelectedIndex, waterOutletTempFlowValue.Text, fluidTypeValue.SelectedIndex, glycol.Text,coilTypeValue.SelectedIndex,geometryType.SelectedIndex, topbottomFlangeValue.SelectedIndex, connectionLength.Text, freezSensorValue.SelectedIndex, casingDepth.SelectedIndex, casingDepthValue.Text, flowVariant.SelectedIndex, inspectSide.SelectedIndex, foilType.SelectedIndex);
 
-                
-
-
-
-                
+            DataContractSerializer serializer = new DataContractSerializer(saveas.GetType());
+            using (Stream stream = File.Create(failas))
+            {
+                serializer.WriteObject(stream, saveas);
             }
         }
 
@@ -2469,12 +2472,12 @@ namespace RalneTec
 
         private void factoryReportGenerator_Click(object sender, RoutedEventArgs e)
         {
-            // Two headers map to the two-step configuration. Any other count maps to None.
+            // Two headers map to the two-step configuration. Any other count maps to OneStep.
             var a = new FactoryReport(awc.coilNomenclature,
-                awc.headerCount == 2 ? CalcCoil.CommonCoilCalculation.RefrigerantStepsConfiguration.Two : CalcCoil.CommonCoilCalculation.RefrigerantStepsConfiguration.None, awc.ConnectionLength, "");
+                awc.headerCount == 2 ? CalcCoil.CommonCoilCalculation.RefrigerantStepsConfiguration.TwoStepsIL : CalcCoil.CommonCoilCalculation.RefrigerantStepsConfiguration.OneStep, awc.ConnectionLength, "");
             a.MakeReport(this);
 
-            var b = new FactoryReport("DX-G10-06R-1055-0540-000-2×12C_1×6C-24F-M1-C30-IS1-XX-2×½_1×⅝/3×22", CalcCoil.CommonCoilCalculation.RefrigerantStepsConfiguration.DualCircuited, 150,
+            var b = new FactoryReport("DX-G10-06R-1055-0540-000-2×12C_1×6C-24F-M1-C30-IS1-XX-2×½_1×⅝/3×22", CalcCoil.CommonCoilCalculation.RefrigerantStepsConfiguration.TwoStepsIL, 150,
                 "2×D58-4-12-14_1×D118-14-6-316");
             if (b.errorMessage == string.Empty)
             {

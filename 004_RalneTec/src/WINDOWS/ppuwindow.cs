@@ -770,7 +770,7 @@ namespace RalneTec {
       row.Cells.Add(new System.Windows.Documents.TableCell());
       // The regime label depends on the heating mode reported by the calculation, not on the
       // user's input.
-      if (pompa.Rezimas == CalcCoil.CommonCoilCalculation.KoiloRezimas.Sildymas) {
+      if (pompa.Rezimas == CalcCoil.CommonCoilCalculation.KoiloRezimas.HW) {
         row.Cells[1].Blocks.Add(
           new System.Windows.Documents.Paragraph(
             new System.Windows.Documents.Run(res["repHW"].ToString())));
