@@ -223,6 +223,7 @@ namespace RalneTec
             cnvs.MouseEnter += canvas_MouseEnter;
             cnvs.MouseLeave += canvas_MouseLeave;
             cnvs.MouseWheel += canvas_MouseWheel;
+            cnvs.MouseRightButtonDown += canvas_MouseRightButtonDown;
 
             // Snapshot of the holes on the new canvas; hit-testing and solution replay search this
             // array, so it must be rebuilt whenever the canvas is replaced.
@@ -382,7 +383,8 @@ namespace RalneTec
 
         private void inletItem_Click(object sender, RoutedEventArgs e)
         {
-
+            // Marks the hole as an inlet whatever its current state, as EndCircuit does an outlet.
+            rightClickedTubeHole.holeState = holesState.inlet;
         }
 
         private void canvas_MouseWheel(object sender, System.Windows.Input.MouseWheelEventArgs e)
@@ -1066,6 +1068,60 @@ namespace RalneTec
             // Relative path, resolved against the current working directory.
             Process.Start("manual.pdf");
 		}
+
+        private void OpenBtn_Click(object sender, RoutedEventArgs e)
+        {
+            Microsoft.Win32.OpenFileDialog openFile = new Microsoft.Win32.OpenFileDialog();
+            openFile.Filter = "ZendeNia FIles|*.acoil";
+            openFile.Title = "Open ZendeNia project";
+
+            if (openFile.ShowDialog() == true && openFile.FileName != string.Empty)
+            {
+                NuskaitomFaila(openFile.FileName);
+            }
+        }
+
+        private void SaveBtn_Click(object sender, RoutedEventArgs e)
+        {
+            Microsoft.Win32.SaveFileDialog saveFile = new Microsoft.Win32.SaveFileDialog();
+            saveFile.Filter = "ZendeNia FIles|*.acoil";
+            saveFile.Title = "Save ZendeNia project";
+
+            if (saveFile.ShowDialog() == true && saveFile.FileName != string.Empty)
+            {
+                // Tubes and rows are saved as typed, the circuit count as the number chosen (0 when
+                // none is).
+                var saveas = new Classes_etc.CircuitingToolSaver(tubesNumber.Text, rowsNumber.Text, (int)(circuitsNumber.SelectedItem ?? 0), inspSide.SelectedIndex);
+
+                System.Runtime.Serialization.DataContractSerializer serializer = new System.Runtime.Serialization.DataContractSerializer(saveas.GetType());
+                using (Stream stream = File.Create(saveFile.FileName))
+                {
+                    serializer.WriteObject(stream, saveas);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Restores a saved project's inputs; StartWindow.ReadWindowsType opens ct files through it.
+        /// Returns silently when the file does not exist.
+        /// </summary>
+        public void NuskaitomFaila(string failas)
+        {
+            if (File.Exists(failas) == false) return;
+
+            System.Runtime.Serialization.DataContractSerializer serializer = new System.Runtime.Serialization.DataContractSerializer(typeof(Classes_etc.CircuitingToolSaver));
+            Classes_etc.CircuitingToolSaver saved;
+            using (Stream stream = File.OpenRead(failas))
+            {
+                saved = (Classes_etc.CircuitingToolSaver)serializer.ReadObject(stream);
+            }
+
+            // Tubes and rows first: together they refill the circuit list the count is chosen from.
+            tubesNumber.Text = saved.TubesNumber;
+            rowsNumber.Text = saved.RowsNumber;
+            circuitsNumber.SelectedItem = saved.CircuitsNumber;
+            inspSide.SelectedIndex = saved.InspSide;
+        }
         #endregion
 
         private void AutoSolve()

@@ -726,6 +726,12 @@ namespace RalneTec
                     ra.NuskaitomFaila(file);
                     ra.Show();
                     return true;
+                case WindowTypes.ct:
+                    CircuitingTool ct = new CircuitingTool();
+                    Elysium.Controls.Window.SetIsMainWindow(ct, true);
+                    ct.NuskaitomFaila(file);
+                    ct.Show();
+                    return true;
                 case WindowTypes.cc:
                     CondenserCoil cc = new CondenserCoil();
                     Elysium.Controls.Window.SetIsMainWindow(cc, true);
