@@ -59,7 +59,7 @@ namespace RalneTec.Classes_etc {
       int kodas;
       int kodasRakto;
       string Rezultatas = string.Empty;
-      stringas = stringas.Trim();
+      stringas = stringas.Trim(' ', '\t', '\n', '\v', '\f', '\r'); // ASCII white space only: a cipher text may begin or end with U+0085 or U+00A0
       for (int i = 0; i < stringas.Length; i++) {
         kodas = (int)stringas[i];
         kodasRakto = (int)Raktas[KRT];

@@ -157,7 +157,7 @@ namespace RalneTec
             tpM.Text = Conversions.DynamicViscosityConvert(DynamicViscosityDimensions.Pas,
                 (DynamicViscosityDimensions)tpMD.SelectedIndex, result[10]).ToString();
             tpK.Text = Conversions.ThermalConductivityConvert(ThermalConductivityDimensions.WmK,
-                (ThermalConductivityDimensions)tpKD.SelectedIndex, result[11]).ToString();
+                (ThermalConductivityDimensions)tpKD.SelectedIndex, 1000 * result[11]).ToString(); // HAProps gives kW/(m·K)
             programmaticChange = false;
         }
 
