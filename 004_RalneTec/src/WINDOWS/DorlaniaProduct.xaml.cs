@@ -4,12 +4,14 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Data.SQLite;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.IO.Packaging;
 using System.Linq;
 using System.Management;
 using System.Printing;
 using System.Reflection;
+using System.Runtime.Serialization;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
@@ -644,6 +646,87 @@ namespace RalneTec
         private void help_Click(object sender, RoutedEventArgs e)
         {
             Process.Start("manual.pdf");
+        }
+
+        private void OpenBtn_Click(object sender, RoutedEventArgs e)
+        {
+            Microsoft.Win32.OpenFileDialog openFile = new Microsoft.Win32.OpenFileDialog();
+            openFile.Filter = "ZendeNia FIles|*.acoil";
+            openFile.Title = "Open ZendeNia project";
+
+            if (openFile.ShowDialog() == true && openFile.FileName != string.Empty)
+            {
+                NuskaitomFaila(openFile.FileName);
+            }
+        }
+
+        private void SaveBtn_Click(object sender, RoutedEventArgs e)
+        {
+            Microsoft.Win32.SaveFileDialog saveFile = new Microsoft.Win32.SaveFileDialog();
+            saveFile.Filter = "ZendeNia FIles|*.acoil";
+            saveFile.Title = "Save ZendeNia project";
+
+            if (saveFile.ShowDialog() == true && saveFile.FileName != string.Empty)
+            {
+                IssaugomFaila(saveFile.FileName);
+            }
+        }
+
+        /// <summary>
+        /// Writes the current inputs to a project file (DataContractSerializer XML of
+        /// DorlaniaProductSaver, wt=ap).
+        /// </summary>
+        private void IssaugomFaila(string failas)
+        {
+            // Combo choices are saved as indices and numeric fields as raw text in the current
+            // culture, as in WaterCoil. The Heating and refrigerant fields of the saver belong to
+            // no control of this window: they stay null and are left out of the file.
+            var saveas = new Classes_etc.DorlaniaProductSaver(productGroup.SelectedIndex, DorlaniaProductsList.SelectedIndex, flowRateDimensions.SelectedIndex, flowRateValue.Text, null, airInletTempValue.Text, null, airInletRelHumValue.Text, null, outletParameter.SelectedIndex, airOutlTempCapacityRowsValue.Text, null, waterInletTempValue.Text, null, waterOutTempFlow.SelectedIndex, waterOutletTempFlowValue.Text, null, fluidTypeValue.SelectedIndex, glycol.Text, atmPressureValue.Text, null, null, null, null, null, null, null, 0, 0);
+
+            DataContractSerializer serializer = new DataContractSerializer(saveas.GetType());
+            using (Stream stream = File.Create(failas))
+            {
+                serializer.WriteObject(stream, saveas);
+            }
+        }
+
+        /// <summary>
+        /// Restores a saved project (StartWindow.ReadWindowsType opens ap files here). Returns
+        /// silently when the file does not exist.
+        /// </summary>
+        public void NuskaitomFaila(string failas)
+        {
+            if (File.Exists(failas) == false) return;
+
+            DataContractSerializer serializer = new DataContractSerializer(typeof(Classes_etc.DorlaniaProductSaver));
+            Classes_etc.DorlaniaProductSaver saved;
+            using (Stream stream = File.OpenRead(failas))
+            {
+                saved = (Classes_etc.DorlaniaProductSaver)serializer.ReadObject(stream);
+            }
+
+            // The group fills the product list, as its DropDownClosed does, and choosing the product
+            // loads its catalogue defaults; the saved values then replace them. Type selectors are
+            // set before their values, because their change handlers reset limits and texts.
+            productGroup.SelectedIndex = saved.ProductGroup;
+            fillProductsList();
+            DorlaniaProductsList.SelectedIndex = saved.DorlaniaProductsList;
+            flowRateDimensions.SelectedIndex = saved.FlowRateDim;
+
+            // Both separators are mapped to the current culture's decimal separator, so files
+            // saved under another culture still parse.
+            flowRateValue.Text = saved.AirFlowRate.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            airInletTempValue.Text = saved.AirInletTemp.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            airInletRelHumValue.Text = saved.AirInletRH.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            outletParameter.SelectedIndex = saved.OutletParameter;
+            airOutlTempCapacityRowsValue.Text = saved.OutlTempCapacityRowsValue.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            waterInletTempValue.Text = saved.WaterInletTemp.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            waterOutTempFlow.SelectedIndex = saved.WaterOutParameter;
+            waterOutletTempFlowValue.Text = saved.WaterOutValue.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+
+            fluidTypeValue.SelectedIndex = saved.FluidType;
+            glycol.Text = saved.GlycolRatio;
+            atmPressureValue.Text = saved.AtmPressure.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
         }
 
         protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)

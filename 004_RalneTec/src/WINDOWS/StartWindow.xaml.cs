@@ -756,6 +756,12 @@ namespace RalneTec
                     pl.NuskaitomFaila(file);
                     pl.Show();
                     return true;
+                case WindowTypes.ap:
+                    DorlaniaProduct ap = new DorlaniaProduct();
+                    Elysium.Controls.Window.SetIsMainWindow(ap, true);
+                    ap.NuskaitomFaila(file);
+                    ap.Show();
+                    return true;
             }
             return false;
         }
