@@ -338,6 +338,9 @@ namespace CalcCoil
         public static double GetCoolerAirOutTempFromTotalCapacity(double hIn, double hSurf, double q, double m, double tSurf, double tIn, double k, int p)
         {
             double hOut = hIn - q / m;
+            // A surface at or above the inlet dew point stays dry: the air cools at its own humidity.
+            double wIn = GetHumidityRatioFromEnthalpy(tIn, hIn, p);
+            if (HumidityRatio(tSurf, 100 * k, p) >= wIn) return GetTempFromHumRatio(hOut, wIn, p);
             return tSurf + (tIn - tSurf) * (hOut - hSurf) / (hIn - hSurf);
         }
 

@@ -148,8 +148,8 @@ namespace CalcCoil
                         HeaterOutputCoil.ErrorCode = (int)ErrorCodes.UnachievableParameters;
                         return;
                     }
-                    // The next row count comes from getCalculatedRowNumber.
-                    int calculatedRowNumber = CommonCoilCalculation.getCalculatedRowNumber(HeaterOutputCoil.RowsNumber);
+                    // The next row count: the first allowed count above the current one.
+                    int calculatedRowNumber = CommonCoilCalculation.getCalculatedRowNumber(HeaterOutputCoil.RowsNumber + 1);
                     int calculatedCircuits = 0;
                     // Integer division: a FinnedHeight of 620 gives 620 / 30 = 20.
                     int[] intCircuits = CommonCoilCalculation.hydraulicCircuits(calculatedRowNumber, HeaterOutputCoil.FinnedHeight / 30);

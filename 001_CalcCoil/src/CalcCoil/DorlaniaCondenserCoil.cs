@@ -936,10 +936,10 @@ namespace CalcCoil
                 else
                 {
                     // If no available count reaches the minimum, the capacity reserve is raised by
-                    // 0.2 and the count drops by one.
+                    // 0.2 and the count nearest the minimum, the largest available, is taken.
                     double reserve = CommonCoilCalculation.getReserve(koilas.MaxCapacityByTemperatures, koilas.totalCapacity);
                     koilas.ReserveOnCapacity = reserve + 0.2;
-                    koilas._calculatedCircuitsNumber--;
+                    koilas._calculatedCircuitsNumber = koilas.availableCircuits.Max();
                 }                    
             }
 
@@ -1604,6 +1604,8 @@ namespace CalcCoil
                 // pajungimaiIn and pajungimaiOut need at least _stepsCount entries.
                 userCoil.inletHeaderSize[i] = pajungimaiIn[i];
                 userCoil.outletHeaderSize[i] = pajungimaiOut[i];
+                // The circuits shared evenly over the steps; the product code and volume read them.
+                userCoil.circuitsPerSteps[i] = userCoil.CircuitsNumber / userCoil._stepsCount + (i < userCoil.CircuitsNumber % userCoil._stepsCount ? 1 : 0);
             }
 
             finDimCalcCirc(userCoil);
@@ -1612,6 +1614,10 @@ namespace CalcCoil
             userCoil.AlFinsThickness = CommonCoilCalculation.FinsAlThickness(userCoil.GeometryType, userCoil.FinPitch, userCoil.FoilType);
             geometryCalc(userCoil);
             nomenclature(userCoil);
+            // Blygold fins (foil 3) are priced on the total surface, which only the thermal path sets.
+            userCoil.TotalSurfaceArea = CommonCoilCalculation.getTotalSurfaceArea(userCoil._calculatedRowNumber, CommonCoilCalculation.getAreaPerOneRow(
+                CommonCoilCalculation.getFinnTransferArea(userCoil.FinnedHeight, userCoil._outTubeDiameter, userCoil.TubesNumberPerHeight), userCoil.FinsNumberPerCoil,
+                CommonCoilCalculation.getKakliukuPlotas(userCoil.TubesNumberPerHeight, userCoil.FinsNumberPerCoil, userCoil._outTubeDiameter, userCoil.FinPitch)));
             if (userCoil.StepsConfiguration == CommonCoilCalculation.RefrigerantStepsConfiguration.OneStep
                     || userCoil.StepsConfiguration == CommonCoilCalculation.RefrigerantStepsConfiguration.TwoStepsIL
                     || userCoil.StepsConfiguration == CommonCoilCalculation.RefrigerantStepsConfiguration.ThreeStepsIL)

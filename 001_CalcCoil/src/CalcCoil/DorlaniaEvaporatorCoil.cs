@@ -2577,14 +2577,27 @@ namespace CalcCoil
             {
                 userCoil.inletHeaderSize[i] = pajungimaiIn[i];
                 userCoil.outletHeaderSize[i] = pajungimaiOut[i];
+                // The circuits shared evenly over the steps, and each step's distributor and feed
+                // tubes as HeaderInCalc sizes them; the product code, sizes and price read them.
+                userCoil.circuitsPerSteps[i] = userCoil.CircuitsNumber / userCoil._stepsCount + (i < userCoil.CircuitsNumber % userCoil._stepsCount ? 1 : 0);
+                userCoil.InletConnectionSize[i] = CommonCoilCalculation.DistribSizeCalculated(pajungimaiIn[i]);
+                userCoil.distributorDiam[i] = userCoil.circuitsPerSteps[i] <= 7 ? 30 : userCoil.circuitsPerSteps[i] * 9 / 3.14 + 8;
+                userCoil.distributorAndCapilDiam[i] = Math.Ceiling(userCoil.distributorDiam[i] * 1.5 / 10.0) * 10;
+                userCoil.distributorLength[i] = (0.5 * userCoil.distributorDiam[i] + 4) / Math.Tan(0.6108652381980153);
+                userCoil.feedInDiameter[i] = 2.9625;
             }
             finDimCalcCirc(userCoil);
+            for (int i = 0; i < userCoil._stepsCount; i++) userCoil.capLength[i] = 0.3 + 0.0005 * userCoil.FinnedHeight;
             userCoil.FinsNumberPerCoil = CommonCoilCalculation.getNoOfFins(userCoil.FinnedLength, userCoil.FinPitch);
             userCoil._outTubeDiameter = CommonCoilCalculation.GetOutsideTubeDiameter(userCoil.GeometryType);
             userCoil.AlFinsThickness = CommonCoilCalculation.FinsAlThickness(userCoil.GeometryType, userCoil.FinPitch, userCoil.FoilType);
 
             geometryCalc(userCoil);
             nomenclature(userCoil);
+            // Blygold fins (foil 3) are priced on the total surface, which only the thermal path sets.
+            userCoil.TotalSurfaceArea = CommonCoilCalculation.getTotalSurfaceArea(userCoil._calculatedRowNumber, CommonCoilCalculation.getAreaPerOneRow(
+                CommonCoilCalculation.getFinnTransferArea(userCoil.FinnedHeight, userCoil._outTubeDiameter, userCoil.TubesNumberPerHeight), userCoil.FinsNumberPerCoil,
+                CommonCoilCalculation.getKakliukuPlotas(userCoil.TubesNumberPerHeight, userCoil.FinsNumberPerCoil, userCoil._outTubeDiameter, userCoil.FinPitch)));
             if (userCoil.StepsConfiguration == CommonCoilCalculation.RefrigerantStepsConfiguration.OneStep ||
                     userCoil.StepsConfiguration == CommonCoilCalculation.RefrigerantStepsConfiguration.TwoStepsIL ||
                     userCoil.StepsConfiguration == CommonCoilCalculation.RefrigerantStepsConfiguration.ThreeStepsIL)

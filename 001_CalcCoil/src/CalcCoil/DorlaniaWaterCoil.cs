@@ -2200,6 +2200,10 @@ namespace CalcCoil {
             userCoil.AlFinsThickness = CommonCoilCalculation.FinsAlThickness(userCoil.GeometryType, userCoil.FinPitch, userCoil.FoilType);
             this.geometryCalc(userCoil);
             this.nomenclature(userCoil);
+            // Blygold fins (foil 3) are priced on the total surface, which only the thermal path sets.
+            userCoil.TotalSurfaceArea = CommonCoilCalculation.getTotalSurfaceArea(userCoil._calculatedRowNumber, CommonCoilCalculation.getAreaPerOneRow(
+                CommonCoilCalculation.getFinnTransferArea(userCoil.FinnedHeight, userCoil._outTubeDiameter, userCoil.TubesNumberPerHeight), userCoil.FinsNumberPerCoil,
+                CommonCoilCalculation.getKakliukuPlotas(userCoil.TubesNumberPerHeight, userCoil.FinsNumberPerCoil, userCoil._outTubeDiameter, userCoil.FinPitch)));
             this.priceAndWeightAndVolume(userCoil);
         }
 

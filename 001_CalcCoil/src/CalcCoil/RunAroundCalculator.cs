@@ -37,66 +37,126 @@ namespace CalcCoil
             double glycolRatio = 0, double rFo = 0.0, double rFin = 0.0, double rFi = 0.0, int atmPressure = 101325, int inspSideSupply = 0,
             int inspSideExhaust = 0, int foilTypeSupply = 0, int foilTypeExhaust = 0)
         {
+            // Every mode builds both coils as rows mode does. Type 0 starts the loop at 10 °C. The
+            // balance then recomputes the loop temperature unless tWaterInSupplyType is 1.
+            tWaterInSupply = tWaterInSupplyType == 0 ? 10.0 : tWaterInSupply;
+            supplyCoil = new DorlaniaWaterCoil(
+                typedHeightSupply, heightType, typedLengthSupply, lengthType, finPitchSupply, finPitchType, airVolumeFlowRateSupply, tAirInSupply,
+                rhAirInSupply, airOutParameterValueSupply, 2, tWaterInSupply, fluidOutParameterValueSupply, fluidOutParameterType,
+                prefHydrPdSupply, circuitsNumberSupply, connectSize, geomTypeSupply, 0, topbottomFlangeSupply, 150, false, prefCasingDepthSupply, flowModeSupply,
+                glycolType, glycolRatio, rFo, rFin, rFi, 0, 0, atmPressure, inspSideSupply, foilTypeSupply);
+
+            // Unless the type is 1, rowsNumber ignores this and starts from 800 l/h. Type
+            // 1 makes fluidOutParameterValueSupply a fixed loop flow.
+            supplyCoil.WaterFlowRate = fluidOutParameterType == 0 ? 0.0 : fluidOutParameterValueSupply;
+            // The exhaust coil takes the supply's fluid-outlet value because both coils
+            // sit on one loop. Its inlet starts 5 K lower, e.g. 10 °C gives 5 °C.
+            exhaustCoil = new DorlaniaWaterCoil(
+                typedHeightExhaust, heightType, typedLengthExhaust, lengthType, finPitchExhaust, finPitchType, airVolumeFlowRateExhaust, tAirInExhaust,
+                rhAirInExhaust, airOutParameterValueExhaust, 2, tWaterInSupply-5, fluidOutParameterValueSupply, fluidOutParameterType,
+                prefHydrPdExhaust, circuitsNumberExhaust, connectSize, geomTypeExhaust, 0, topbottomFlangeExhaust, 150, false, prefCasingDepthExhaust, flowModeExhaust,
+                glycolType, glycolRatio, rFo, rFin, rFi, 0, 0, atmPressure, inspSideExhaust, foilTypeExhaust);
+
+            exhaustCoil.WaterFlowRate = fluidOutParameterType == 0 ? 0.0 : fluidOutParameterValueSupply;
+
+            // tWaterInSupplyType 1 fixes the loop inlet temperature, and fluidOutParameterType 1
+            // fixes the loop flow. The returned pair replaces both coils, so settings made on them
+            // here do not carry over.
+            DorlaniaWaterCoil[] rowCalcResults;
             switch (airOutParameterType)
             {
                 case 0:
-                    minEfficiency();
+                    supplyCoil.AirOutParameterValue = airOutParameterValueSupply;
+                    supplyCoil.AirOutParameterType = airOutParameterType;
+                    rowCalcResults = minEfficiency(supplyCoil, exhaustCoil, tWaterInSupplyType == 1, fluidOutParameterType == 1, glycolType, glycolRatio);
                     break;
                 case 1:
                     supplyCoil.AirOutParameterValue = airOutParameterValueSupply;
                     supplyCoil.AirOutParameterType = airOutParameterType;
                     exhaustCoil.AirOutParameterValue = airOutParameterValueExhaust;
                     exhaustCoil.AirOutParameterType = airOutParameterType;
-                    coilCapacity();
+                    rowCalcResults = coilCapacity(supplyCoil, exhaustCoil, tWaterInSupplyType == 1, fluidOutParameterType == 1, glycolType, glycolRatio);
                     break;
                 case 2:
-                    // Type 0 starts the loop at 10 °C. The balance then recomputes the loop
-                    // temperature unless tWaterInSupplyType is 1.
-                    tWaterInSupply = tWaterInSupplyType == 0 ? 10.0 : tWaterInSupply;
-                    supplyCoil = new DorlaniaWaterCoil(
-                        typedHeightSupply, heightType, typedLengthSupply, lengthType, finPitchSupply, finPitchType, airVolumeFlowRateSupply, tAirInSupply,
-                        rhAirInSupply, airOutParameterValueSupply, airOutParameterType, tWaterInSupply, fluidOutParameterValueSupply, fluidOutParameterType,
-                        prefHydrPdSupply, circuitsNumberSupply, connectSize, geomTypeSupply, 0, topbottomFlangeSupply, 150, false, prefCasingDepthSupply, flowModeSupply,
-                        glycolType, glycolRatio, rFo, rFin, rFi, 0, 0, atmPressure, inspSideSupply, foilTypeSupply);
-
-                    // Unless the type is 1, rowsNumber ignores this and starts from 800 l/h. Type
-                    // 1 makes fluidOutParameterValueSupply a fixed loop flow.
-                    supplyCoil.WaterFlowRate = fluidOutParameterType == 0 ? 0.0 : fluidOutParameterValueSupply;
-                    // The exhaust coil takes the supply's fluid-outlet value because both coils
-                    // sit on one loop. Its inlet starts 5 K lower, e.g. 10 °C gives 5 °C.
-                    exhaustCoil = new DorlaniaWaterCoil(
-                        typedHeightExhaust, heightType, typedLengthExhaust, lengthType, finPitchExhaust, finPitchType, airVolumeFlowRateExhaust, tAirInExhaust,
-                        rhAirInExhaust, airOutParameterValueExhaust, airOutParameterType, tWaterInSupply-5, fluidOutParameterValueSupply, fluidOutParameterType,
-                        prefHydrPdExhaust, circuitsNumberExhaust, connectSize, geomTypeExhaust, 0, topbottomFlangeExhaust, 150, false, prefCasingDepthExhaust, flowModeExhaust,
-                        glycolType, glycolRatio, rFo, rFin, rFi, 0, 0, atmPressure, inspSideExhaust, foilTypeExhaust);
-
-                    exhaustCoil.WaterFlowRate = fluidOutParameterType == 0 ? 0.0 : fluidOutParameterValueSupply;
-                    exhaustCoil.AirOutParameterValue = airOutParameterValueExhaust;
-                    exhaustCoil.AirOutParameterType = airOutParameterType;
-
-                    // tWaterInSupplyType 1 fixes the loop inlet temperature, and
-                    // fluidOutParameterType 1 fixes the loop flow. The returned pair replaces both
-                    // coils, so settings made on them above do not carry over.
-                    DorlaniaWaterCoil[] rowCalcResults = rowsNumber(supplyCoil, exhaustCoil, tWaterInSupplyType == 1, fluidOutParameterType == 1, glycolType, glycolRatio);
-                    supplyCoil = rowCalcResults[0];
-                    exhaustCoil = rowCalcResults[1];
+                    rowCalcResults = rowsNumber(supplyCoil, exhaustCoil, tWaterInSupplyType == 1, fluidOutParameterType == 1, glycolType, glycolRatio);
                     break;
                 case 3:
-                    optimalSelection();
+                    // Here fluidOutParameterValueSupply is the loop temperature leaving the supply
+                    // coil, whatever fluidOutParameterType says.
+                    rowCalcResults = optimalSelection(supplyCoil, exhaustCoil, fluidOutParameterValueSupply, glycolType, glycolRatio);
                     break;
                 default:
-                    break;
+                    return;
             }
+            supplyCoil = rowCalcResults[0];
+            exhaustCoil = rowCalcResults[1];
         }
 
-        private static void minEfficiency()
+        /// <summary>
+        /// Air outlet temperature mode: the supply air must reach sc.AirOutParameterValue.
+        /// </summary>
+        private static DorlaniaWaterCoil[] minEfficiency(DorlaniaWaterCoil sc, DorlaniaWaterCoil ec, bool ivestaVandenInT, bool ivestasVandensSrautas,
+            int fluidType, double glycolRatio)
         {
-
+            DorlaniaWaterCoil[] balanced = rowsSearch(sc, ec, ivestaVandenInT, ivestasVandensSrautas, fluidType, glycolRatio,
+                c => Math.Abs(c.AirOutT - c.AirInT) >= Math.Abs(sc.AirOutParameterValue - c.AirInT));
+            return loopSizing(sc, ec, balanced, sc.AirOutParameterValue, 0, balanced[0].WaterOutT, ivestasVandensSrautas, fluidType, glycolRatio);
         }
 
-        private static void coilCapacity()
+        /// <summary>
+        /// Capacity mode: the supply coil must carry sc.AirOutParameterValue kW.
+        /// </summary>
+        private static DorlaniaWaterCoil[] coilCapacity(DorlaniaWaterCoil sc, DorlaniaWaterCoil ec, bool ivestaVandenInT, bool ivestasVandensSrautas,
+            int fluidType, double glycolRatio)
         {
+            DorlaniaWaterCoil[] balanced = rowsSearch(sc, ec, ivestaVandenInT, ivestasVandensSrautas, fluidType, glycolRatio,
+                c => c.totalCapacity >= sc.AirOutParameterValue);
+            return loopSizing(sc, ec, balanced, sc.AirOutParameterValue, 1, balanced[0].WaterOutT, ivestasVandensSrautas, fluidType, glycolRatio);
+        }
 
+        /// <summary>
+        /// Runs rows mode with 1, 2, ... 12 rows on both coils and returns the first balanced pair
+        /// without errors whose supply coil meets reached, or else the 12-row pair.
+        /// </summary>
+        private static DorlaniaWaterCoil[] rowsSearch(DorlaniaWaterCoil sc, DorlaniaWaterCoil ec, bool ivestaVandenInT, bool ivestasVandensSrautas,
+            int fluidType, double glycolRatio, Func<DorlaniaWaterCoil, bool> reached)
+        {
+            DorlaniaWaterCoil[] balanced = null;
+            for (int rows = 1; rows <= 12; rows++)
+            {
+                sc.RowsNumber = rows;
+                ec.RowsNumber = rows;
+                balanced = rowsNumber(sc, ec, ivestaVandenInT, ivestasVandensSrautas, fluidType, glycolRatio);
+                if (balanced[0].ErrorCode == 0 && balanced[1].ErrorCode == 0 && reached(balanced[0])) break;
+            }
+            return balanced;
+        }
+
+        /// <summary>
+        /// Sizes both coils on the loop of the balanced pair, as the water coil calculation sizes
+        /// one coil: rows and circuits are its own choice within the preferred pressure drops. The
+        /// supply coil is sized for target (targetType 0 air outlet temperature, 1 capacity) with
+        /// the fluid running from the balanced loop temperature to twOut, or at the fixed loop flow.
+        /// The exhaust coil then carries the supply's capacity, its fluid running back from the
+        /// supply outlet to the supply inlet. A balanced pair with an error is returned as it is.
+        /// </summary>
+        private static DorlaniaWaterCoil[] loopSizing(DorlaniaWaterCoil sc, DorlaniaWaterCoil ec, DorlaniaWaterCoil[] balanced, double target, int targetType,
+            double twOut, bool ivestasVandensSrautas, int fluidType, double glycolRatio)
+        {
+            if (balanced[0].ErrorCode != 0 || balanced[1].ErrorCode != 0) return balanced;
+            // The coil constructor stored the preferred pressure drop raised by 15 %; dividing by
+            // 1.15 hands back the typed value.
+            DorlaniaWaterCoil s = new DorlaniaWaterCoil(sc.TypedHeight, sc.HeightType, sc.TypedLength, sc.LengthType, sc.FinPitch, sc.FinPitchType, sc.AirVolumeFlowRate, sc.AirInT,
+                sc.AirInRh, target, targetType, balanced[0].WaterInT, ivestasVandensSrautas ? sc.WaterFlowRate : twOut, ivestasVandensSrautas ? 1 : 0, sc.PreferredHydraulicPd / 1.15,
+                sc.CircuitsNumber, sc.ConnectionSize, sc.GeometryType, sc.CoilType, sc.TopBottomFlange, sc.ConnectionLength, false, sc.PreferredCasingDepth, sc.FlowMode, fluidType,
+                glycolRatio, sc.RFo, sc.RFin, sc.RFi, 0.0, 0, sc.AtmPressure, sc.InspectionSide, sc.FoilType);
+            s.Calculation(s);
+            DorlaniaWaterCoil e = new DorlaniaWaterCoil(ec.TypedHeight, ec.HeightType, ec.TypedLength, ec.LengthType, ec.FinPitch, ec.FinPitchType, ec.AirVolumeFlowRate, ec.AirInT,
+                ec.AirInRh, s.totalCapacity, 1, s.WaterOutT, ivestasVandensSrautas ? sc.WaterFlowRate : s.WaterInT, ivestasVandensSrautas ? 1 : 0, ec.PreferredHydraulicPd / 1.15,
+                ec.CircuitsNumber, ec.ConnectionSize, ec.GeometryType, ec.CoilType, ec.TopBottomFlange, ec.ConnectionLength, false, ec.PreferredCasingDepth, ec.FlowMode, fluidType,
+                glycolRatio, ec.RFo, ec.RFin, ec.RFi, 0.0, 0, ec.AtmPressure, ec.InspectionSide, ec.FoilType);
+            e.Calculation(e);
+            return new[] { s, e };
         }
 
         /// <summary>
@@ -191,8 +251,10 @@ namespace CalcCoil
             double CS_Area_Ec = 0.000001 * (wEc - sumArAlEc * finNumEc) * (hEc - tubesNumEc * Pt_ec);
 
             int circ_Sc, circ_Ec;
-            circ_Sc = sc.CircuitsNumber;
-            circ_Ec = ec.CircuitsNumber;
+            // Modes 0, 1 and 3 give no circuit count; their search then runs every tube of a row
+            // as its own circuit.
+            circ_Sc = sc.CircuitsNumber > 0 ? sc.CircuitsNumber : tubesNumSc;
+            circ_Ec = ec.CircuitsNumber > 0 ? ec.CircuitsNumber : tubesNumEc;
             // oro savybes, palikti temp vidurkius praeitoj iteracijoj
             double muAirSc = CommonCoilCalculation.GetAirDynamicViscosity(0.5 * (TairInSc + TwOutSc), 0.5 * (RHairInSc + RHairOutSc), atmPressure);
             double muAirEc = CommonCoilCalculation.GetAirDynamicViscosity(0.5 * (TairInEc + TwOutEc), 0.5 * (RHairInEc + RHairOutEc), atmPressure);
@@ -484,9 +546,17 @@ namespace CalcCoil
             return returnValue;
         }
 
-        private static void optimalSelection()
+        /// <summary>
+        /// Fluid temperatures mode: the loop enters the supply coil at sc.WaterInT and leaves it at
+        /// twOut. The search keeps the inlet and lets the loop flow follow the balance, and stops
+        /// at the first row count whose balanced loop cools the fluid by at least the given span;
+        /// both coils are then sized for that pair's capacity between the given temperatures.
+        /// </summary>
+        private static DorlaniaWaterCoil[] optimalSelection(DorlaniaWaterCoil sc, DorlaniaWaterCoil ec, double twOut, int fluidType, double glycolRatio)
         {
-
+            DorlaniaWaterCoil[] balanced = rowsSearch(sc, ec, true, false, fluidType, glycolRatio,
+                c => Math.Abs(c.WaterOutT - c.WaterInT) >= Math.Abs(twOut - c.WaterInT));
+            return loopSizing(sc, ec, balanced, balanced[0].totalCapacity, 1, twOut, false, fluidType, glycolRatio);
         }
     }
 }
