@@ -12,26 +12,26 @@ using Steps = CalcCoil.CommonCoilCalculation.RefrigerantStepsConfiguration;
 // the water side from cp = 4.19 kJ/(kg·K) and ρ ≈ 1000 − 0.0046·(t − 4)² kg/m³.
 public class CalcCoilTests
 {
-    const int P = 101325;
+    internal const int P = 101325;
 
     // WaterCoil.calculate_Click: height, its type, length, its type, fin pitch, hold, m³/h, air in
     // t/RH, outlet value and type (0 °C, 1 kW, 2 rows), water in, water out value and type (0 °C,
     // 1 l/h), preferred kPa, circuits, connection (0 auto), geometry, coil type, flange, connection
     // length, freeze sensor, casing depth, flow variant, fluid type, glycol %, three zeros, reserve,
     // reserve type, Pa, inspection side, foil.
-    static DorlaniaWaterCoil Water(double tIn, double rh, double outValue, int outType, double wIn, double wOut,
+    internal static DorlaniaWaterCoil Water(double tIn, double rh, double outValue, int outType, double wIn, double wOut,
         double pd = 20, int circuits = 0, double finPitch = 2.4, double air = 3000, double connection = 0, int geometry = 0,
         int coilType = 0, int fluid = 0, double glycol = 0, int heightType = 1, int lengthType = 1, int inspection = 0, int finPitchType = 1)
         => new DorlaniaWaterCoil(600, heightType, 1000, lengthType, finPitch, finPitchType, air, tIn, rh, outValue, outType, wIn, wOut, 0,
             pd, circuits, connection, geometry, coilType, 40, 150, false, 0, 0, fluid, glycol, 0, 0, 0, 0, 0, P, inspection, 0);
 
-    static DorlaniaWaterCoil Calculated(DorlaniaWaterCoil k) { if (k.ErrorCode == 0) k.Calculation(k); return k; }
+    internal static DorlaniaWaterCoil Calculated(DorlaniaWaterCoil k) { if (k.ErrorCode == 0) k.Calculation(k); return k; }
 
     // EvaporatorCoil / CondenserCoil windows (fields of EvaporatorSaver / CondenserSaver): sizes,
     // fin pitch, hold, air, outlet, the refrigerant temperatures, kPa, circuits, steps and their
     // capacities, geometry, coil type, flange, connection length, casing depth, flow variant,
     // refrigerant (0 = R410A), three zeros, reserve, its type, Pa, inspection side, foil.
-    static DorlaniaEvaporatorCoil Evaporator(double tIn = 27, double air = 3000, double outValue = 16, int outType = 0,
+    internal static DorlaniaEvaporatorCoil Evaporator(double tIn = 27, double air = 3000, double outValue = 16, int outType = 0,
         double evaporating = 7, Steps steps = Steps.OneStep, double[] stepCapacities = null)
     {
         var k = new DorlaniaEvaporatorCoil(600, 1, 1000, 1, 2.4, 1, air, tIn, 50, outValue, outType, evaporating, 45, 5, 5, 30, 0,
@@ -40,7 +40,7 @@ public class CalcCoilTests
         return k;
     }
 
-    static DorlaniaCondenserCoil Condenser(double tIn = 30, double air = 3000, double outValue = 40, int outType = 0,
+    internal static DorlaniaCondenserCoil Condenser(double tIn = 30, double air = 3000, double outValue = 40, int outType = 0,
         int height = 600, Steps steps = Steps.OneStep, double[] stepCapacities = null)
     {
         var k = new DorlaniaCondenserCoil(height, 1, 1000, 1, 2.4, 1, air, tIn, 40, outValue, outType, 48, 5, 70, 30, 0,
