@@ -706,64 +706,25 @@ namespace RalneTec
                 return false;
             }
             if (!Enum.TryParse(wt ?? nameof(WindowTypes.wc), out WindowTypes atejo)) return false;
-            switch (atejo)
+            // Every project window reads its file with a public NuskaitomFaila(string).
+            Elysium.Controls.Window window = atejo switch
             {
-                case WindowTypes.wc:
-                    WaterCoil wc = new WaterCoil();
-                    Elysium.Controls.Window.SetIsMainWindow(wc, true);
-                    wc.NuskaitomFaila(file);
-                    wc.Show();
-                    return true;
-                case WindowTypes.co:
-                    ChangeOver co = new ChangeOver();
-                    Elysium.Controls.Window.SetIsMainWindow(co, true);
-                    co.NuskaitomFaila(file);
-                    co.Show();
-                    return true;
-                case WindowTypes.ra:
-                    RunAround ra = new RunAround();
-                    Elysium.Controls.Window.SetIsMainWindow(ra, true);
-                    ra.NuskaitomFaila(file);
-                    ra.Show();
-                    return true;
-                case WindowTypes.ct:
-                    CircuitingTool ct = new CircuitingTool();
-                    Elysium.Controls.Window.SetIsMainWindow(ct, true);
-                    ct.NuskaitomFaila(file);
-                    ct.Show();
-                    return true;
-                case WindowTypes.cc:
-                    CondenserCoil cc = new CondenserCoil();
-                    Elysium.Controls.Window.SetIsMainWindow(cc, true);
-                    cc.NuskaitomFaila(file);
-                    cc.Show();
-                    return true;
-                case WindowTypes.ec:
-                    EvaporatorCoil ec = new EvaporatorCoil();
-                    Elysium.Controls.Window.SetIsMainWindow(ec, true);
-                    ec.NuskaitomFaila(file);
-                    ec.Show();
-                    return true;
-                case WindowTypes.rc:
-                    ReversibleCoil rc = new ReversibleCoil();
-                    Elysium.Controls.Window.SetIsMainWindow(rc, true);
-                    rc.NuskaitomFaila(file);
-                    rc.Show();
-                    return true;
-                case WindowTypes.pl:
-                    PPU_LCHX pl = new PPU_LCHX();
-                    Elysium.Controls.Window.SetIsMainWindow(pl, true);
-                    pl.NuskaitomFaila(file);
-                    pl.Show();
-                    return true;
-                case WindowTypes.ap:
-                    DorlaniaProduct ap = new DorlaniaProduct();
-                    Elysium.Controls.Window.SetIsMainWindow(ap, true);
-                    ap.NuskaitomFaila(file);
-                    ap.Show();
-                    return true;
-            }
-            return false;
+                WindowTypes.wc => new WaterCoil(),
+                WindowTypes.co => new ChangeOver(),
+                WindowTypes.ra => new RunAround(),
+                WindowTypes.ct => new CircuitingTool(),
+                WindowTypes.cc => new CondenserCoil(),
+                WindowTypes.ec => new EvaporatorCoil(),
+                WindowTypes.rc => new ReversibleCoil(),
+                WindowTypes.pl => new PPU_LCHX(),
+                WindowTypes.ap => new DorlaniaProduct(),
+                _ => null
+            };
+            if (window == null) return false;
+            Elysium.Controls.Window.SetIsMainWindow(window, true);
+            ((dynamic)window).NuskaitomFaila(file);
+            window.Show();
+            return true;
         }
 
         private void Window_Initialized(object sender, EventArgs e)
