@@ -204,6 +204,31 @@ public class CalcCoilTests
     }
 
     [Fact]
+    public void EvaporatorsDistributorCodeIsAcceptedByFactoryReport()
+    {
+        // Two steps: "count×D<inlet>-<passage>-<circuits>-<capillary>" blocks that FactoryReport
+        // matches against the nomenclature's steps and circuits (it is internal in ZendeNia).
+        var k = Evaporator(outValue: 17, outType: 1, steps: Steps.TwoStepsIL);
+        Assert.Equal(0, k.ErrorCode);
+        Assert.Matches(@"^\d×D(12|58|34|78|118)-\d+-\d+-(316|14)(_\d×D(12|58|34|78|118)-\d+-\d+-(316|14))*$", k.DistributorCode);
+        Type factoryReport = typeof(RalneTec.Classes_etc.WindowTypes).Assembly.GetType("RalneTec.Classes_etc.FactoryReport");
+        object report = Activator.CreateInstance(factoryReport, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null,
+            new object[] { k.coilNomenclature, k.StepsConfiguration, k.ConnectionLength, k.DistributorCode }, null);
+        Assert.Equal(string.Empty, factoryReport.GetField("errorMessage").GetValue(report));
+    }
+
+    [Fact]
+    public void EvaporatorInRowsModeGivesWhatTheTypedRowsGive()
+    {
+        var k = Evaporator(outValue: 4, outType: 2);
+        Assert.Equal(0, k.ErrorCode);
+        Assert.Equal(4, k.RowsNumber);
+        Assert.InRange(k.ReserveOnCapacity, -0.5, 0.5);
+        Assert.InRange(k.AirOutT, 7, 27);
+        Near(k.totalCapacity, AirMass(3000) * (Enthalpy(27, HumidityRatio(27, 50)) - Enthalpy(k.AirOutT, k.HumRatioOut)), 0.03);
+    }
+
+    [Fact]
     public void CondenserHeatsTheAirWithTheRefrigerantsDuty()
     {
         var k = Condenser();

@@ -440,8 +440,9 @@ namespace CalcCoil
         {
             geometryCalc(koilas);
             if (koilas._errorCode != 0) return;
-            nomenclature(koilas);
+            // pdCapcDist may widen the capillaries, which the distributor code names.
             pdCapcDist(koilas, false);
+            nomenclature(koilas);
             priceAndWeightAndVolume(koilas);
             AirPdCalc(koilas); 
 
@@ -1020,6 +1021,13 @@ namespace CalcCoil
                 str.Append(skirtingiOutletai[i]);
             }
             koilas.coilNomenclature = str.ToString();
+
+            // Distributor code as FactoryReport and PajungimasIn parse it: one block per kind,
+            // "count×D<inlet inch>-<passage mm>-<circuits>-<capillary inch>" joined by "_", e.g.
+            // "2×D58-11-12-316_1×D12-8-6-14" (316 = 3/16" capillary of 2.9625 mm bore, 14 = 1/4").
+            string[] dist = Enumerable.Range(0, koilas._stepsCount).Select(i => "D" + new[] { "12", "58", "34", "78", "118" }[Array.IndexOf(new[] { 0.5, 0.625, 0.75, 0.875, 1.125 }, koilas.InletConnectionSize[i])]
+                + "-" + koilas.distribInDiameter[i] + "-" + koilas.circuitsPerSteps[i] + "-" + (koilas.feedInDiameter[i] > 3 ? "14" : "316")).ToArray();
+            koilas.DistributorCode = string.Join("_", dist.Distinct().Select(d => dist.Count(x => x == d) + "×" + d));
         }
         void geometryCalc(DorlaniaEvaporatorCoil koilas)
         {
@@ -1534,7 +1542,15 @@ namespace CalcCoil
             }
             else
             {
-                BendriParametraiGalia(koilas);
+                // Rows mode: the typed rows are kept, and the load is moved halfway to what they
+                // give until the two agree within 0.1 %, so the reserve ends near zero.
+                AirCalcRowsNo(koilas);
+                while (true)
+                {
+                    BendriParametraiGalia(koilas);
+                    if (koilas._errorCode != 0 || Math.Abs(CommonCoilCalculation.getReserve(koilas.MaxCapacityByTemperatures, koilas.totalCapacity)) <= 0.1) break;
+                    koilas.totalCapacity = 0.5 * (koilas.totalCapacity + koilas.MaxCapacityByTemperatures);
+                }
             }
 
             #region Paskutiniai skaičiavimai
@@ -2169,7 +2185,14 @@ namespace CalcCoil
                     userCoil.AirOutT, userCoil.surfaceTemp, userCoil.HumRatioIn, 100, userCoil.AtmPressure);
 
                 SetOutParams(userCoil);
+                return; // the seed only: the rows are worked out once the geometry is sized
             }
+            // The typed rows give MaxCapacityByTemperatures at this load; the air leaves the last row.
+            GetHoCoeficient(userCoil);
+            CoolerRowsCalculator(userCoil);
+            if (userCoil.ErrorCode != 0) return;
+            userCoil.AirOutT = userCoil.ta2[userCoil._calculatedRowNumber];
+            userCoil.AirOutRh = CommonCoilCalculation.GetRelHumFromHumRatio(userCoil.AirOutT, userCoil.HumRatioOut, userCoil.AtmPressure);
         }
         void AirCalcCoilCapacity(DorlaniaEvaporatorCoil userCoil)
         {
@@ -2585,6 +2608,8 @@ namespace CalcCoil
                 userCoil.distributorAndCapilDiam[i] = Math.Ceiling(userCoil.distributorDiam[i] * 1.5 / 10.0) * 10;
                 userCoil.distributorLength[i] = (0.5 * userCoil.distributorDiam[i] + 4) / Math.Tan(0.6108652381980153);
                 userCoil.feedInDiameter[i] = 2.9625;
+                // The distributor passage, for the distributor code (0 when the given inlet does not suit it).
+                userCoil.distribInDiameter[i] = Math.Max(0, CommonCoilCalculation.distribTubeDiameter(userCoil.circuitsPerSteps[i], userCoil.InletConnectionSize[i]));
             }
             finDimCalcCirc(userCoil);
             for (int i = 0; i < userCoil._stepsCount; i++) userCoil.capLength[i] = 0.3 + 0.0005 * userCoil.FinnedHeight;
