@@ -4,16 +4,17 @@ using System.Linq;
 namespace CalcCoil
 {
     /// <summary>
-    /// Sizes a supply-air coil and an exhaust-air coil that share one fluid loop. Only
-    /// airOutParameterType 2 reaches the balancing and row sizing in rowsNumber.
+    /// Sizes a supply-air coil and an exhaust-air coil that share one fluid loop. Every
+    /// airOutParameterType balances the loop in rowsNumber: type 2 at the typed row counts, types
+    /// 0, 1 and 3 over a search of the row count.
     /// </summary>
     public class RunAroundCalculator
     {
         #region Properties
 
         /// <summary>
-        /// Only the airOutParameterType 2 branch assigns these, using the balanced pair that
-        /// rowsNumber returns.
+        /// The pair the selected mode returns; with an airOutParameterType outside 0 to 3 they
+        /// stay the coils built before the calculation.
         /// </summary>
         public DorlaniaWaterCoil supplyCoil { get; private set; }
         public DorlaniaWaterCoil exhaustCoil { get; private set; }
@@ -37,8 +38,9 @@ namespace CalcCoil
             double glycolRatio = 0, double rFo = 0.0, double rFin = 0.0, double rFi = 0.0, int atmPressure = 101325, int inspSideSupply = 0,
             int inspSideExhaust = 0, int foilTypeSupply = 0, int foilTypeExhaust = 0)
         {
-            // Every mode builds both coils as rows mode does. Type 0 starts the loop at 10 °C. The
-            // balance then recomputes the loop temperature unless tWaterInSupplyType is 1.
+            // Every mode builds both coils as rows mode does; in modes 0, 1 and 3 the air-outlet
+            // value is no row count, and their search sets the rows. Type 0 starts the loop at
+            // 10 °C. The balance then recomputes the loop temperature unless tWaterInSupplyType is 1.
             tWaterInSupply = tWaterInSupplyType == 0 ? 10.0 : tWaterInSupply;
             supplyCoil = new DorlaniaWaterCoil(
                 typedHeightSupply, heightType, typedLengthSupply, lengthType, finPitchSupply, finPitchType, airVolumeFlowRateSupply, tAirInSupply,
@@ -60,8 +62,8 @@ namespace CalcCoil
             exhaustCoil.WaterFlowRate = fluidOutParameterType == 0 ? 0.0 : fluidOutParameterValueSupply;
 
             // tWaterInSupplyType 1 fixes the loop inlet temperature, and fluidOutParameterType 1
-            // fixes the loop flow. The returned pair replaces both coils, so settings made on them
-            // here do not carry over.
+            // fixes the loop flow. Modes 0 and 1 read their target from the supply coil. The
+            // returned pair replaces both coils.
             DorlaniaWaterCoil[] rowCalcResults;
             switch (airOutParameterType)
             {
@@ -98,7 +100,7 @@ namespace CalcCoil
         private static DorlaniaWaterCoil[] minEfficiency(DorlaniaWaterCoil sc, DorlaniaWaterCoil ec, bool ivestaVandenInT, bool ivestasVandensSrautas,
             int fluidType, double glycolRatio)
         {
-            DorlaniaWaterCoil[] balanced = rowsSearch(sc, ec, ivestaVandenInT, ivestasVandensSrautas, fluidType, glycolRatio,
+            DorlaniaWaterCoil[] balanced = rowsSearch(sc, ec, ivestaVandenInT, fluidType, glycolRatio,
                 c => Math.Abs(c.AirOutT - c.AirInT) >= Math.Abs(sc.AirOutParameterValue - c.AirInT));
             return loopSizing(sc, ec, balanced, sc.AirOutParameterValue, 0, balanced[0].WaterOutT, ivestasVandensSrautas, fluidType, glycolRatio);
         }
@@ -109,16 +111,18 @@ namespace CalcCoil
         private static DorlaniaWaterCoil[] coilCapacity(DorlaniaWaterCoil sc, DorlaniaWaterCoil ec, bool ivestaVandenInT, bool ivestasVandensSrautas,
             int fluidType, double glycolRatio)
         {
-            DorlaniaWaterCoil[] balanced = rowsSearch(sc, ec, ivestaVandenInT, ivestasVandensSrautas, fluidType, glycolRatio,
+            DorlaniaWaterCoil[] balanced = rowsSearch(sc, ec, ivestaVandenInT, fluidType, glycolRatio,
                 c => c.totalCapacity >= sc.AirOutParameterValue);
             return loopSizing(sc, ec, balanced, sc.AirOutParameterValue, 1, balanced[0].WaterOutT, ivestasVandensSrautas, fluidType, glycolRatio);
         }
 
         /// <summary>
         /// Runs rows mode with 1, 2, ... 12 rows on both coils and returns the first balanced pair
-        /// without errors whose supply coil meets reached, or else the 12-row pair.
+        /// without errors whose supply coil meets reached, or else the 12-row pair. The loop flow
+        /// is always left free here: with a fixed flow the coil's rows calculation does not settle
+        /// at 11 and 12 rows.
         /// </summary>
-        private static DorlaniaWaterCoil[] rowsSearch(DorlaniaWaterCoil sc, DorlaniaWaterCoil ec, bool ivestaVandenInT, bool ivestasVandensSrautas,
+        private static DorlaniaWaterCoil[] rowsSearch(DorlaniaWaterCoil sc, DorlaniaWaterCoil ec, bool ivestaVandenInT,
             int fluidType, double glycolRatio, Func<DorlaniaWaterCoil, bool> reached)
         {
             DorlaniaWaterCoil[] balanced = null;
@@ -126,7 +130,7 @@ namespace CalcCoil
             {
                 sc.RowsNumber = rows;
                 ec.RowsNumber = rows;
-                balanced = rowsNumber(sc, ec, ivestaVandenInT, ivestasVandensSrautas, fluidType, glycolRatio);
+                balanced = rowsNumber(sc, ec, ivestaVandenInT, false, fluidType, glycolRatio);
                 if (balanced[0].ErrorCode == 0 && balanced[1].ErrorCode == 0 && reached(balanced[0])) break;
             }
             return balanced;
@@ -156,6 +160,10 @@ namespace CalcCoil
                 ec.CircuitsNumber, ec.ConnectionSize, ec.GeometryType, ec.CoilType, ec.TopBottomFlange, ec.ConnectionLength, false, ec.PreferredCasingDepth, ec.FlowMode, fluidType,
                 glycolRatio, ec.RFo, ec.RFin, ec.RFi, 0.0, 0, ec.AtmPressure, ec.InspectionSide, ec.FoilType);
             e.Calculation(e);
+            // The coil calculation does not notice a fluid that leaves beyond the air inlet
+            // temperature (a fixed flow too small for the duty); no row count carries such a duty.
+            foreach (DorlaniaWaterCoil k in new[] { s, e })
+                if (k.ErrorCode == 0 && (k.WaterOutT - k.AirInT) * (k.WaterInT - k.AirInT) <= 0) k.ErrorCode = 228;
             return new[] { s, e };
         }
 
@@ -549,12 +557,13 @@ namespace CalcCoil
         /// <summary>
         /// Fluid temperatures mode: the loop enters the supply coil at sc.WaterInT and leaves it at
         /// twOut. The search keeps the inlet and lets the loop flow follow the balance, and stops
-        /// at the first row count whose balanced loop cools the fluid by at least the given span;
-        /// both coils are then sized for that pair's capacity between the given temperatures.
+        /// at the first row count whose balanced loop changes the fluid temperature in the supply
+        /// coil by at least the given span; both coils are then sized for that pair's capacity
+        /// between the given temperatures.
         /// </summary>
         private static DorlaniaWaterCoil[] optimalSelection(DorlaniaWaterCoil sc, DorlaniaWaterCoil ec, double twOut, int fluidType, double glycolRatio)
         {
-            DorlaniaWaterCoil[] balanced = rowsSearch(sc, ec, true, false, fluidType, glycolRatio,
+            DorlaniaWaterCoil[] balanced = rowsSearch(sc, ec, true, fluidType, glycolRatio,
                 c => Math.Abs(c.WaterOutT - c.WaterInT) >= Math.Abs(twOut - c.WaterInT));
             return loopSizing(sc, ec, balanced, balanced[0].totalCapacity, 1, twOut, false, fluidType, glycolRatio);
         }
