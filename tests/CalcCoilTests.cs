@@ -49,6 +49,14 @@ public class CalcCoilTests
         return k;
     }
 
+    // DorlaniaTubeBankCoil as its window builds it (no fin pitch: the tube bank has none), calculated.
+    internal static DorlaniaTubeBankCoil TubeBank(double tIn, double outValue, double wIn, double wOut, double air = 3000)
+    {
+        var k = new DorlaniaTubeBankCoil(600, 1, 1000, 1, air, tIn, 50, outValue, 0, wIn, wOut, 0, 20, 0, 0, 0, 0, 40, 150, false, 0, 0, 0, 0, 0, 0, 0, 0, 0, P, 0, 0);
+        k.Calculation(k);
+        return k;
+    }
+
     static double HumidityRatio(double t, double rh) // g/kg
     {
         double pw = 0.01 * rh * 610.94 * Math.Exp(17.625 * t / (t + 243.04));
@@ -114,9 +122,7 @@ public class CalcCoilTests
     [Fact]
     public void TubeBankHeatsOnBareTubes()
     {
-        // The window passes no fin pitch: the tube bank has none.
-        var k = new DorlaniaTubeBankCoil(600, 1, 1000, 1, 3000, -10, 50, 10, 0, 80, 60, 0, 20, 0, 0, 0, 0, 40, 150, false, 0, 0, 0, 0, 0, 0, 0, 0, 0, P, 0, 0);
-        k.Calculation(k);
+        var k = TubeBank(-10, 10, 80, 60);
         Assert.Equal(0, k.ErrorCode);
         Assert.Equal(10, k.AirOutT, 6);
         double wIn = HumidityRatio(-10, 50);
@@ -211,10 +217,7 @@ public class CalcCoilTests
         var k = Evaporator(outValue: 17, outType: 1, steps: Steps.TwoStepsIL);
         Assert.Equal(0, k.ErrorCode);
         Assert.Matches(@"^\d×D(12|58|34|78|118)-\d+-\d+-(316|14)(_\d×D(12|58|34|78|118)-\d+-\d+-(316|14))*$", k.DistributorCode);
-        Type factoryReport = typeof(RalneTec.Classes_etc.WindowTypes).Assembly.GetType("RalneTec.Classes_etc.FactoryReport");
-        object report = Activator.CreateInstance(factoryReport, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null,
-            new object[] { k.coilNomenclature, k.StepsConfiguration, k.ConnectionLength, k.DistributorCode }, null);
-        Assert.Equal(string.Empty, factoryReport.GetField("errorMessage").GetValue(report));
+        Assert.Equal(string.Empty, RalneTecTests.FactoryReportError(k.coilNomenclature, k.StepsConfiguration, k.ConnectionLength, k.DistributorCode));
     }
 
     [Fact]
@@ -309,9 +312,7 @@ public class CalcCoilTests
         // 12000 m³/h through 0.6 m² is about 5.6 m/s. The tube bank and the refrigerant coils look
         // at the velocity after sizing, so their duties are small enough to size.
         Assert.Equal(217, Calculated(Water(20, 50, 35, 0, 80, 60, air: 12000)).ErrorCode);
-        var tb = new DorlaniaTubeBankCoil(600, 1, 1000, 1, 12000, 20, 50, 23, 0, 80, 60, 0, 20, 0, 0, 0, 0, 40, 150, false, 0, 0, 0, 0, 0, 0, 0, 0, 0, P, 0, 0);
-        tb.Calculation(tb);
-        Assert.Equal(217, tb.ErrorCode);
+        Assert.Equal(217, TubeBank(20, 23, 80, 60, air: 12000).ErrorCode);
         Assert.Equal(217, Evaporator(air: 12000, outValue: 25).ErrorCode);
         Assert.Equal(217, Condenser(air: 12000, outValue: 32).ErrorCode);
     }
@@ -324,9 +325,7 @@ public class CalcCoilTests
         Assert.Equal(210, Calculated(Water(28, 50, 30, 0, 7, 12)).ErrorCode);
         Assert.Equal(211, Calculated(Water(-10, 50, 25, 0, 80, 90)).ErrorCode);
         Assert.Equal(212, Calculated(Water(28, 50, 16, 0, 7, 2)).ErrorCode);
-        var tb = new DorlaniaTubeBankCoil(600, 1, 1000, 1, 3000, 28, 50, 16, 0, 7, 12, 0, 20, 0, 0, 0, 0, 40, 150, false, 0, 0, 0, 0, 0, 0, 0, 0, 0, P, 0, 0);
-        tb.Calculation(tb);
-        Assert.Equal(230, tb.ErrorCode);
+        Assert.Equal(230, TubeBank(28, 16, 7, 12).ErrorCode);
         Assert.Equal(234, Evaporator(tIn: 5).ErrorCode);
         Assert.Equal(231, Condenser(tIn: 50, outValue: 55).ErrorCode);
         Assert.Equal(235, Condenser(outValue: 25).ErrorCode);

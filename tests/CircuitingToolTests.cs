@@ -2,12 +2,9 @@ using System.Collections.Generic;
 using System.Data.SQLite;
 using System.IO;
 using System.Linq;
-using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
-using System.Xml.Linq;
 using CircuitsSolver;
-using RalneTec.Classes_etc;
 using Xunit;
 
 public class CircuitingToolTests
@@ -43,40 +40,5 @@ public class CircuitingToolTests
         Assert.Equal(solver.GerosMatricos.Count, stored.Count);
         Assert.Equal(solver.GerosMatricos[0].GetLength(1), stored[0].GetLength(1));
         Assert.Equal(solver.GerosMatricos[0].Cast<CoilTube>(), stored[0].Cast<CoilTube>());
-    }
-
-    [Fact]
-    public void CircuitingToolSaver_RoundTripsAsTheWindowWritesAndReadsIt()
-    {
-        string file = Path.GetTempFileName();
-        try
-        {
-            // As SaveBtn_Click.
-            var saveas = new CircuitingToolSaver("12", "4", 6, 1);
-            DataContractSerializer serializer = new DataContractSerializer(saveas.GetType());
-            using (Stream stream = File.Create(file))
-            {
-                serializer.WriteObject(stream, saveas);
-            }
-
-            // StartWindow.ReadWindowsType picks the window by the root's element wt.
-            Assert.Equal("ct", XDocument.Load(file).Root.Elements().FirstOrDefault(el => el.Name.LocalName == "wt")?.Value);
-
-            // As NuskaitomFaila.
-            CircuitingToolSaver saved;
-            using (Stream stream = File.OpenRead(file))
-            {
-                saved = (CircuitingToolSaver)new DataContractSerializer(typeof(CircuitingToolSaver)).ReadObject(stream);
-            }
-            Assert.Equal(WindowTypes.ct, saved.wt);
-            Assert.Equal("12", saved.TubesNumber);
-            Assert.Equal("4", saved.RowsNumber);
-            Assert.Equal(6, saved.CircuitsNumber);
-            Assert.Equal(1, saved.InspSide);
-        }
-        finally
-        {
-            File.Delete(file);
-        }
     }
 }

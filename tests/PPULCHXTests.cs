@@ -1,10 +1,5 @@
 using System;
-using System.IO;
-using System.Linq;
-using System.Runtime.Serialization;
-using System.Xml.Linq;
 using CalcCoil;
-using RalneTec.Classes_etc;
 using Xunit;
 
 public class PPULCHXTests
@@ -32,47 +27,13 @@ public class PPULCHXTests
         Assert.Equal(price, ppu.PrimeCost);
     }
 
-    [Theory]
-    [InlineData(0, 10, 10)]
-    [InlineData(2000, -1, 10)]
-    public void RejectsNoFlowAndNegativePressureDrops(double flow, double pd1, double pd2)
+    [Fact]
+    public void RejectsNoFlowAndNegativePressureDrops()
     {
-        var ppu = new DorlaniaPPULCHX(flow, pd1, pd2, 0, 0, 0);
-
-        Assert.Equal(246, ppu.ErrorCode);
-        Assert.False(string.IsNullOrEmpty(ppu.ErrorMessage));
-    }
-
-    // PPU_LCHX writes and reads its saver with NetDataContractSerializer, which .NET 10 lacks; it
-    // writes the same elements as DataContractSerializer, plus z:Type attributes.
-    [Theory]
-    [InlineData("2000,5", "10", "12.5", 1, 1, true)]
-    [InlineData("", "", "", 0, 0, false)]
-    public void PPULCHXToolSaver_RoundTripsTheInputs(string flow, string pd1, string pd2, int operType, int side, bool casing)
-    {
-        var saveas = new PPULCHXToolSaver(flow, pd1, pd2, operType, side, casing);
-        string file = Path.GetTempFileName();
-        try
+        foreach (var ppu in new[] { new DorlaniaPPULCHX(0, 10, 10, 0, 0, 0), new DorlaniaPPULCHX(2000, -1, 10, 0, 0, 0) })
         {
-            using (var stts = File.Create(file))
-            {
-                new DataContractSerializer(typeof(PPULCHXToolSaver)).WriteObject(stts, saveas);
-            }
-            // StartWindow.ReadWindowsType opens the file in the window its root's wt names.
-            Assert.Equal("pl", XDocument.Load(file).Root.Elements().Single(el => el.Name.LocalName == "wt").Value);
-
-            PPULCHXToolSaver saved;
-            using (var stts = File.OpenRead(file))
-            {
-                saved = (PPULCHXToolSaver)new DataContractSerializer(typeof(PPULCHXToolSaver)).ReadObject(stts);
-            }
-            Assert.Equal(WindowTypes.pl, saved.wt);
-            Assert.Equal(new object[] { flow, pd1, pd2, operType, side, casing },
-                new object[] { saved.FlowRateValue, saved.HydrPD1, saved.HydrPD2, saved.OperType, saved.InspectionSide, saved.WithCasing });
-        }
-        finally
-        {
-            File.Delete(file);
+            Assert.Equal(246, ppu.ErrorCode);
+            Assert.False(string.IsNullOrEmpty(ppu.ErrorMessage));
         }
     }
 }

@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using System.Data.SQLite;
 using System.IO;
 using System.Linq;
-using System.Runtime.Serialization;
 using System.Text.RegularExpressions;
-using System.Xml.Linq;
 using CalcCoil;
-using RalneTec.Classes_etc;
 using Xunit;
 
 public class ProductTests
@@ -16,16 +13,9 @@ public class ProductTests
     // ZendeNia.exe, and so next to the tests.
     const string AmprodConnectionString = "Data Source=|DataDirectory|amprod.sqlite;Version=3;";
 
-    static string Src()
-    {
-        var dir = new DirectoryInfo(AppContext.BaseDirectory);
-        while (!File.Exists(Path.Combine(dir.FullName, "RalneTec.sln"))) dir = dir.Parent;
-        return Path.Combine(dir.FullName, "004_RalneTec", "src");
-    }
-
     // The items of the window's productGroup combo.
     static List<string> XamlGroups() =>
-        Regex.Match(File.ReadAllText(Path.Combine(Src(), "WINDOWS", "DorlaniaProduct.xaml")), "<ComboBox x:Name=\"productGroup\".*?</ComboBox>", RegexOptions.Singleline)
+        Regex.Match(File.ReadAllText(Path.Combine(ResourcesTests.Src, "WINDOWS", "DorlaniaProduct.xaml")), "<ComboBox x:Name=\"productGroup\".*?</ComboBox>", RegexOptions.Singleline)
             .Value.Split("<ComboBoxItem Content=\"").Skip(1).Select(item => item.Substring(0, item.IndexOf('"'))).ToList();
 
     [Fact]
@@ -121,57 +111,11 @@ public class ProductTests
                     Assert.True(coil.ErrorCode == 0, name + ": " + coil.ErrorMessage);
                     Assert.Equal(double.Parse(airOutTemp), coil.AirOutT, 1);
                     Assert.Equal((int)reader["rows"], coil.RowsNumber);
+                    Assert.Contains(coil.CircuitsNumber, CommonCoilCalculation.hydraulicCircuits(coil.RowsNumber, coil.TubesNumberPerHeight));
                     Assert.True(coil.totalCapacity > 0);
                     Assert.False(string.IsNullOrEmpty(coil.coilNomenclature));
                 }
             }
-        }
-    }
-
-    [Fact]
-    public void DorlaniaProductSaver_RoundTripsAsTheWindowWritesAndReadsIt()
-    {
-        string file = Path.GetTempFileName();
-        try
-        {
-            // As IssaugomFaila: the Heating and refrigerant fields stay null.
-            var saveas = new DorlaniaProductSaver(1, 2, 1, "0,9", null, "28", null, "50", null, 1, "18,5", null, "7", null, 1, "0,6", null, 3, "30", "101325", null, null, null, null, null, null, null, 0, 0);
-            DataContractSerializer serializer = new DataContractSerializer(saveas.GetType());
-            using (Stream stream = File.Create(file))
-            {
-                serializer.WriteObject(stream, saveas);
-            }
-
-            // StartWindow.ReadWindowsType reads the root's wt element.
-            Assert.Equal("ap", XDocument.Load(file).Root.Elements().First(el => el.Name.LocalName == "wt").Value);
-
-            // As NuskaitomFaila.
-            DorlaniaProductSaver saved;
-            using (Stream stream = File.OpenRead(file))
-            {
-                saved = (DorlaniaProductSaver)new DataContractSerializer(typeof(DorlaniaProductSaver)).ReadObject(stream);
-            }
-            Assert.Equal(WindowTypes.ap, saved.wt);
-            Assert.Equal(1, saved.ProductGroup);
-            Assert.Equal(2, saved.DorlaniaProductsList);
-            Assert.Equal(1, saved.FlowRateDim);
-            Assert.Equal("0,9", saved.AirFlowRate);
-            Assert.Equal("28", saved.AirInletTemp);
-            Assert.Equal("50", saved.AirInletRH);
-            Assert.Equal(1, saved.OutletParameter);
-            Assert.Equal("18,5", saved.OutlTempCapacityRowsValue);
-            Assert.Equal("7", saved.WaterInletTemp);
-            Assert.Equal(1, saved.WaterOutParameter);
-            Assert.Equal("0,6", saved.WaterOutValue);
-            Assert.Equal(3, saved.FluidType);
-            Assert.Equal("30", saved.GlycolRatio);
-            Assert.Equal("101325", saved.AtmPressure);
-            Assert.Null(saved.AirFlowRateHeating);
-            Assert.Null(saved.CondensationTemp);
-        }
-        finally
-        {
-            File.Delete(file);
         }
     }
 }

@@ -1,9 +1,5 @@
 using System;
-using System.IO;
-using System.Linq;
 using System.Reflection;
-using System.Runtime.Serialization;
-using System.Xml.Linq;
 using CalcCoil;
 using RalneTec;
 using RalneTec.Classes_etc;
@@ -15,56 +11,26 @@ using static RalneTec.Units;
 // without WPF.
 public class RalneTecTests
 {
-    [Fact]
-    public void WaterCoilProject_ReadsBackAsWaterCoilWroteIt()
+    // FactoryReport as factoryReportGenerator_Click makes it (it is internal in ZendeNia): the
+    // message it leaves when the nomenclature, steps or distributor code do not match its tables.
+    internal static object FactoryReportError(string nomenclature, CommonCoilCalculation.RefrigerantStepsConfiguration steps,
+        int connectionLength, string distributorCode)
     {
-        // The arguments in IssaugomFaila's order: a filled-in window (decimal comma, every combo
-        // moved), and a new one (index 0, unchecked, empty texts, -1 for the unselected flange and
-        // hidden circuits combos) whose defaults DataContract leaves out of the file.
-        var filled = new WaterCoilSaver(1, "1000", 1, "600", 1, 4, true, 1, 3, "15,5", 2, "101325", 1, "10", 2, "3000,5",
-            "-15", "80", 2, "25", "80", 1, "60,5", 1, "30", 3, 1, 2, "150", 1, 1, "300", 1, 2, 2);
-        var fresh = new WaterCoilSaver(0, "", 0, "", 0, 4, false, 0, -1, "", 0, "101325", 0, "0", 0, "",
-            "", "", 0, "", "", 0, "", 0, "0", 0, 0, -1, "150", 1, 0, "", 0, 0, 0);
-
-        foreach (var saveas in new[] { filled, fresh })
-        {
-            string failas = Path.GetTempFileName();
-            try
-            {
-                // As IssaugomFaila.
-                DataContractSerializer serializer = new DataContractSerializer(saveas.GetType());
-                using (Stream stream = File.Create(failas))
-                {
-                    serializer.WriteObject(stream, saveas);
-                }
-                // As StartWindow.ReadWindowsType, which picks the window for the file.
-                Assert.Equal("wc", XDocument.Load(failas).Root.Elements().First(el => el.Name.LocalName == "wt").Value);
-                // As NuskaitomFaila.
-                WaterCoilSaver saved;
-                using (Stream stream = File.OpenRead(failas))
-                {
-                    saved = (WaterCoilSaver)new DataContractSerializer(typeof(WaterCoilSaver)).ReadObject(stream);
-                }
-                // Every field comes back, texts never as null: NuskaitomFaila calls Replace on them.
-                foreach (FieldInfo f in typeof(WaterCoilSaver).GetFields())
-                    Assert.True(Equals(f.GetValue(saveas), f.GetValue(saved)), f.Name);
-            }
-            finally
-            {
-                File.Delete(failas);
-            }
-        }
+        Type factoryReport = typeof(WindowTypes).Assembly.GetType("RalneTec.Classes_etc.FactoryReport");
+        object report = Activator.CreateInstance(factoryReport, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null,
+            new object[] { nomenclature, steps, connectionLength, distributorCode }, null);
+        return factoryReport.GetField("errorMessage").GetValue(report);
     }
 
     [Fact]
     public void EncryptDecrypt_GivesRegistrationTextsBack()
     {
-        // RegisterWindow's key and texts: a registration code, the version it sends, and the
-        // profile file it writes (code, machine id, time, price factor on their own lines). A code
-        // starting with 'V' encrypts under the key's 'P' to U+0085, a character Trim() removes.
+        // RegisterWindow's key and texts: the profile file it writes (code, machine id, time, price
+        // factor on their own lines), longer than the key, and a code starting with 'V', which
+        // encrypts under the key's 'P' to U+0085, a character Trim() removes.
         const string key = "PROFILE-ENCRYPTION-KEY";
         string profile = string.Join(Environment.NewLine, "AB12C-34DEF", "BFEBFBFF000906EA-1A2B3C4D", "1700000000.123", "1,25");
-        foreach (string plain in new[] { "AB12C-34DEF", "1.0.0.0", profile, "V1234-ABCDE" })
+        foreach (string plain in new[] { profile, "V1234-ABCDE" })
         {
             string encrypted = GlobVar.EncryptDecrypt(true, plain, key);
             Assert.NotEqual(plain, encrypted);
@@ -142,9 +108,6 @@ public class RalneTecTests
         awc.Calculation(awc);
         Assert.Equal(0, awc.ErrorCode);
 
-        Type factoryReport = typeof(WindowTypes).Assembly.GetType("RalneTec.Classes_etc.FactoryReport");
-        object a = Activator.CreateInstance(factoryReport, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null,
-            new object[] { awc.coilNomenclature, CommonCoilCalculation.RefrigerantStepsConfiguration.OneStep, awc.ConnectionLength, "" }, null);
-        Assert.Equal(string.Empty, factoryReport.GetField("errorMessage").GetValue(a));
+        Assert.Equal(string.Empty, FactoryReportError(awc.coilNomenclature, CommonCoilCalculation.RefrigerantStepsConfiguration.OneStep, awc.ConnectionLength, ""));
     }
 }

@@ -1,7 +1,6 @@
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using CalcCoil;
 using Xunit;
 using Steps = CalcCoil.CommonCoilCalculation.RefrigerantStepsConfiguration;
 
@@ -46,12 +45,10 @@ public class ResourcesTests
     [Fact]
     public void EverySketchCodeOfTheTestedCoilsHasItsFile()
     {
-        var tubeBank = new DorlaniaTubeBankCoil(600, 1, 1000, 1, 3000, -10, 50, 10, 0, 80, 60, 0, 20, 0, 0, 0, 0, 40, 150, false, 0, 0, 0, 0, 0, 0, 0, 0, 0, CalcCoilTests.P, 0, 0);
-        tubeBank.Calculation(tubeBank);
         var codes = new[] {
             CalcCoilTests.Calculated(CalcCoilTests.Water(-10, 50, 25, 0, 80, 60)).SketchCode,
             CalcCoilTests.Calculated(CalcCoilTests.Water(28, 50, 16, 0, 7, 12, pd: 30, coilType: 2, inspection: 1)).SketchCode,
-            tubeBank.SketchCode,
+            CalcCoilTests.TubeBank(-10, 10, 80, 60).SketchCode,
             CalcCoilTests.Evaporator().SketchCode,
             CalcCoilTests.Condenser(height: 300, steps: Steps.SixStepsMC).SketchCode };
         Assert.All(codes, code => Assert.True(File.Exists(Path.Combine(Src, "schemos", code + ".xaml")), code));

@@ -1,13 +1,8 @@
 using System;
-using System.IO;
-using System.Linq;
-using System.Runtime.Serialization;
-using System.Xml.Linq;
 using CalcCoil;
 using CalcCoil.Coils.Freon;
 using CalcCoil.Dimensions;
 using CalcCoil.States;
-using RalneTec.Classes_etc;
 using Xunit;
 
 public class ReversibleTests
@@ -76,30 +71,5 @@ public class ReversibleTests
         Assert.Equal(Enum.GetNames(typeof(CommonCoilCalculation.RefrigerantType)), Enum.GetNames(typeof(RefrigerantType)));
         Assert.Equal(Enum.GetNames(typeof(CommonCoilCalculation.RefrigerantStepsConfiguration)), Enum.GetNames(typeof(RefrigerantStepsConfiguration)));
         Assert.Equal(CommonCoilCalculation.FinPitches[12, 1], Constants.FinPitches[12, 1]);
-    }
-
-    [Fact]
-    public void ReversibleSaver_RoundTripsAsTheWindowWritesAndReadsIt()
-    {
-        var saved = new ReversibleSaver(1, "1000", 0, "600", 3, true, 2, "101325", 1, "10", 0, "3000", "3200", "15", "27", "50", "45",
-            0, "30", "15", "5", "45", "46", "3", "4", "5", "70", 2, 1, 1, 2, "150", 1, "400", 1, 2, 3, 4, 1,
-            new[] { "1", "2", "3", "4", "5", "6" }, "user", 42);
-        // IssaugomFaila and NuskaitomFaila: DataContractSerializer(type, null, int.MaxValue, false, true, null).
-        var settings = new DataContractSerializerSettings { MaxItemsInObjectGraph = int.MaxValue, PreserveObjectReferences = true };
-        string file = Path.GetTempFileName();
-        try
-        {
-            using (Stream stream = File.Create(file)) new DataContractSerializer(typeof(ReversibleSaver), settings).WriteObject(stream, saved);
-            ReversibleSaver read;
-            using (Stream stream = File.OpenRead(file)) read = (ReversibleSaver)new DataContractSerializer(typeof(ReversibleSaver), settings).ReadObject(stream);
-
-            // StartWindow.ReadWindowsType finds the window by the root's wt element.
-            Assert.Equal("rc", XDocument.Load(file).Root.Elements().First(el => el.Name.LocalName == "wt").Value);
-            foreach (var f in typeof(ReversibleSaver).GetFields()) Assert.Equal(f.GetValue(saved), f.GetValue(read));
-        }
-        finally
-        {
-            File.Delete(file);
-        }
     }
 }

@@ -60,13 +60,10 @@ FRAME = ('        <Canvas x:Name="Clip" Width="400" Height="300">\n'
          '        </Canvas>\n')
 
 
-def sketch(code):
-    if code.startswith("ppu") or code.startswith("LCHX"):
-        places = [(name, 20, 20 + 24 * i) for i, name in enumerate(LEGEND_NAMES)]
-    else:
-        places = [(name, 20 + 95 * (i % 4), 20 + 38 * (i // 4)) for i, name in enumerate(COIL_NAMES)]
+def placeholder(subject, places):
+    """A Viewbox with the Clip frame and a TextBlock for each (name, left, top) of places."""
     lines = [HEAD,
-             '    <!-- Blank placeholder for sketch "%s", made by tools/make_schemos.py. -->\n' % code,
+             '    <!-- Blank placeholder for %s, made by tools/make_schemos.py. -->\n' % subject,
              '    <Canvas Width="400" Height="300">\n',
              FRAME]
     for name, left, top in places:
@@ -76,16 +73,21 @@ def sketch(code):
     return "".join(lines)
 
 
+def sketch(code):
+    if code.startswith("ppu") or code.startswith("LCHX"):
+        places = [(name, 20, 20 + 24 * i) for i, name in enumerate(LEGEND_NAMES)]
+    else:
+        places = [(name, 20 + 95 * (i % 4), 20 + 38 * (i // 4)) for i, name in enumerate(COIL_NAMES)]
+    return placeholder('sketch "%s"' % code, places)
+
+
 LOGO = ('<Canvas xmlns="http://schemas.microsoft.com/winfx/2006/xaml/presentation"\n'
         '        Width="150" Height="40">\n'
         '    <!-- Placeholder logo, made by tools/make_schemos.py. -->\n'
         '    <TextBlock Canvas.Left="0" Canvas.Top="5" FontSize="24" Foreground="#FF20419A" Text="ZendeNia"/>\n'
         '</Canvas>\n')
 
-INSPECTION_SIDES = (HEAD +
-                    '    <!-- Blank placeholder for the inspection sides picture, made by tools/make_schemos.py. -->\n'
-                    '    <Canvas Width="400" Height="300">\n' + FRAME +
-                    '    </Canvas>\n</Viewbox>\n')
+INSPECTION_SIDES = placeholder("the inspection sides picture", [])
 
 
 def write(folder, name, text):
