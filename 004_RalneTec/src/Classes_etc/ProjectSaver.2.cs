@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Runtime.Serialization;
 
 namespace RalneTec.Classes_etc {
@@ -15,5 +16,14 @@ namespace RalneTec.Classes_etc {
     public int ReferenceNumber;
     [DataMember(EmitDefaultValue=false)]
     public WaterCoilSaver WaterCoilSaver;
+
+    /// <summary>
+    /// A number saved as typed text, with both separators made the current culture's, so files
+    /// saved under another culture still parse. The project windows' NuskaitomFaila use it.
+    /// </summary>
+    public static string LocalNumber(string text) {
+      string separator = NumberFormatInfo.CurrentInfo.NumberDecimalSeparator;
+      return text.Replace(",", separator).Replace(".", separator);
+    }
   }
 }

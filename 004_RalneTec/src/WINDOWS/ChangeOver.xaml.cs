@@ -19,7 +19,6 @@ using System.Windows.Xps.Packaging;
 using System.IO.Packaging;
 using Settings = RalneTec.Properties.Settings;
 using System.IO;
-using System.Globalization;
 using System.Runtime.Serialization;
 using System.Windows.Xps;
 using PdfSharp.Xps;
@@ -1394,31 +1393,31 @@ namespace RalneTec
 
             // Both separators are mapped to the current culture's decimal separator, so files
             // saved under another culture still parse.
-            coilLengthValue.Text = saved.LengthValue.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
-            coilHeightValue.Text = saved.HeightValue.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            coilLengthValue.Text = ProjectSaver.LocalNumber(saved.LengthValue);
+            coilHeightValue.Text = ProjectSaver.LocalNumber(saved.HeightValue);
             finPitchValue.SelectedIndex = saved.FinPitch;
             holFinPitch.IsChecked = saved.HoldFP;
-            PDValue.Text = saved.PDValue.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
-            atmPressureValue.Text = saved.AtmPressure.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
-            inputtedReserve.Text = saved.ReserveValue.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
-            flowRateValueHeater.Text = saved.AirFlowRateHeater.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
-            flowRateValueCooler.Text = saved.AirFlowRateCooler.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            PDValue.Text = ProjectSaver.LocalNumber(saved.PDValue);
+            atmPressureValue.Text = ProjectSaver.LocalNumber(saved.AtmPressure);
+            inputtedReserve.Text = ProjectSaver.LocalNumber(saved.ReserveValue);
+            flowRateValueHeater.Text = ProjectSaver.LocalNumber(saved.AirFlowRateHeater);
+            flowRateValueCooler.Text = ProjectSaver.LocalNumber(saved.AirFlowRateCooler);
 
-            airInletTempValueHeater.Text = saved.AirInletTempHeater.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
-            airInletTempValueCooler.Text = saved.AirInletTempCooler.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
-            airInletRelHumValueHeater.Text = saved.AirInletRHHeater.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
-            airInletRelHumValueCooler.Text = saved.AirInletRHCooler.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            airInletTempValueHeater.Text = ProjectSaver.LocalNumber(saved.AirInletTempHeater);
+            airInletTempValueCooler.Text = ProjectSaver.LocalNumber(saved.AirInletTempCooler);
+            airInletRelHumValueHeater.Text = ProjectSaver.LocalNumber(saved.AirInletRHHeater);
+            airInletRelHumValueCooler.Text = ProjectSaver.LocalNumber(saved.AirInletRHCooler);
             outletParameter.SelectedIndex = saved.OutletParameter;
-            airOutlTempCapacityRowsValueHeater.Text = saved.OutlTempCapacityRowsValueHeater.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
-            airOutlTempCapacityRowsValueCooler.Text = saved.OutlTempCapacityRowsValueCooler.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            airOutlTempCapacityRowsValueHeater.Text = ProjectSaver.LocalNumber(saved.OutlTempCapacityRowsValueHeater);
+            airOutlTempCapacityRowsValueCooler.Text = ProjectSaver.LocalNumber(saved.OutlTempCapacityRowsValueCooler);
             // Restored after outletParameter, because switching to rows mode refills the circuit
             // list.
             CircuitsValue.SelectedIndex = saved.CircuitsValue;
-            waterInletTempValueHeater.Text = saved.WaterInletTempHeater.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
-            waterInletTempValueCooler.Text = saved.WaterInletTempCooler.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            waterInletTempValueHeater.Text = ProjectSaver.LocalNumber(saved.WaterInletTempHeater);
+            waterInletTempValueCooler.Text = ProjectSaver.LocalNumber(saved.WaterInletTempCooler);
             waterOutTempFlow.SelectedIndex = saved.WaterOutParameter;
-            waterOutletTempFlowValueHeater.Text = saved.WaterOutValueHeater.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
-            waterOutletTempFlowValueCooler.Text = saved.WaterOutValueCooler.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            waterOutletTempFlowValueHeater.Text = ProjectSaver.LocalNumber(saved.WaterOutValueHeater);
+            waterOutletTempFlowValueCooler.Text = ProjectSaver.LocalNumber(saved.WaterOutValueCooler);
 
             fluidTypeValue.SelectedIndex = saved.FluidType;
             glycol.Text = saved.GlycolRatio;
@@ -1427,10 +1426,10 @@ namespace RalneTec
             foilType.SelectedIndex = saved.FoilType;
             geometryType.SelectedIndex = saved.GeometryType;
             topbottomFlangeValue.SelectedIndex = saved.Flange;
-            connectionLength.Text = saved.ConnectionLength.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            connectionLength.Text = ProjectSaver.LocalNumber(saved.ConnectionLength);
             freezSensorValue.SelectedIndex = saved.FreezSensor;
             casingDepth.SelectedIndex = saved.CasingDepthType;
-            casingDepthValue.Text = saved.CasingDepth.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            casingDepthValue.Text = ProjectSaver.LocalNumber(saved.CasingDepth);
             flowVariant.SelectedIndex = saved.FlowVariant;
             inspectSide.SelectedIndex = saved.InspectSide;
         }

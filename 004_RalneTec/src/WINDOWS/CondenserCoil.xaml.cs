@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using System.Globalization;
 using System.IO;
 using System.IO.Packaging;
 using System.Linq;
@@ -29,9 +28,6 @@ namespace RalneTec
         private static readonly string[] stepCodes = { "1step-rc", "2steps-il", "2steps-fc", "3steps-il", "4steps-mc", "6steps-mc" };
         private static readonly int[] stepCounts = { 1, 2, 2, 3, 4, 6 };
 
-        // True while the shown results and sketch belong to the inputs.
-        private bool _paskaiciuota;
-
         private Report rp;
         private DorlaniaCondenserCoil acc;
 
@@ -58,8 +54,8 @@ namespace RalneTec
         /// </summary>
         private void input_Changed(object sender, RoutedEventArgs e)
         {
-            if (!IsLoaded || (!_paskaiciuota && e.RoutedEvent != Selector.SelectionChangedEvent)) return;
-            _paskaiciuota = false;
+            // The results are enabled only while they and the sketch belong to the inputs.
+            if (!IsLoaded || (!resultsExpander.IsEnabled && e.RoutedEvent != Selector.SelectionChangedEvent)) return;
             resultsExpander.IsExpanded = false;
             resultsExpander.IsEnabled = false;
             schema(sketchCode());
@@ -263,7 +259,6 @@ namespace RalneTec
         private void schema(string s, int[] a)
         {
             sketch.Child = loadSketch("ZendeNia;component/../schemos/" + s + ".xaml", a);
-            _paskaiciuota = true;
         }
 
         /// <summary>
@@ -539,12 +534,11 @@ namespace RalneTec
         }
 
         /// <summary>
-        /// Both separators become the current culture's, so files saved under another culture parse.
+        /// ProjectSaver.LocalNumber, with a field missing from the file read as empty.
         /// </summary>
         private static string number(string text)
         {
-            string separator = NumberFormatInfo.CurrentInfo.NumberDecimalSeparator;
-            return (text ?? string.Empty).Replace(",", separator).Replace(".", separator);
+            return ProjectSaver.LocalNumber(text ?? string.Empty);
         }
         #endregion
 

@@ -4,7 +4,6 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Data.SQLite;
 using System.Diagnostics;
-using System.Globalization;
 using System.IO;
 using System.IO.Packaging;
 using System.Linq;
@@ -715,18 +714,18 @@ namespace RalneTec
 
             // Both separators are mapped to the current culture's decimal separator, so files
             // saved under another culture still parse.
-            flowRateValue.Text = saved.AirFlowRate.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
-            airInletTempValue.Text = saved.AirInletTemp.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
-            airInletRelHumValue.Text = saved.AirInletRH.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            flowRateValue.Text = Classes_etc.ProjectSaver.LocalNumber(saved.AirFlowRate);
+            airInletTempValue.Text = Classes_etc.ProjectSaver.LocalNumber(saved.AirInletTemp);
+            airInletRelHumValue.Text = Classes_etc.ProjectSaver.LocalNumber(saved.AirInletRH);
             outletParameter.SelectedIndex = saved.OutletParameter;
-            airOutlTempCapacityRowsValue.Text = saved.OutlTempCapacityRowsValue.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
-            waterInletTempValue.Text = saved.WaterInletTemp.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            airOutlTempCapacityRowsValue.Text = Classes_etc.ProjectSaver.LocalNumber(saved.OutlTempCapacityRowsValue);
+            waterInletTempValue.Text = Classes_etc.ProjectSaver.LocalNumber(saved.WaterInletTemp);
             waterOutTempFlow.SelectedIndex = saved.WaterOutParameter;
-            waterOutletTempFlowValue.Text = saved.WaterOutValue.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            waterOutletTempFlowValue.Text = Classes_etc.ProjectSaver.LocalNumber(saved.WaterOutValue);
 
             fluidTypeValue.SelectedIndex = saved.FluidType;
             glycol.Text = saved.GlycolRatio;
-            atmPressureValue.Text = saved.AtmPressure.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            atmPressureValue.Text = Classes_etc.ProjectSaver.LocalNumber(saved.AtmPressure);
         }
 
         protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Runtime.Serialization;
 using System.Windows;
 using System.Windows.Controls;
 using Elysium.Controls;
@@ -13,7 +12,7 @@ namespace RalneTec
     /// <summary>
     /// Interaction logic for RetrieveCalc.xaml
     /// </summary>
-    public partial class RetrieveCalc : Elysium.Controls.Window, IDisposable
+    public partial class RetrieveCalc : Elysium.Controls.Window
     {
         public string FileToOpen { get; private set; }
 
@@ -33,7 +32,7 @@ namespace RalneTec
         /// <param name="selectionIndex">Index nr van radiobutton selectie 0=ontwerpsamenvatting,1=cilinderspoel,2=luchtspoel</param>
         private void FillDataGrid(int selectionIndex)
         {
-            var serializer = new NetDataContractSerializer();
+            var serializer = ReversibleCoil.saverSerializer();
             ProjectSaver ps;
             var searchProject = selectionIndex.ToString();
             var count = 1;
@@ -73,14 +72,6 @@ namespace RalneTec
             Close();
         }
 
-
-        /// <summary>
-        /// The dialog holds nothing to release; ReversibleCoil opens it in a using block, which
-        /// only scopes it.
-        /// </summary>
-        public void Dispose()
-        {
-        }
 
         /// <summary>
         /// Selected file uit lijst verwijderen

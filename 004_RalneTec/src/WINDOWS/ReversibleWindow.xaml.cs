@@ -1993,6 +1993,15 @@ namespace RalneTec {
             }
         }
         /// <summary>
+        /// The serializer IssaugomFaila writes the project and history files with, and NuskaitomFaila
+        /// and RetrieveCalc read them with.
+        /// </summary>
+        internal static System.Runtime.Serialization.DataContractSerializer saverSerializer() {
+            return new System.Runtime.Serialization.DataContractSerializer(
+                typeof(Classes_etc.ReversibleSaver), null, int.MaxValue, false, true, null);
+        }
+
+        /// <summary>
         /// Saves the raw field texts and selected indices, not the parsed values, so a project
         /// reopens exactly as it was typed. The target file is overwritten when it already exists.
         /// </summary>
@@ -2050,11 +2059,8 @@ namespace RalneTec {
                 Properties.Settings.Default.referenceNo
                 );
 
-            // Written with the serializer NuskaitomFaila reads it with.
-            System.Runtime.Serialization.DataContractSerializer xs = new System.Runtime.Serialization.DataContractSerializer(
-                typeof(Classes_etc.ReversibleSaver), null, int.MaxValue, false, true, null);
             using (Stream stream = System.IO.File.Create(filename)) {
-                xs.WriteObject(stream, s);
+                saverSerializer().WriteObject(stream, s);
             }
         }
         /// <summary>
@@ -2080,11 +2086,9 @@ namespace RalneTec {
         public void NuskaitomFaila(string failas) {
             if (!File.Exists(failas)) return;
             try {
-                System.Runtime.Serialization.DataContractSerializer xs = new System.Runtime.Serialization.DataContractSerializer(
-                    typeof(Classes_etc.ReversibleSaver), null, int.MaxValue, false, true, null);
                 Classes_etc.ReversibleSaver result;
                 using (Stream stream = File.OpenRead(failas)) {
-                    result = (Classes_etc.ReversibleSaver)xs.ReadObject(stream);
+                    result = (Classes_etc.ReversibleSaver)saverSerializer().ReadObject(stream);
                 }
                 // Mode combo boxes are set before their value boxes. Their selection handlers set
                 // masks and limits, and the later text must pass those.
@@ -2179,14 +2183,13 @@ namespace RalneTec {
         /// The chosen history entry is loaded into this window, not opened in a new one.
         /// </summary>
         private void OldBtn_Click(object sender, RoutedEventArgs e) {
-            using (RetrieveCalc rc = new RetrieveCalc(5)) {
-                Elysium.Controls.Window.SetIsMainWindow(rc, false);
-                var returnValue = rc.ShowDialog();
-                if (returnValue.HasValue && returnValue.Value) {
-                    try {
-                        NuskaitomFaila(AppDomain.CurrentDomain.BaseDirectory + "CalcHistory/" + rc.FileToOpen);
-                    } catch (Exception) { }
-                }
+            RetrieveCalc rc = new RetrieveCalc(5);
+            Elysium.Controls.Window.SetIsMainWindow(rc, false);
+            var returnValue = rc.ShowDialog();
+            if (returnValue.HasValue && returnValue.Value) {
+                try {
+                    NuskaitomFaila(AppDomain.CurrentDomain.BaseDirectory + "CalcHistory/" + rc.FileToOpen);
+                } catch (Exception) { }
             }
         }
         #endregion

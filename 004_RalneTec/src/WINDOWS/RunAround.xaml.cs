@@ -1,7 +1,6 @@
 using CalcCoil;
 using PdfSharp.Xps;
 using System;
-using System.Globalization;
 using System.IO;
 using System.IO.Packaging;
 using System.Linq;
@@ -1162,33 +1161,33 @@ namespace RalneTec {
 
             // Both separators are mapped to the current culture's decimal separator, so files
             // saved under another culture still parse.
-            coilLengthValueSupply.Text = saved.LengthValueSupply.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
-            coilLengthValueExhaust.Text = saved.LengthValueExhaust.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
-            coilHeightValueSupply.Text = saved.HeightValueSupply.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
-            coilHeightValueExhaust.Text = saved.HeightValueExhaust.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            coilLengthValueSupply.Text = ProjectSaver.LocalNumber(saved.LengthValueSupply);
+            coilLengthValueExhaust.Text = ProjectSaver.LocalNumber(saved.LengthValueExhaust);
+            coilHeightValueSupply.Text = ProjectSaver.LocalNumber(saved.HeightValueSupply);
+            coilHeightValueExhaust.Text = ProjectSaver.LocalNumber(saved.HeightValueExhaust);
             finPitchValueSupply.SelectedIndex = saved.FinPitchSupply;
             finPitchValueExhaust.SelectedIndex = saved.FinPitchExhaust;
-            PDValueSupply.Text = saved.PDValueSupply.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
-            PDValueExhaust.Text = saved.PDValueExhaust.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
-            atmPressureValue.Text = saved.AtmPressure.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
-            flowRateValueSupply.Text = saved.AirFlowRateSupply.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
-            flowRateValueExhaust.Text = saved.AirFlowRateExhaust.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            PDValueSupply.Text = ProjectSaver.LocalNumber(saved.PDValueSupply);
+            PDValueExhaust.Text = ProjectSaver.LocalNumber(saved.PDValueExhaust);
+            atmPressureValue.Text = ProjectSaver.LocalNumber(saved.AtmPressure);
+            flowRateValueSupply.Text = ProjectSaver.LocalNumber(saved.AirFlowRateSupply);
+            flowRateValueExhaust.Text = ProjectSaver.LocalNumber(saved.AirFlowRateExhaust);
 
-            airInletTempValueSupply.Text = saved.AirInletTempSupply.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
-            airInletTempValueExhaust.Text = saved.AirInletTempExhaust.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
-            airInletRelHumValueSupply.Text = saved.AirInletRHSupply.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
-            airInletRelHumValueExhaust.Text = saved.AirInletRHExhaust.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            airInletTempValueSupply.Text = ProjectSaver.LocalNumber(saved.AirInletTempSupply);
+            airInletTempValueExhaust.Text = ProjectSaver.LocalNumber(saved.AirInletTempExhaust);
+            airInletRelHumValueSupply.Text = ProjectSaver.LocalNumber(saved.AirInletRHSupply);
+            airInletRelHumValueExhaust.Text = ProjectSaver.LocalNumber(saved.AirInletRHExhaust);
             outletParameter.SelectedIndex = saved.OutletParameter;
             waterInTemp.SelectedIndex = saved.WaterInParameter;
-            airOutlTempCapacityRowsValueSupply.Text = saved.OutlTempCapacityRowsValueSupply.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
-            airOutlTempCapacityRowsValueExhaust.Text = saved.OutlTempCapacityRowsValueExhaust.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            airOutlTempCapacityRowsValueSupply.Text = ProjectSaver.LocalNumber(saved.OutlTempCapacityRowsValueSupply);
+            airOutlTempCapacityRowsValueExhaust.Text = ProjectSaver.LocalNumber(saved.OutlTempCapacityRowsValueExhaust);
             // Restored after outletParameter, because switching to rows mode refills the circuit
             // lists.
             CircuitsValueSupply.SelectedIndex = saved.CircuitsValueSupply;
             CircuitsValueExhaust.SelectedIndex = saved.CircuitsValueExhaust;
-            waterInletTempValueSupply.Text = saved.WaterInletTemp.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            waterInletTempValueSupply.Text = ProjectSaver.LocalNumber(saved.WaterInletTemp);
             waterOutTemp.SelectedIndex = saved.WaterOutParameter;
-            waterOutletTempFlowValueSupply.Text = saved.WaterOutValue.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            waterOutletTempFlowValueSupply.Text = ProjectSaver.LocalNumber(saved.WaterOutValue);
 
             fluidTypeValue.SelectedIndex = saved.FluidType;
             glycol.Text = saved.GlycolRatio;
@@ -1200,8 +1199,8 @@ namespace RalneTec {
             topbottomFlangeValueSupply.SelectedIndex = saved.FlangeSupply;
             topbottomFlangeValueExhaust.SelectedIndex = saved.FlangeExhaust;
             casingDepth.SelectedIndex = saved.CasingDepthType;
-            casingDepthValueSupply.Text = saved.CasingDepthSupply.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
-            casingDepthValueExhaust.Text = saved.CasingDepthExhaust.Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            casingDepthValueSupply.Text = ProjectSaver.LocalNumber(saved.CasingDepthSupply);
+            casingDepthValueExhaust.Text = ProjectSaver.LocalNumber(saved.CasingDepthExhaust);
             flowVariantSupply.SelectedIndex = saved.FlowVariantSupply;
             flowVariantExhaust.SelectedIndex = saved.FlowVariantExhaust;
             inspectSideSupply.SelectedIndex = saved.InspectSideSupply;
