@@ -169,7 +169,7 @@ namespace CalcCoil
         /// <summary>
         /// Relative humidity in %.
         /// </summary>
-        public static double GetRelHumFromHumRatio(double t, double w, int p)
+        public static double GetRelHumFromHumRatio(double t, double w, double p)
         {
             return 100 * VapourPressure(w, p) / SaturationPressure(t);
         }
@@ -177,7 +177,7 @@ namespace CalcCoil
         /// <summary>
         /// Enthalpy in kJ/kg dry air.
         /// </summary>
-        public static double GetEnthalpy(double t, double w, int p)
+        public static double GetEnthalpy(double t, double w, double p)
         {
             return 1.006 * t + 0.001 * w * (2501 + 1.86 * t);
         }
@@ -185,7 +185,7 @@ namespace CalcCoil
         /// <summary>
         /// Temperature from enthalpy and humidity ratio.
         /// </summary>
-        public static double GetTempFromHumRatio(double h, double w, int p)
+        public static double GetTempFromHumRatio(double h, double w, double p)
         {
             return (h - 2.501 * w) / (1.006 + 0.00186 * w);
         }
@@ -382,9 +382,9 @@ namespace CalcCoil
             double m2 = q2 * (p - VapourPressure(w2, p)) / (287.055 * (t2 + 273.15));
 
             xm = (m1 * w1 + m2 * w2) / (m1 + m2);
-            hm = (m1 * (1.006 * t1 + 0.001 * w1 * (2501 + 1.86 * t1)) + m2 * (1.006 * t2 + 0.001 * w2 * (2501 + 1.86 * t2))) / (m1 + m2);
-            tm = (hm - 2.501 * xm) / (1.006 + 0.00186 * xm);
-            rhm = 100 * VapourPressure(xm, p) / SaturationPressure(tm);
+            hm = (m1 * GetEnthalpy(t1, w1, p) + m2 * GetEnthalpy(t2, w2, p)) / (m1 + m2);
+            tm = GetTempFromHumRatio(hm, xm, p);
+            rhm = GetRelHumFromHumRatio(tm, xm, p);
             qm = (m1 + m2) * 287.055 * (tm + 273.15) / (p - VapourPressure(xm, p));
         }
         #endregion
@@ -410,7 +410,7 @@ namespace CalcCoil
                 : FinnedHeight(typedHeight);
             int finnedLength = lengthType == 0
                 ? FinnedLength(1, typedLength, ManifoldCalculated(ConnectionSizes[0, 1]), CoilTypeBasic)
-                : Math.Min(Math.Max(typedLength, 240), 2429);
+                : Math.Min(Math.Max(typedLength, MinFinnedLength), MaxFinnedLength);
             return GetAirVelocity(m, t, rh, p, finnedLength, finnedHeight);
         }
         #endregion
@@ -637,6 +637,15 @@ namespace CalcCoil
         public static double getAreaPerOneRow(double finArea, int finsNumber, double collarArea)
         {
             return finArea * finsNumber + collarArea;
+        }
+
+        /// <summary>
+        /// External area of one row in m², from the fin plates and their collars.
+        /// </summary>
+        public static double getOneRowExternalArea(int finnedHeight, double dout, int tubesPerHeight, int finsNumber, double finPitch)
+        {
+            return getAreaPerOneRow(getFinnTransferArea(finnedHeight, dout, tubesPerHeight), finsNumber,
+                getKakliukuPlotas(tubesPerHeight, finsNumber, dout, finPitch));
         }
 
         /// <summary>
@@ -886,7 +895,9 @@ namespace CalcCoil
 
         /// <summary>
         /// Standard header outside diameters in mm. From the header price table of the water coil
-        /// (22 … 88.9) and the two-header sizes 106 and 126 the calculators split in two.
+        /// (22 … 88.9) and the two-header sizes 106 and 126 the calculators split in two. Parallel
+        /// to the connection codes _availableConnectionSizes, as in Datalist's header table
+        /// {22,"½"} … {88.9,"3"}; 3.5 and 4 mean two R2½ or two R3 headers.
         /// </summary>
         private static readonly double[] _headerOutDiameters = { 22, 28, 35, 42, 54, 64, 76.1, 88.9, 106, 126 };
 
@@ -897,12 +908,6 @@ namespace CalcCoil
         /// flow area of the pair, 72.1·√2 and 84.9·√2.
         /// </summary>
         private static readonly double[] _headerInDiameters = { 20, 25, 32, 39, 50, 60, 72.1, 84.9, 101.96, 120.07 };
-
-        /// <summary>
-        /// Connection codes of the headers, in inches, as in Datalist's header table
-        /// {22,"½"} … {88.9,"3"}; 3.5 and 4 mean two R2½ or two R3 headers.
-        /// </summary>
-        private static readonly double[] _headerConnectionSizes = { 0.5, 0.75, 1, 1.25, 1.5, 2, 2.5, 3, 3.5, 4 };
 
         /// <summary>
         /// Distributor inlet sizes in mm with their bores and connection codes in inches, from the
@@ -962,8 +967,7 @@ namespace CalcCoil
         /// </summary>
         public static double actualHeaderVelocity(double volFlowRate, double inDiameter)
         {
-            if (inDiameter <= 0) return 0;
-            return volFlowRate / (0.25 * Math.PI * Math.Pow(0.001 * inDiameter, 2));
+            return getFluidVelocity(volFlowRate, inDiameter, 1);
         }
 
         /// <summary>
@@ -981,7 +985,7 @@ namespace CalcCoil
         public static double ManifoldCalculated(double connectionSize)
         {
             if (connectionSize <= 0) return 0;
-            return _headerOutDiameters[FirstNotBelow(_headerConnectionSizes, connectionSize)];
+            return _headerOutDiameters[FirstNotBelow(_availableConnectionSizes, connectionSize)];
         }
 
         /// <summary>
@@ -990,7 +994,7 @@ namespace CalcCoil
         public static double ConnectSizeCalculated(double headerOutDiameter)
         {
             if (headerOutDiameter <= 0) return 0;
-            return _headerConnectionSizes[FirstNotBelow(_headerOutDiameters, headerOutDiameter)];
+            return _availableConnectionSizes[FirstNotBelow(_headerOutDiameters, headerOutDiameter)];
         }
 
         /// <summary>

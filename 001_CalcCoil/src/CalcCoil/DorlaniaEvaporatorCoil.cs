@@ -2620,9 +2620,8 @@ namespace CalcCoil
             geometryCalc(userCoil);
             nomenclature(userCoil);
             // Blygold fins (foil 3) are priced on the total surface, which only the thermal path sets.
-            userCoil.TotalSurfaceArea = CommonCoilCalculation.getTotalSurfaceArea(userCoil._calculatedRowNumber, CommonCoilCalculation.getAreaPerOneRow(
-                CommonCoilCalculation.getFinnTransferArea(userCoil.FinnedHeight, userCoil._outTubeDiameter, userCoil.TubesNumberPerHeight), userCoil.FinsNumberPerCoil,
-                CommonCoilCalculation.getKakliukuPlotas(userCoil.TubesNumberPerHeight, userCoil.FinsNumberPerCoil, userCoil._outTubeDiameter, userCoil.FinPitch)));
+            userCoil.TotalSurfaceArea = CommonCoilCalculation.getTotalSurfaceArea(userCoil._calculatedRowNumber, CommonCoilCalculation.getOneRowExternalArea(
+                userCoil.FinnedHeight, userCoil._outTubeDiameter, userCoil.TubesNumberPerHeight, userCoil.FinsNumberPerCoil, userCoil.FinPitch));
             if (userCoil.StepsConfiguration == CommonCoilCalculation.RefrigerantStepsConfiguration.OneStep ||
                     userCoil.StepsConfiguration == CommonCoilCalculation.RefrigerantStepsConfiguration.TwoStepsIL ||
                     userCoil.StepsConfiguration == CommonCoilCalculation.RefrigerantStepsConfiguration.ThreeStepsIL)

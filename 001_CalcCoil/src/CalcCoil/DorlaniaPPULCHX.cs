@@ -28,7 +28,7 @@ namespace CalcCoil
         public double Authority { get; private set; }
         public int ValveDN { get; private set; }
         public string ConnectionSize { get; private set; }
-        public double SecCircuitPD { get; private set; }
+        public double SecCircuitPD { get { return ppu.SecCircuitPD; } }
         public string PumpCodeName { get { return ppu.PumpCodeName; } }
         public string PumpType { get { return ppu.PumpType; } }
         public int PumpDN { get; private set; }
@@ -94,7 +94,7 @@ namespace CalcCoil
 
             // The pump drives the whole loop: both coils, the open valve and DorlaniaPPU's fixed
             // 3 kPa for the unit's own pipework.
-            SecCircuitPD = ppu.SecCircuitPD = pd1 + pd2 + (OperationType == 0 ? FinalValvePD : 0) + 3;
+            ppu.SecCircuitPD = pd1 + pd2 + (OperationType == 0 ? FinalValvePD : 0) + 3;
             ppu.SiurblioSkaiciavimas(ind);
             if (ErrorCode != 0)
                 return;

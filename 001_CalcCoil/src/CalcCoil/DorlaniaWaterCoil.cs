@@ -2201,9 +2201,8 @@ namespace CalcCoil {
             this.geometryCalc(userCoil);
             this.nomenclature(userCoil);
             // Blygold fins (foil 3) are priced on the total surface, which only the thermal path sets.
-            userCoil.TotalSurfaceArea = CommonCoilCalculation.getTotalSurfaceArea(userCoil._calculatedRowNumber, CommonCoilCalculation.getAreaPerOneRow(
-                CommonCoilCalculation.getFinnTransferArea(userCoil.FinnedHeight, userCoil._outTubeDiameter, userCoil.TubesNumberPerHeight), userCoil.FinsNumberPerCoil,
-                CommonCoilCalculation.getKakliukuPlotas(userCoil.TubesNumberPerHeight, userCoil.FinsNumberPerCoil, userCoil._outTubeDiameter, userCoil.FinPitch)));
+            userCoil.TotalSurfaceArea = CommonCoilCalculation.getTotalSurfaceArea(userCoil._calculatedRowNumber, CommonCoilCalculation.getOneRowExternalArea(
+                userCoil.FinnedHeight, userCoil._outTubeDiameter, userCoil.TubesNumberPerHeight, userCoil.FinsNumberPerCoil, userCoil.FinPitch));
             this.priceAndWeightAndVolume(userCoil);
         }
 

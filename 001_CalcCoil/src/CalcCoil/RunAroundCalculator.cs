@@ -62,22 +62,16 @@ namespace CalcCoil
             exhaustCoil.WaterFlowRate = fluidOutParameterType == 0 ? 0.0 : fluidOutParameterValueSupply;
 
             // tWaterInSupplyType 1 fixes the loop inlet temperature, and fluidOutParameterType 1
-            // fixes the loop flow. Modes 0 and 1 read their target from the supply coil. The
-            // returned pair replaces both coils.
+            // fixes the loop flow. Modes 0 and 1 take the supply coil's air-outlet value as their
+            // target. The returned pair replaces both coils.
             DorlaniaWaterCoil[] rowCalcResults;
             switch (airOutParameterType)
             {
                 case 0:
-                    supplyCoil.AirOutParameterValue = airOutParameterValueSupply;
-                    supplyCoil.AirOutParameterType = airOutParameterType;
-                    rowCalcResults = minEfficiency(supplyCoil, exhaustCoil, tWaterInSupplyType == 1, fluidOutParameterType == 1, glycolType, glycolRatio);
+                    rowCalcResults = minEfficiency(supplyCoil, exhaustCoil, airOutParameterValueSupply, tWaterInSupplyType == 1, fluidOutParameterType == 1, glycolType, glycolRatio);
                     break;
                 case 1:
-                    supplyCoil.AirOutParameterValue = airOutParameterValueSupply;
-                    supplyCoil.AirOutParameterType = airOutParameterType;
-                    exhaustCoil.AirOutParameterValue = airOutParameterValueExhaust;
-                    exhaustCoil.AirOutParameterType = airOutParameterType;
-                    rowCalcResults = coilCapacity(supplyCoil, exhaustCoil, tWaterInSupplyType == 1, fluidOutParameterType == 1, glycolType, glycolRatio);
+                    rowCalcResults = coilCapacity(supplyCoil, exhaustCoil, airOutParameterValueSupply, tWaterInSupplyType == 1, fluidOutParameterType == 1, glycolType, glycolRatio);
                     break;
                 case 2:
                     rowCalcResults = rowsNumber(supplyCoil, exhaustCoil, tWaterInSupplyType == 1, fluidOutParameterType == 1, glycolType, glycolRatio);
@@ -95,25 +89,25 @@ namespace CalcCoil
         }
 
         /// <summary>
-        /// Air outlet temperature mode: the supply air must reach sc.AirOutParameterValue.
+        /// Air outlet temperature mode: the supply air must reach tAirOut.
         /// </summary>
-        private static DorlaniaWaterCoil[] minEfficiency(DorlaniaWaterCoil sc, DorlaniaWaterCoil ec, bool ivestaVandenInT, bool ivestasVandensSrautas,
+        private static DorlaniaWaterCoil[] minEfficiency(DorlaniaWaterCoil sc, DorlaniaWaterCoil ec, double tAirOut, bool ivestaVandenInT, bool ivestasVandensSrautas,
             int fluidType, double glycolRatio)
         {
             DorlaniaWaterCoil[] balanced = rowsSearch(sc, ec, ivestaVandenInT, fluidType, glycolRatio,
-                c => Math.Abs(c.AirOutT - c.AirInT) >= Math.Abs(sc.AirOutParameterValue - c.AirInT));
-            return loopSizing(sc, ec, balanced, sc.AirOutParameterValue, 0, balanced[0].WaterOutT, ivestasVandensSrautas, fluidType, glycolRatio);
+                c => Math.Abs(c.AirOutT - c.AirInT) >= Math.Abs(tAirOut - c.AirInT));
+            return loopSizing(sc, ec, balanced, tAirOut, 0, balanced[0].WaterOutT, ivestasVandensSrautas, fluidType, glycolRatio);
         }
 
         /// <summary>
-        /// Capacity mode: the supply coil must carry sc.AirOutParameterValue kW.
+        /// Capacity mode: the supply coil must carry capacity kW.
         /// </summary>
-        private static DorlaniaWaterCoil[] coilCapacity(DorlaniaWaterCoil sc, DorlaniaWaterCoil ec, bool ivestaVandenInT, bool ivestasVandensSrautas,
+        private static DorlaniaWaterCoil[] coilCapacity(DorlaniaWaterCoil sc, DorlaniaWaterCoil ec, double capacity, bool ivestaVandenInT, bool ivestasVandensSrautas,
             int fluidType, double glycolRatio)
         {
             DorlaniaWaterCoil[] balanced = rowsSearch(sc, ec, ivestaVandenInT, fluidType, glycolRatio,
-                c => c.totalCapacity >= sc.AirOutParameterValue);
-            return loopSizing(sc, ec, balanced, sc.AirOutParameterValue, 1, balanced[0].WaterOutT, ivestasVandensSrautas, fluidType, glycolRatio);
+                c => c.totalCapacity >= capacity);
+            return loopSizing(sc, ec, balanced, capacity, 1, balanced[0].WaterOutT, ivestasVandensSrautas, fluidType, glycolRatio);
         }
 
         /// <summary>
