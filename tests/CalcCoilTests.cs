@@ -32,18 +32,18 @@ public class CalcCoilTests
     // capacities, geometry, coil type, flange, connection length, casing depth, flow variant,
     // refrigerant (0 = R410A), three zeros, reserve, its type, Pa, inspection side, foil.
     internal static DorlaniaEvaporatorCoil Evaporator(double tIn = 27, double air = 3000, double outValue = 16, int outType = 0,
-        double evaporating = 7, Steps steps = Steps.OneStep, double[] stepCapacities = null)
+        double evaporating = 7, Steps steps = Steps.OneStep, double[] stepCapacities = null, int circuits = 0)
     {
-        var k = new DorlaniaEvaporatorCoil(600, 1, 1000, 1, 2.4, 1, air, tIn, 50, outValue, outType, evaporating, 45, 5, 5, 30, 0,
+        var k = new DorlaniaEvaporatorCoil(600, 1, 1000, 1, 2.4, 1, air, tIn, 50, outValue, outType, evaporating, 45, 5, 5, circuits == 0 ? 30 : 0, circuits,
             steps, stepCapacities, 0, 0, 40, 150, 0, 0, 0, 0, 0, 0, 0, 0, P, 0, 0);
         if (k.ErrorCode == 0) k.Calculation(k);
         return k;
     }
 
     internal static DorlaniaCondenserCoil Condenser(double tIn = 30, double air = 3000, double outValue = 40, int outType = 0,
-        int height = 600, Steps steps = Steps.OneStep, double[] stepCapacities = null)
+        int height = 600, Steps steps = Steps.OneStep, double[] stepCapacities = null, int circuits = 0)
     {
-        var k = new DorlaniaCondenserCoil(height, 1, 1000, 1, 2.4, 1, air, tIn, 40, outValue, outType, 48, 5, 70, 30, 0,
+        var k = new DorlaniaCondenserCoil(height, 1, 1000, 1, 2.4, 1, air, tIn, 40, outValue, outType, 48, 5, 70, circuits == 0 ? 30 : 0, circuits,
             steps, stepCapacities, 0, 0, 40, 150, 0, 0, 0, 0, 0, 0, 0, 0, P, 0, 0);
         if (k.ErrorCode == 0) k.Calculation(k);
         return k;
@@ -229,6 +229,25 @@ public class CalcCoilTests
         Assert.InRange(k.ReserveOnCapacity, -0.5, 0.5);
         Assert.InRange(k.AirOutT, 7, 27);
         Near(k.totalCapacity, AirMass(3000) * (Enthalpy(27, HumidityRatio(27, 50)) - Enthalpy(k.AirOutT, k.HumRatioOut)), 0.03);
+        // A typed circuit count is the one the code, price and weight are for.
+        k = Evaporator(outValue: 4, outType: 2, circuits: 8);
+        Assert.Equal((0, 4, 8), (k.ErrorCode, k.RowsNumber, k.CircuitsNumber));
+        Assert.Matches("^DX-G10-04R-1000-0600-\\d{3}-1×8C-", k.coilNomenclature);
+    }
+
+    [Fact]
+    public void CondenserInRowsModeCarriesWhatTheTypedRowsGive()
+    {
+        // Rows 3 and 6 circuits typed: the duty is what they give, and air and refrigerant agree on it.
+        var k = Condenser(outValue: 3, outType: 2, circuits: 6);
+        Assert.Equal(0, k.ErrorCode);
+        Assert.InRange(k.ReserveOnCapacity, -0.5, 0.5);
+        Assert.InRange(k.AirOutT, 31, 47.5);
+        double w = HumidityRatio(30, 40);
+        Near(k.totalCapacity, AirMass(3000) * (Enthalpy(k.AirOutT, w) - Enthalpy(30, w)), 0.03);
+        Near(k.totalCapacity, k.RefrigerantFlowRate * (k.RefrCycle.Point23.Enthalpy - k.RefrCycle.Point4.Enthalpy), 0.01);
+        Assert.InRange(k.TotalCoilPd, 0.01, 100);
+        Assert.Matches("^CD-G10-03R-1000-0600-\\d{3}-1×6C-", k.coilNomenclature);
     }
 
     [Fact]

@@ -347,6 +347,18 @@ namespace CalcCoil
         {            
             // bendriesiems skaiciavimams kurie nepriklausyta nuo optimizavimo iteraciju
             BendruParametruSkaiciavimas(koilas);
+            // Rows mode: the typed rows are kept, and the load is moved halfway to what they give
+            // until the two agree within 0.1 %. It stops where the air reaches its cap below the
+            // condensing temperature, since no larger load can be carried.
+            double previousCapacity = 0;
+            while (koilas.AirOutParameterType == 2 && koilas._errorCode == 0 && koilas.totalCapacity != previousCapacity
+                   && Math.Abs(CommonCoilCalculation.getReserve(koilas.MaxCapacityByTemperatures, koilas.totalCapacity)) > 0.1)
+            {
+                previousCapacity = koilas.totalCapacity;
+                koilas.totalCapacity = 0.5 * (koilas.totalCapacity + koilas.MaxCapacityByTemperatures);
+                koilas.headerFrictionalPD = 0;
+                BendruParametruSkaiciavimas(koilas);
+            }
             // The geometry and price steps run only if the air and refrigerant stage finished
             // without an error.
             if (koilas._errorCode != 0) return koilas;
@@ -1544,6 +1556,14 @@ namespace CalcCoil
         }
         private void AirCalcRowsNoFluidOutTemp(DorlaniaCondenserCoil userCoil)
         {
+            // The first pass seeds the load with 1 K of heating per typed row; Calculation then
+            // moves it toward what the typed rows give.
+            if (userCoil.totalCapacity == 0)
+            {
+                userCoil.AirOutT = userCoil.AirInT + userCoil.RowsNumber;
+                AirCalcAirOutTempFluidOutTemp(userCoil);
+            }
+            else AirCalcCoilCapacityFluidOutTemp(userCoil);
         }
         private void AirCalcCoilCapacityFluidOutTemp(DorlaniaCondenserCoil userCoil)
         {

@@ -1151,6 +1151,8 @@ namespace CalcCoil
         }
         void circuitsCalculator(DorlaniaEvaporatorCoil koilas)
         {
+            // Typed circuits are kept.
+            if (koilas.CircuitsNumber != 0) { koilas.TotalCoilPd = totalPD(koilas, koilas.CircuitsNumber); return; }
             koilas.availableCircuits = CommonCoilCalculation.hydraulicCircuits(koilas._calculatedRowNumber, koilas.TubesNumberPerHeight);
             int availableCircuitsCount = koilas.availableCircuits.Length;
             if (availableCircuitsCount == 0)
