@@ -98,6 +98,15 @@ public class RalneTecTests
     }
 
     [Fact]
+    public void HAProps_UnsolvableStateWhileTypingIsNotANumber()
+    {
+        // Psychro recalculates on every keystroke: the "6" of an enthalpy of 60 kJ/kg at 30 °C
+        // has no humid-air state, and neither has the "9" (Pa) of a new pressure of 98000.
+        Assert.All(PsychroProps.HAProps("T", 303.15, "H", 6, "P", 101.325), v => Assert.False(double.IsFinite(v)));
+        Assert.False(double.IsFinite(PsychroProps.HAProp("W", "T", 303.15, "R", 0.5, "P", 0.009)));
+    }
+
+    [Fact]
     public void FactoryReport_TakesTheCalculatedWaterCoilsNomenclature()
     {
         // A heating coil as WaterCoil.calculate_Click builds it (the window's default combos), then

@@ -174,7 +174,7 @@ public class SaverTests
     {
         // As IssaugomFaila: the Heating and refrigerant fields stay null.
         var saved = RoundTrip(new DorlaniaProductSaver(1, 2, 1, "0,9", null, "28", null, "50", null, 1, "18,5", null, "7", null, 1, "0,6",
-            null, 3, "30", "101325", null, null, null, null, null, null, null, 0, 0), WindowTypes.ap);
+            null, 3, "30", "101325", null, null, null, null, null, null, null, 0, 0, 1), WindowTypes.ap);
         Assert.Equal(1, saved.ProductGroup);
         Assert.Equal(2, saved.DorlaniaProductsList);
         Assert.Equal(1, saved.FlowRateDim);
@@ -189,6 +189,7 @@ public class SaverTests
         Assert.Equal(3, saved.FluidType);
         Assert.Equal("30", saved.GlycolRatio);
         Assert.Equal("101325", saved.AtmPressure);
+        Assert.Equal(1, saved.FlowVariant);
         Assert.Null(saved.AirFlowRateHeating);
         Assert.Null(saved.CondensationTemp);
     }

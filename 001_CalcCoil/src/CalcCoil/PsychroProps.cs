@@ -26,10 +26,21 @@ namespace CalcCoil
             return result;
         }
 
-        /// <summary>One property of the air state given by three inputs.</summary>
+        /// <summary>
+        /// One property of the air state given by three inputs; NaN for a state that CoolProp
+        /// cannot solve (such as a number still being typed), which the window shows until the
+        /// inputs are solvable again.
+        /// </summary>
         public static double HAProp(string output, string name1, double value1, string name2, double value2, string name3, double value3)
         {
-            return CoolProp.HAProps(output, name1, value1, name2, value2, name3, value3);
+            try
+            {
+                return CoolProp.HAProps(output, name1, value1, name2, value2, name3, value3);
+            }
+            catch (System.ArgumentException)
+            {
+                return double.NaN;
+            }
         }
     }
 }

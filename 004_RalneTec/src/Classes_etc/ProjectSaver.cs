@@ -640,6 +640,8 @@ namespace RalneTec.Classes_etc
         public int RefrigerantType;
         [DataMember(EmitDefaultValue = false)]
         public int InspectionSide;
+        [DataMember(EmitDefaultValue = false)]
+        public int FlowVariant;
 
         /// <summary>
         /// Because the type is nullable, its default is null, not false. False is therefore written
@@ -653,7 +655,7 @@ namespace RalneTec.Classes_etc
         /// heatingMode defaults to false, so saving without naming it writes an explicit false.
         /// Passing null leaves the element out.
         /// </summary>
-        public DorlaniaProductSaver(int productGroup, int dorlaniaProductsList, int flowRateDim, string airFlowRate, string airFlowRateHeating, string airInletTemp, string airInletTempHeating, string airInletRH, string airInletRHHeating, int outletParameter, string outlTempCapacityRowsValue, string outlTempCapacityRowsValueHeating, string waterInletTemp, string waterInletTempHeating, int waterOutParameter, string waterOutValue, string waterOutValueHeating, int fluidType, string glycolRatio, string atmPressure, string evaporationTempHeating, string condensationTemp, string condensationTempHeating, string subcoolingTemp, string subcoolingTempHeating, string superheatingTemp, string hotGasTempHeating, int refrigerantType, int inspectionSide, string userName = "", int referenceNumber = 0, bool? heatingMode = false)
+        public DorlaniaProductSaver(int productGroup, int dorlaniaProductsList, int flowRateDim, string airFlowRate, string airFlowRateHeating, string airInletTemp, string airInletTempHeating, string airInletRH, string airInletRHHeating, int outletParameter, string outlTempCapacityRowsValue, string outlTempCapacityRowsValueHeating, string waterInletTemp, string waterInletTempHeating, int waterOutParameter, string waterOutValue, string waterOutValueHeating, int fluidType, string glycolRatio, string atmPressure, string evaporationTempHeating, string condensationTemp, string condensationTempHeating, string subcoolingTemp, string subcoolingTempHeating, string superheatingTemp, string hotGasTempHeating, int refrigerantType, int inspectionSide, int flowVariant, string userName = "", int referenceNumber = 0, bool? heatingMode = false)
         {
             wt = WindowTypes.ap;
             ProductGroup = productGroup;
@@ -686,6 +688,7 @@ namespace RalneTec.Classes_etc
             HotGasTempHeating = hotGasTempHeating;
             RefrigerantType = refrigerantType;
             InspectionSide = inspectionSide;
+            FlowVariant = flowVariant;
             UserName = userName;
             ReferenceNumber = referenceNumber;
             // This is assigned last, but assignment order has no effect on the file. Without an

@@ -680,7 +680,7 @@ namespace RalneTec
             // Combo choices are saved as indices and numeric fields as raw text in the current
             // culture, as in WaterCoil. The Heating and refrigerant fields of the saver belong to
             // no control of this window: they stay null and are left out of the file.
-            var saveas = new Classes_etc.DorlaniaProductSaver(productGroup.SelectedIndex, DorlaniaProductsList.SelectedIndex, flowRateDimensions.SelectedIndex, flowRateValue.Text, null, airInletTempValue.Text, null, airInletRelHumValue.Text, null, outletParameter.SelectedIndex, airOutlTempCapacityRowsValue.Text, null, waterInletTempValue.Text, null, waterOutTempFlow.SelectedIndex, waterOutletTempFlowValue.Text, null, fluidTypeValue.SelectedIndex, glycol.Text, atmPressureValue.Text, null, null, null, null, null, null, null, 0, 0);
+            var saveas = new Classes_etc.DorlaniaProductSaver(productGroup.SelectedIndex, DorlaniaProductsList.SelectedIndex, flowRateDimensions.SelectedIndex, flowRateValue.Text, null, airInletTempValue.Text, null, airInletRelHumValue.Text, null, outletParameter.SelectedIndex, airOutlTempCapacityRowsValue.Text, null, waterInletTempValue.Text, null, waterOutTempFlow.SelectedIndex, waterOutletTempFlowValue.Text, null, fluidTypeValue.SelectedIndex, glycol.Text, atmPressureValue.Text, null, null, null, null, null, null, null, 0, 0, flowVariant.SelectedIndex);
 
             DataContractSerializer serializer = new DataContractSerializer(saveas.GetType());
             using (Stream stream = File.Create(failas))
@@ -726,6 +726,7 @@ namespace RalneTec
             fluidTypeValue.SelectedIndex = saved.FluidType;
             glycol.Text = saved.GlycolRatio;
             atmPressureValue.Text = Classes_etc.ProjectSaver.LocalNumber(saved.AtmPressure);
+            flowVariant.SelectedIndex = saved.FlowVariant;
         }
 
         protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)

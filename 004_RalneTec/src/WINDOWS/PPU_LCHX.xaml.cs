@@ -652,8 +652,9 @@ namespace RalneTec
                 new Paragraph(new Run(res["repPrice"].ToString()))));
             row1.Cells[4].Name = "repPrice";
             row1.Cells[4].TextAlignment = TextAlignment.Right;
-            // List price is prime cost × price factor, e.g. 1000 × 1.2 = 1200.
-            var rr = Settings.Default.primeCost*1*Settings.Default.priceFactor;
+            // List price is prime cost × koefW × price factor, e.g. 1000 × 1 × 1.2 = 1200; koefW is
+            // the licence's factor, 0 while the program is not registered.
+            var rr = Settings.Default.primeCost*Settings.Default.koefW*Settings.Default.priceFactor;
             row1.Cells.Add(new TableCell(new Paragraph(new Run(Math.Round(rr, 2, MidpointRounding.AwayFromZero).ToString()))));
             row1.Cells.Add(new TableCell(new Paragraph(new Run(res["repEuro"].ToString()))));
             row1.Cells[6].Name = "repEuro";

@@ -38,9 +38,9 @@ namespace RalneTec {
       waterInTempValue.IsEnabled = false;
       waterOutTempValue.Text = tempout.ToString();
       waterOutTempValue.IsEnabled = false;
-      // glygoltype is used directly as a ComboBox index, so it must fall within the fluid list (0
-      // = water, 1 = ethylene, 2 = propylene).
-      fluidTypeValue.SelectedIndex = glygoltype;
+      // glygoltype is the coil's GlycolType (0 water, 2 ethylene, 4 propylene glycol, by mass),
+      // which selects the fluid list's item 0, 1 or 2.
+      fluidTypeValue.SelectedIndex = glygoltype / 2;
       fluidTypeValue.IsEnabled = false;
       glycolRatio.Text = glycolratio.ToString();
       glycolRatio.IsEnabled = false;
@@ -294,7 +294,9 @@ namespace RalneTec {
         }
 
         int type = valveType.SelectedIndex;
-        glycoltype = fluidTypeValue.SelectedIndex;
+        // The list's water, ethylene and propylene glycol, with the ratio by mass, are DorlaniaPPU's
+        // glycol types 0, 2 and 4.
+        glycoltype = 2 * fluidTypeValue.SelectedIndex;
         gc = double.Parse(glycolRatio.Text);
 
         CalcCoil.DorlaniaPPU appu = new CalcCoil.DorlaniaPPU(
