@@ -219,6 +219,11 @@ namespace RalneTec
             CircuitingCanvas circuitingCanvas = new CircuitingCanvas(TubesPerHeight, RowsNumber, TotalCircuits, InspectionSide);
             Canvas cnvs = circuitingCanvas.drawCanvas();
             scrollCanvas.Content = cnvs;
+            // The canvas scales with the zoom slider that the mouse wheel moves.
+            var zoom = new ScaleTransform();
+            System.Windows.Data.BindingOperations.SetBinding(zoom, ScaleTransform.ScaleXProperty, new System.Windows.Data.Binding("Value") { Source = uiScaleSlider });
+            System.Windows.Data.BindingOperations.SetBinding(zoom, ScaleTransform.ScaleYProperty, new System.Windows.Data.Binding("Value") { Source = uiScaleSlider });
+            cnvs.LayoutTransform = zoom;
 
             cnvs.MouseEnter += canvas_MouseEnter;
             cnvs.MouseLeave += canvas_MouseLeave;

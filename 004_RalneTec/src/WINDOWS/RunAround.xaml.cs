@@ -1040,9 +1040,13 @@ namespace RalneTec {
                 CircuitsValueExhaust.Visibility = Visibility.Hidden;
                 PDValueSupply.Visibility = Visibility.Visible;
                 PDValueExhaust.Visibility = Visibility.Visible;
-                PDValueSupply.IsEnabled = false;
-                PDValueExhaust.IsEnabled = false;
+                PDValueSupply.IsEnabled = true;
+                PDValueExhaust.IsEnabled = true;
             }
+            // Modes 0 to 2 take the fluid-outlet value as a fixed loop flow, mode 3 as a
+            // temperature. The list is not made yet when waterInTemp's first selection calls here.
+            if (waterOutTemp != null)
+                ((ComboBoxItem)waterOutTemp.Items[1]).Content = outletParameter.SelectedIndex == 3 ? "Fluid outlet temperature, °C" : "Fluid flow rate, l/h";
             availableCircuitCalc();
         }
 

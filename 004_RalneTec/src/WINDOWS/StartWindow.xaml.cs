@@ -349,7 +349,7 @@ namespace RalneTec
         {
             WaterCoil wcw = new WaterCoil();
             Elysium.Controls.Window.SetIsMainWindow(wcw, true);
-            wcw.NuskaitomFaila("last/wc.acoil");
+            wcw.NuskaitomFaila(AppDomain.CurrentDomain.BaseDirectory + "last/wc.acoil");
             wcw.Show();
             Close();
         }
