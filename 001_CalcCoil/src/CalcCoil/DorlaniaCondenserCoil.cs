@@ -356,7 +356,6 @@ namespace CalcCoil
             {
                 previousCapacity = koilas.totalCapacity;
                 koilas.totalCapacity = 0.5 * (koilas.totalCapacity + koilas.MaxCapacityByTemperatures);
-                koilas.headerFrictionalPD = 0;
                 BendruParametruSkaiciavimas(koilas);
             }
             // The geometry and price steps run only if the air and refrigerant stage finished
@@ -1162,6 +1161,8 @@ namespace CalcCoil
             else
                 koilas.headerLength = 0.001 * (koilas.FinnedHeight + koilas.ConnectionLength);
 
+            // The header drop is summed afresh on every pass (rows mode runs this more than once).
+            koilas.headerFrictionalPD = 0;
             for (int i = 0; i < koilas._stepsCount; i++)
             {
                 koilas.headerFrictionFactor = CommonCoilCalculation.FrictionFactor(koilas.calculatedInletHeaderInsdiameter[i],
