@@ -196,7 +196,7 @@ namespace CalcCoil
                     {
                         capatity = true;
                     }
-                    return;
+                    continue;
                 }
                 if (!pd)
                 {
