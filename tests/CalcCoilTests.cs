@@ -410,6 +410,7 @@ public class CalcCoilTests
     {
         Assert.Equal(241, new DorlaniaPPU(2000, 0, 80, 60, 20, 5, 0, 0).ErrorCode);
         Assert.Equal(244, new DorlaniaPPU(2000, 0, 80, 60, 20, 40, 10, -100).ErrorCode);
+        Assert.Equal(244, new DorlaniaPPU(2000, 0, 80, 60, 20, 40, 10, 5000).ErrorCode);
         Assert.Equal(216, new DorlaniaPPU(2000, 0, 80, 60, 20, 0, 0, 0, 2, 70).ErrorCode);
         Assert.Equal(242, new DorlaniaPPU(400000, 0, 80, 60, 20, 0, 0, 0).ErrorCode);
     }

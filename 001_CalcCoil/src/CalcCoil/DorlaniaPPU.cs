@@ -350,7 +350,7 @@ namespace CalcCoil
             {
                 valvePD = pressDiff - 0.001 * elevation * pressLoss;
 
-                if (valvePD > pressDiff)
+                if (valvePD > pressDiff || valvePD <= 0)
                 {
                     ErrorCode = 244;
                     return;
