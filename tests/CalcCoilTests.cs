@@ -50,9 +50,9 @@ public class CalcCoilTests
     }
 
     // DorlaniaTubeBankCoil as its window builds it (no fin pitch: the tube bank has none), calculated.
-    internal static DorlaniaTubeBankCoil TubeBank(double tIn, double outValue, double wIn, double wOut, double air = 3000)
+    internal static DorlaniaTubeBankCoil TubeBank(double tIn, double outValue, double wIn, double wOut, double air = 3000, int outType = 0)
     {
-        var k = new DorlaniaTubeBankCoil(600, 1, 1000, 1, air, tIn, 50, outValue, 0, wIn, wOut, 0, 20, 0, 0, 0, 0, 40, 150, false, 0, 0, 0, 0, 0, 0, 0, 0, 0, P, 0, 0);
+        var k = new DorlaniaTubeBankCoil(600, 1, 1000, 1, air, tIn, 50, outValue, outType, wIn, wOut, 0, 20, 0, 0, 0, 0, 40, 150, false, 0, 0, 0, 0, 0, 0, 0, 0, 0, P, 0, 0);
         k.Calculation(k);
         return k;
     }
@@ -130,6 +130,16 @@ public class CalcCoilTests
         Near(k.totalCapacity, WaterKw(k.WaterFlowRate, 80, 60), 0.03);
         Assert.InRange(k.RowsNumber, 1, 12);
         Assert.StartsWith($"HW-G1X-{k.RowsNumber:00}R-1000-0600-", k.coilNomenclature);
+    }
+
+    [Fact]
+    public void TubeBankInRowsModeHeatsAsFarAsTheTypedRowsGo()
+    {
+        // Rows mode (type 2): twelve rows heat further than eight and still leave the air well
+        // below the 80 °C water.
+        DorlaniaTubeBankCoil eight = TubeBank(-10, 8, 80, 60, outType: 2), twelve = TubeBank(-10, 12, 80, 60, outType: 2);
+        Assert.Equal((0, 0, 8, 12), (eight.ErrorCode, twelve.ErrorCode, eight.RowsNumber, twelve.RowsNumber));
+        Assert.InRange(twelve.AirOutT, eight.AirOutT + 1, 60);
     }
 
     [Fact]

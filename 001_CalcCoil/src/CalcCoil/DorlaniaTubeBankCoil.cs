@@ -957,7 +957,7 @@ namespace CalcCoil
 
             koilas.pdAtBendCoef = CommonCoilCalculation.PdAtBendCoef(koilas._inTubeDiameter);
             koilas.bendFrictionalHeadLoss = CommonCoilCalculation.FrictionalHeadLoss(koilas.pdAtBendCoef, koilas.WaterVelocity);
-            koilas.oneBendPD = CommonCoilCalculation.OneBendPd(koilas.averWaterDensity, bendFrictionalHeadLoss);
+            koilas.oneBendPD = CommonCoilCalculation.OneBendPd(koilas.averWaterDensity, koilas.bendFrictionalHeadLoss);
             koilas.bendsNumber = CommonCoilCalculation.BendsNumber(koilas.TubesNumberPerHeight, koilas._calculatedRowNumber, koilas._calculatedCircuitsNumber);
             koilas.bendsPD = CommonCoilCalculation.BendsPd(koilas.bendsNumber, koilas.oneBendPD);
 
@@ -968,7 +968,7 @@ namespace CalcCoil
 
             koilas.headerDiameterRatio = CommonCoilCalculation.HeaderDiameterRatio(koilas._inTubeDiameter, koilas.calculatedHeaderInsdiameter);
             koilas.headerDischargeCoeficient = CommonCoilCalculation.DischargeCoeficient(koilas.headerDiameterRatio);
-            koilas.entranceFrictionalHeadLoss = CommonCoilCalculation.FrictionalHeadLossEntrance(headerDischargeCoeficient, koilas.actualHeaderVelocity);
+            koilas.entranceFrictionalHeadLoss = CommonCoilCalculation.FrictionalHeadLossEntrance(koilas.headerDischargeCoeficient, koilas.actualHeaderVelocity);
             koilas.entranceFrictionalPD = CommonCoilCalculation.frictionalPressureDrop(koilas.averWaterDensity, koilas.entranceFrictionalHeadLoss);
 
             koilas.TotalCoilPd = CommonCoilCalculation.TotalCoilPd(koilas.transitionRegionFrictionalPD, koilas.bendsPD, koilas.headerFrictionalPD, koilas.entranceFrictionalPD);
@@ -1049,7 +1049,7 @@ namespace CalcCoil
                 koilas.calculatedHeaderInsdiameter = CommonCoilCalculation.headerInDiameter(koilas.HeaderSize);
                 koilas.actualHeaderVelocity = CommonCoilCalculation.actualHeaderVelocity(koilas.WaterFlowRate / 3.6e+06, koilas.calculatedHeaderInsdiameter);
                 koilas.headerReynoldsNumber = CommonCoilCalculation.GetReynoldsNumber(koilas.calculatedHeaderInsdiameter, koilas.actualHeaderVelocity, koilas.averWaterDensity, koilas._averDynamicViscosity);
-                koilas.headerCount = 1;
+                koilas.headerCount = (koilas.ConnectionSize == 3.5 || koilas.ConnectionSize == 4.0) ? 2 : 1;
                 if (koilas.actualHeaderVelocity > 2)
                 {
                     koilas.ErrorCode = 224;
@@ -1206,10 +1206,11 @@ namespace CalcCoil
         {
             double airOutTupper;
             double airOutTlower;
+            double previousWidth;
 
             // On the first pass, air can only end up between its inlet temperature and the water
             // temperature, so those bound the search. On later passes, a ±5 K window around the
-            // previous result is searched instead.
+            // previous result, capped at that upper bound, is searched instead.
             if (userCoil._calculatedRowNumber == 0)
             {
                 airOutTlower = userCoil.AirInT;
@@ -1223,24 +1224,26 @@ namespace CalcCoil
             else
             {
                 airOutTlower = userCoil.AirOutT - 5;
-                airOutTupper = userCoil.AirOutT + 5;
+                airOutTupper = Math.Min(userCoil.AirOutT + 5, userCoil.FlowMode == 0 ? userCoil.WaterInT : userCoil.WaterOutT);
             }
             // Bisection on the air outlet temperature until the computed row count equals the
-            // requested RowsNumber and the bracket is narrower than 0.01 K. Both conditions must
-            // hold, so if no outlet temperature in the bracket gives exactly RowsNumber rows, the
-            // loop does not end.
+            // requested RowsNumber and the bracket is narrower than 0.01 K. If no outlet
+            // temperature in the bracket gives exactly RowsNumber rows, the loop ends once the
+            // bracket can no longer be narrowed.
             do
             {
+                previousWidth = Math.Abs(airOutTupper - airOutTlower);
                 userCoil.AirOutT = 0.5 * (airOutTlower + airOutTupper);
                 AirCalcAirOutTempFluidOutTemp(userCoil);
                 // More rows than requested means too much heat is being asked for, so the upper
-                // bound drops; otherwise the lower bound rises. This relies on the row count
-                // growing with the air outlet temperature.
-                if (userCoil._calculatedRowNumber > userCoil.RowsNumber)
+                // bound drops; otherwise the lower bound rises. The unrounded count is compared,
+                // as the rounded one never exceeds 12. This relies on the row count growing with
+                // the air outlet temperature.
+                if (userCoil._actualRowNumber > userCoil.RowsNumber)
                     airOutTupper = userCoil.AirOutT;
                 else
                     airOutTlower = userCoil.AirOutT;
-            } while (userCoil._calculatedRowNumber != userCoil.RowsNumber || Math.Abs(airOutTupper - airOutTlower) > 0.01);
+            } while (Math.Abs(airOutTupper - airOutTlower) > 0.01 || (userCoil._calculatedRowNumber != userCoil.RowsNumber && Math.Abs(airOutTupper - airOutTlower) < previousWidth));
             // After convergence, AirOutT is reset from the converged capacity so that it matches
             // totalCapacity exactly rather than the last bisection midpoint.
             userCoil.AirOutT = CommonCoilCalculation.GetAirOutTempFromCapacity(userCoil.totalCapacity, userCoil.AirInT, userCoil.AirMassFlowRate, userCoil.HumRatioIn, userCoil.AtmPressure);
@@ -1249,6 +1252,7 @@ namespace CalcCoil
         {
             double airOutTupper;
             double airOutTlower;
+            double previousWidth;
 
             if (userCoil._calculatedRowNumber == 0)
             {
@@ -1263,13 +1267,14 @@ namespace CalcCoil
             else
             {
                 airOutTlower = userCoil.AirOutT - 5;
-                airOutTupper = userCoil.AirOutT + 5;
+                airOutTupper = Math.Min(userCoil.AirOutT + 5, userCoil.FlowMode == 0 ? userCoil.WaterInT : userCoil.WaterOutT);
             }
             // Same bisection as AirCalcRowsNoFluidOutTemp, but with the water flow fixed. Each
             // guess first recomputes capacity, then the water outlet temperature and density from
             // that capacity, before the rows are sized.
             do
             {
+                previousWidth = Math.Abs(airOutTupper - airOutTlower);
                 userCoil.AirOutT = 0.5 * (airOutTlower + airOutTupper);
                 userCoil.totalCapacity = CommonCoilCalculation.SensibleAirCapacity(userCoil.AirMassFlowRate, userCoil.AirInT, userCoil.AirOutT, userCoil.HumRatioIn, userCoil.HumRatioOut, userCoil.AtmPressure);
                 userCoil.WaterOutT = CommonCoilCalculation.GetWaterTempFromFlow(userCoil.WaterInT, userCoil.totalCapacity, userCoil.WaterFlowRate, userCoil.GlycolType, userCoil.GlycolMassFraction, userCoil.koiloRezimas, 200000);
@@ -1277,11 +1282,11 @@ namespace CalcCoil
                 userCoil.averWaterDensity = CommonCoilCalculation.GetWaterDensity(userCoil._averWaterTemp, userCoil.GlycolType, userCoil.GlycolMassFraction, 200000);
                 userCoil.WaterMassFlowRate = userCoil.WaterFlowRate * userCoil.averWaterDensity / 3.6e6;
                 AirCalcAirOutTempFluidOutTemp(userCoil);
-                if (userCoil._calculatedRowNumber > userCoil.RowsNumber)
+                if (userCoil._actualRowNumber > userCoil.RowsNumber)
                     airOutTupper = userCoil.AirOutT;
                 else
                     airOutTlower = userCoil.AirOutT;
-            } while (userCoil._calculatedRowNumber != userCoil.RowsNumber || Math.Abs(airOutTupper - airOutTlower) > 0.01);
+            } while (Math.Abs(airOutTupper - airOutTlower) > 0.01 || (userCoil._calculatedRowNumber != userCoil.RowsNumber && Math.Abs(airOutTupper - airOutTlower) < previousWidth));
             userCoil.AirOutT = CommonCoilCalculation.GetAirOutTempFromCapacity(userCoil.totalCapacity, userCoil.AirInT, userCoil.AirMassFlowRate, userCoil.HumRatioIn, userCoil.AtmPressure);
         }
         private void AirCalcCoilCapacityFluidFlowRate(DorlaniaTubeBankCoil userCoil)
