@@ -102,6 +102,8 @@ public class CalcCoilTests
         Assert.InRange(k.ReserveOnCapacity, 0, 1000);
         Assert.InRange(k.TotalCoilPd, 0.1, 1.15 * 20);
         Assert.Matches($@"^HW-G10-{k.RowsNumber:00}R-1000-0600-\d{{3}}-1×{k.CircuitsNumber:00}C-24F-M1-C40-IS1-XX-1×R[½¾1-4]+/1×R", k.coilNomenclature);
+        // A typed 3½" connection is two R2½ headers.
+        Assert.EndsWith("-2×R2½/2×R2½", Calculated(Water(-10, 50, 25, 0, 80, 60, connection: 3.5)).coilNomenclature);
     }
 
     [Fact]

@@ -554,7 +554,7 @@ namespace CalcCoil {
 
             // Reynolds number on the collar diameter. It uses the velocity in the free area, which
             // is mass flow divided by mean density times free area.
-            double P4 = CommonCoilCalculation.GetReynoldsNumber(K4, AirMassFlowRate / (I4 * L4), I4, F4);
+            double P4 = CommonCoilCalculation.GetReynoldsNumber(K4, koilas.AirMassFlowRate / (I4 * L4), I4, F4);
             double Q4 = koilas.AirMassFlowRate / L4;
             // Friction factor correlation with a break at Reynolds 1000. There are separate power
             // laws below and above it.
@@ -811,7 +811,7 @@ namespace CalcCoil {
             // multiplication by 1000.
             double F5001 = Math.PI/4 * Math.Pow(koilas._inTubeDiameter, 2) * koilas.TubesNumberPerCoil * (koilas.FinnedLength + 55 + 25) * 1e-9
                 + Math.PI / 2 * koilas._inTubeDiameter * N3 * (Math.PI/4 * Math.Pow(koilas._inTubeDiameter, 2)) * 1e-9
-                + 2 * (koilas.FinnedHeight + koilas.ConnectionLength) * Math.PI * Math.Pow(calculatedHeaderInsdiameter, 2) * 0.25 * 1e-9;
+                + 2 * (koilas.FinnedHeight + koilas.ConnectionLength) * Math.PI * Math.Pow(koilas.calculatedHeaderInsdiameter, 2) * 0.25 * 1e-9;
             koilas.internalVolume = F5001 * 1000;
         }
 
@@ -1167,7 +1167,7 @@ namespace CalcCoil {
 
             koilas.pdAtBendCoef = CommonCoilCalculation.PdAtBendCoef(koilas._inTubeDiameter);
             koilas.bendFrictionalHeadLoss = CommonCoilCalculation.FrictionalHeadLoss(koilas.pdAtBendCoef, koilas.WaterVelocity);
-            koilas.oneBendPD = CommonCoilCalculation.OneBendPd(koilas.averWaterDensity, this.bendFrictionalHeadLoss);
+            koilas.oneBendPD = CommonCoilCalculation.OneBendPd(koilas.averWaterDensity, koilas.bendFrictionalHeadLoss);
             koilas.bendsNumber = CommonCoilCalculation.BendsNumber(koilas.TubesNumberPerHeight, koilas._calculatedRowNumber, koilas._calculatedCircuitsNumber);
             koilas.bendsPD = CommonCoilCalculation.BendsPd(koilas.bendsNumber, koilas.oneBendPD);
 
@@ -1178,7 +1178,7 @@ namespace CalcCoil {
 
             koilas.headerDiameterRatio = CommonCoilCalculation.HeaderDiameterRatio(koilas._inTubeDiameter, koilas.calculatedHeaderInsdiameter);
             koilas.headerDischargeCoeficient = CommonCoilCalculation.DischargeCoeficient(koilas.headerDiameterRatio);
-            koilas.entranceFrictionalHeadLoss = CommonCoilCalculation.FrictionalHeadLossEntrance(headerDischargeCoeficient, koilas.actualHeaderVelocity);
+            koilas.entranceFrictionalHeadLoss = CommonCoilCalculation.FrictionalHeadLossEntrance(koilas.headerDischargeCoeficient, koilas.actualHeaderVelocity);
             koilas.entranceFrictionalPD = CommonCoilCalculation.frictionalPressureDrop(koilas.averWaterDensity, koilas.entranceFrictionalHeadLoss);
             // The total pressure drop is the sum of tube friction, bends, header friction and
             // header entrance losses.
@@ -1271,7 +1271,7 @@ namespace CalcCoil {
                 koilas.calculatedHeaderInsdiameter = CommonCoilCalculation.headerInDiameter(koilas.HeaderSize);
                 koilas.actualHeaderVelocity = CommonCoilCalculation.actualHeaderVelocity(koilas.WaterFlowRate / 3600000, koilas.calculatedHeaderInsdiameter);
                 koilas.headerReynoldsNumber = CommonCoilCalculation.GetReynoldsNumber(koilas.calculatedHeaderInsdiameter, koilas.actualHeaderVelocity, koilas.averWaterDensity, koilas._averDynamicViscosity);
-                koilas.headerCount = 1;
+                koilas.headerCount = (koilas.ConnectionSize == 3.5 || koilas.ConnectionSize == 4) ? 2 : 1;
 
                 if (koilas.actualHeaderVelocity > 2) {
                     koilas.ErrorCode = 224;
