@@ -327,7 +327,7 @@ namespace CircuitsSolver
                             }
                             else
                             {
-                                int[] nextEnd = new int[2];
+                                int[] nextEnd = null;
 
                                 // The next circuit starts at the first free tube in the last two
                                 // rows, scanning columns from high y down to low y.
@@ -345,6 +345,11 @@ namespace CircuitsSolver
                                         }
                                     }
                                 }
+
+                                // No free tube is left in the last two rows, so this branch is
+                                // dropped.
+                                if (nextEnd == null)
+                                    continue;
 
                                 bool egz = false;
                                 bool dell = false;
@@ -468,7 +473,7 @@ namespace CircuitsSolver
                 if (ejimas != 0)
                 {
                     int[] ejimaiki = ejimai;
-                    foreach (int i in ejimaiki.Where(s => x != ejimas))
+                    foreach (int i in ejimaiki.Where(s => s != ejimas))
                     {
                         switch (i)
                         {
