@@ -233,6 +233,11 @@ namespace Updater
         /// </summary>
         private void clienDownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
         {
+            if (e.Cancelled || e.Error != null)
+            {
+                MessageBox.Show(e.Error != null ? e.Error.Message : "Download cancelled", "Update error");
+                return;
+            }
             //Готуємо встановлення пакету оновлення
             ProcessStartInfo upd = new ProcessStartInfo();
             Process proc = new Process();
