@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Collections.Generic;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
@@ -60,23 +61,32 @@ namespace RalneTec
         /// </summary>
         public System.Windows.Documents.FlowDocument flowDocument;
 
+        /// <summary>
+        /// Open windows of this type; the class handlers below forward events to each of them.
+        /// </summary>
+        private static readonly List<ChangeOver> _openWindows = new List<ChangeOver>();
+
+        static ChangeOver()
+        {
+            // Class handlers are registered once for every TextBox, CheckBox, ComboBox and Window
+            // in the application, not only this one. That is why each handler walks up to the
+            // parent window and compares type names before acting.
+            EventManager.RegisterClassHandler(typeof(TextBox), TextBoxBase.TextChangedEvent, new RoutedEventHandler((s, e) => { foreach (ChangeOver w in _openWindows.ToArray()) w.AnyTextBox_OnTextChanged(s, e); }));
+            EventManager.RegisterClassHandler(typeof(CheckBox), ToggleButton.CheckedEvent, new RoutedEventHandler((s, e) => { foreach (ChangeOver w in _openWindows.ToArray()) w.AnyCheckBox_OnChecked(s, e); }));
+            EventManager.RegisterClassHandler(typeof(ComboBox), Selector.SelectionChangedEvent, new RoutedEventHandler((s, e) => { foreach (ChangeOver w in _openWindows.ToArray()) w.AnyComboBox_OnSelectionChanged(s, e); }));
+            // Selecting all text on focus lets a typed value replace the old one.
+            EventManager.RegisterClassHandler(typeof(TextBox), UIElement.GotFocusEvent, new RoutedEventHandler((s, e) => { foreach (ChangeOver w in _openWindows.ToArray()) w.AnyTextBox_OnGotFocus(s, e); }));
+            // handledEventsToo is true so key presses already handled by a control still reach
+            // Window_KeyDown.
+            EventManager.RegisterClassHandler(typeof(Window), Keyboard.KeyDownEvent, new KeyEventHandler((s, e) => { foreach (ChangeOver w in _openWindows.ToArray()) w.Window_KeyDown(s, e); }), true);
+        }
+
         public ChangeOver()
         {
             this.InitializeComponent();
 
-            // Class handlers are registered for every TextBox, CheckBox, ComboBox and Window in
-            // the application, not only this one. That is why each handler walks up to the parent
-            // window and compares type names before acting.
-            EventManager.RegisterClassHandler(typeof(TextBox), TextBoxBase.TextChangedEvent, new RoutedEventHandler(AnyTextBox_OnTextChanged));
-            EventManager.RegisterClassHandler(typeof(CheckBox), ToggleButton.CheckedEvent, new RoutedEventHandler(AnyCheckBox_OnChecked));
-            EventManager.RegisterClassHandler(typeof(ComboBox), Selector.SelectionChangedEvent, new RoutedEventHandler(AnyComboBox_OnSelectionChanged));
-            // Selecting all text on focus lets a typed value replace the old one.
-            EventManager.RegisterClassHandler(typeof(TextBox), UIElement.GotFocusEvent, new RoutedEventHandler(AnyTextBox_OnGotFocus));
-            // handledEventsToo is true so key presses already handled by a control still reach
-            // Window_KeyDown.
-            EventManager.RegisterClassHandler(typeof(Window), Keyboard.KeyDownEvent, new KeyEventHandler(Window_KeyDown), true);
-
-
+            _openWindows.Add(this);
+            this.Closed += (s, e) => _openWindows.Remove(this);
         }
         private void AnyTextBox_OnGotFocus(object sender, RoutedEventArgs e)
         {
