@@ -437,8 +437,12 @@ namespace RalneTec
                 return;
             }
 
-            int r = Int32.Parse(rowsNumber.Text);
-            int t = Int32.Parse(tubesNumber.Text);
+            int r, t;
+            if (!Int32.TryParse(rowsNumber.Text, out r) || !Int32.TryParse(tubesNumber.Text, out t))
+            {
+                circuitsNumber.ItemsSource = new int[0];
+                return;
+            }
             int[] circuits = CommonCoilCalculation.hydraulicCircuits(r, t);
             circuitsNumber.ItemsSource = circuits;
             circuitsNumber.SelectedIndex = 0;
@@ -1060,12 +1064,12 @@ namespace RalneTec
         private void undoOperation_Click(object sender, RoutedEventArgs e)
         {
             // buferis is null until the canvas has been drawn once.
-            buferis.Undo();
+            if (buferis != null) buferis.Undo();
         }
 
         private void redoOperation_Click(object sender, RoutedEventArgs e)
         {
-            buferis.Redo();
+            if (buferis != null) buferis.Redo();
         }
 
         private void help_Click(object sender, RoutedEventArgs e)
