@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Linq;
 using System.Reflection;
 using CalcCoil;
 using RalneTec;
@@ -118,5 +120,15 @@ public class RalneTecTests
         Assert.Equal(0, awc.ErrorCode);
 
         Assert.Equal(string.Empty, FactoryReportError(awc.coilNomenclature, CommonCoilCalculation.RefrigerantStepsConfiguration.OneStep, awc.ConnectionLength, ""));
+    }
+
+    [Fact]
+    public void FactoryReportsCasingPartsKeepTheFinHeight()
+    {
+        // The casing as MakeReport builds and lists it: a 1020 mm fin height holds the "02" that
+        // numbers the left side panel.
+        var casing = (IEnumerable)Activator.CreateInstance(typeof(WindowTypes).Assembly.GetType("RalneTec.Classes_etc.Korpusas"), "G1", "C20", 100, 1000, 1020, 4);
+        Assert.Equal(new object[] { "CK_S_2_100_1000_C1_01", "CK_38_2_100_B1_1020_02(4R)", "CK_38_2_100_B1_1020_03(4R)" },
+            casing.Cast<object>().Where(p => p != null).Select(p => p.GetType().GetField("pavadinimas").GetValue(p)));
     }
 }

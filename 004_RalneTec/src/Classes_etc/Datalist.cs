@@ -42,10 +42,10 @@ namespace RalneTec.Classes_etc {
       sb.Append("(" + rowsNumber + "R)");
       buhKodas = "?buhkodas";
       skydasKaire = new elementas(sb.ToString(), "SKARDA CINKUOTA 1.5x1250x2500", Medziaga.Cinkuota_skarda, Matmuo.vnt, 1, buhKodas, string.Empty);
-      sb.Replace("02", "03");
+      sb.Replace("02(", "03(");
       buhKodas = "?buhkodas";
       skydasDesine = new elementas(sb.ToString(), "SKARDA CINKUOTA 1.5x1250x2500", Medziaga.Cinkuota_skarda, Matmuo.vnt, 1, buhKodas, string.Empty);
-      sb.Replace("03", "04");
+      sb.Replace("03(", "04(");
       buhKodas = "?buhkodas";
       if (finHeight >= 1500 || finLength >= 1500) {
         pertvara = new elementas(sb.ToString(), "SKARDA CINKUOTA 1.5x1250x2500", Medziaga.Cinkuota_skarda, Matmuo.vnt, 1, buhKodas, string.Empty);
@@ -68,6 +68,7 @@ namespace RalneTec.Classes_etc {
     public void Reset() { position = 0; }
     #region IEnumerable Members
     public IEnumerator GetEnumerator() {
+      position = -1;
       return this;
     }
     #endregion
@@ -133,6 +134,7 @@ namespace RalneTec.Classes_etc {
     public void Reset() { position = 0; }
     #region IEnumerable Members
     public IEnumerator GetEnumerator() {
+      position = -1;
       return this;
     }
     #endregion
@@ -225,6 +227,7 @@ namespace RalneTec.Classes_etc {
     public void Reset() { position = 0; }
     #region IEnumerable Members
     public IEnumerator GetEnumerator() {
+      position = -1;
       return this;
     }
     #endregion
@@ -281,6 +284,7 @@ namespace RalneTec.Classes_etc {
     public void Reset() { position = 0; }
     #region IEnumerable Members
     public IEnumerator GetEnumerator() {
+      position = -1;
       return this;
     }
     #endregion
@@ -319,6 +323,7 @@ namespace RalneTec.Classes_etc {
     public void Reset() { position = 0; }
     #region IEnumerable Members
     public IEnumerator GetEnumerator() {
+      position = -1;
       return this;
     }
     #endregion
