@@ -35,7 +35,7 @@ namespace RalneTec
 
         /// <summary>
         /// One connection is shared by every instance of this window. The constructor opens it only
-        /// when it is closed, and Window_Closed closes it again.
+        /// when it is closed, and Window_Closed closes it again once no other instance is open.
         /// </summary>
         private static SQLiteConnection con = new SQLiteConnection(Properties.Settings.Default.amprodConnectionString);
         private SQLiteCommand cmd = new SQLiteCommand(con);
@@ -243,6 +243,7 @@ namespace RalneTec
                 {
                     if (glycolPercent == 0)
                     {
+                        reader.Close();
                         string title = (string)Application.Current.Resources.MergedDictionaries[2]["error"];
                         string message = (string)Application.Current.Resources.MergedDictionaries[2]["lowWaterTemp"];
                         MessageDialog dialog = new MessageDialog(title, message, Left, Top, ActualWidth, ActualHeight, WindowState);
@@ -259,6 +260,7 @@ namespace RalneTec
                 // passes.
                 if (waterOutParam == 0 && Math.Abs(waterOutValue - waterInTemp) < 3)
                 {
+                    reader.Close();
                     string title = (string)Application.Current.Resources.MergedDictionaries[2]["error"];
                     string message = (string)Application.Current.Resources.MergedDictionaries[2]["waterTempDif"];
                     MessageDialog dialog = new MessageDialog(title, message, Left, Top, ActualWidth, ActualHeight, WindowState);
@@ -739,7 +741,8 @@ namespace RalneTec
 
         private void Window_Closed(object sender, EventArgs e)
         {
-            con.Close();
+            if (!Application.Current.Windows.OfType<DorlaniaProduct>().Any(w => w != this))
+                con.Close();
         }
 
         private void fluidTypeValue_SelectionChanged(object sender, SelectionChangedEventArgs e)
