@@ -179,8 +179,10 @@ namespace RalneTec
                 { componentWindow.TubesRemaining = 0; }
 
                 // This subtracts the same CounterRate that Redo adds, so the running total stays
-                // symmetric across Undo and Redo.
-                componentWindow.totalCounterRate -= hole.CounterRate;
+                // symmetric across Undo and Redo. An inlet adds no rate, whatever an earlier
+                // connection left in its CounterRate.
+                if (operacija.NaujaBusena.Busena == holesState.alreadyConnected)
+                    componentWindow.totalCounterRate -= hole.CounterRate;
 
                 if (operacija.NaujaBusena.TaskoN == componentWindow.TubesPerCircuit)
                 {
