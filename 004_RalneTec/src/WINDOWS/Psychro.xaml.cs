@@ -35,16 +35,13 @@ namespace RalneTec
             InitializeComponent();
             
             // Вешаем обработчик событий на TextChanged для всех TextBox
-            EventManager.RegisterClassHandler(typeof(TextBox),
-                TextBoxBase.TextChangedEvent,
+            AddHandler(TextBoxBase.TextChangedEvent,
                 new RoutedEventHandler(AnyTextBox_OnTextChanged));
             // - на все изменения размерности
-            EventManager.RegisterClassHandler(typeof(ComboBox),
-                Selector.SelectionChangedEvent,
+            AddHandler(Selector.SelectionChangedEvent,
                 new RoutedEventHandler(AnyComboBox_OnSelectionChanged));
             // - на получение фокуса для всех TextBox
-            EventManager.RegisterClassHandler(typeof(TextBox),
-                TextBoxBase.GotFocusEvent,
+            AddHandler(TextBoxBase.GotFocusEvent,
                 new RoutedEventHandler(AnyTextBox_OnGotFocus));
 
             // Задаем значения по умолчанию
@@ -77,10 +74,12 @@ namespace RalneTec
 
         private void AnyTextBox_OnGotFocus(Object sender, RoutedEventArgs e)
         {
-            // The sender is always a TextBox, because the handler is registered for the TextBox
-            // class. Selecting all the text lets a new value replace the old one when typed.
-            TextBox curTB = (TextBox)sender;
-            curTB.SelectAll();
+            // The handler is attached to the window, so the focused element is taken from
+            // OriginalSource and only a TextBox is used. Selecting all the text lets a new value
+            // replace the old one when typed.
+            TextBox curTB = e.OriginalSource as TextBox;
+            if (curTB != null)
+                curTB.SelectAll();
         }
 
         private void humAirProps()
@@ -172,10 +171,10 @@ namespace RalneTec
             switch (selectedIndex)
             {
                 case 0: //Температура
-                    // If temperature or pressure is empty, the current state cannot be evaluated.
-                    // In that case only the property letter and the unit list are reset, and sp
-                    // keeps its text.
-                    if (String.IsNullOrWhiteSpace(fp.Text) || string.IsNullOrWhiteSpace(tp.Text))
+                    // If temperature, pressure or the second value is empty, the current state
+                    // cannot be evaluated. In that case only the property letter and the unit
+                    // list are reset, and sp keeps its text.
+                    if (String.IsNullOrWhiteSpace(fp.Text) || string.IsNullOrWhiteSpace(tp.Text) || string.IsNullOrWhiteSpace(sp.Text))
                     {
                         secondPropDimension = (TemperatureDimensions)SecondPropDimens.SelectedIndex;
                         secondPropType = "D";
@@ -247,7 +246,7 @@ namespace RalneTec
                     break;
 
                 case 1: //Относительная влажность
-                    if (String.IsNullOrWhiteSpace(fp.Text) || string.IsNullOrWhiteSpace(tp.Text))
+                    if (String.IsNullOrWhiteSpace(fp.Text) || string.IsNullOrWhiteSpace(tp.Text) || string.IsNullOrWhiteSpace(sp.Text))
                     {
                         secondPropDimension = (TemperatureDimensions)SecondPropDimens.SelectedIndex;
                         secondPropType = "R";
@@ -296,7 +295,7 @@ namespace RalneTec
                     break;
 
                 case 2: //Влагосодержание
-                    if (String.IsNullOrWhiteSpace(fp.Text) || string.IsNullOrWhiteSpace(tp.Text))
+                    if (String.IsNullOrWhiteSpace(fp.Text) || string.IsNullOrWhiteSpace(tp.Text) || string.IsNullOrWhiteSpace(sp.Text))
                     {
                         secondPropDimension = (TemperatureDimensions)SecondPropDimens.SelectedIndex;
                         secondPropType = "W";
@@ -347,7 +346,7 @@ namespace RalneTec
                     break;
 
                 case 3: //Энтальпия                   
-                    if (String.IsNullOrWhiteSpace(fp.Text) || string.IsNullOrWhiteSpace(tp.Text))
+                    if (String.IsNullOrWhiteSpace(fp.Text) || string.IsNullOrWhiteSpace(tp.Text) || string.IsNullOrWhiteSpace(sp.Text))
                     {
                         secondPropDimension = (EnthalpyDimensions)SecondPropDimens.SelectedIndex;
                         secondPropType = "H";
@@ -513,14 +512,15 @@ namespace RalneTec
         /// </summary>
         private void calcMix_Click(object sender, RoutedEventArgs e)
         {
-            // Double.Parse throws on empty or non-numeric text. No input box is checked before
-            // this.
-            double q1 = Double.Parse(qmix1.Text);
-            double q2 = Double.Parse(qmix2.Text);
-            double t1 = Double.Parse(tmix1.Text);
-            double t2 = Double.Parse(tmix2.Text);
-            double r1 = Double.Parse(rhmix1.Text);
-            double r2 = Double.Parse(rhmix2.Text);
+            // If any input box is empty or non-numeric, nothing is calculated.
+            double q1, q2, t1, t2, r1, r2;
+            if (!Double.TryParse(qmix1.Text, out q1) ||
+                !Double.TryParse(qmix2.Text, out q2) ||
+                !Double.TryParse(tmix1.Text, out t1) ||
+                !Double.TryParse(tmix2.Text, out t2) ||
+                !Double.TryParse(rhmix1.Text, out r1) ||
+                !Double.TryParse(rhmix2.Text, out r2))
+                return;
             // Mixing always uses a pressure of 101325 Pa, regardless of the pressure entered
             // above.
             double pressure = 101325;
