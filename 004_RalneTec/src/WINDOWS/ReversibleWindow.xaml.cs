@@ -139,9 +139,11 @@ namespace RalneTec {
                 // 40. Flange index 2 is the 40 mm entry.
                 numericTextBox.TextBoxMaskBehavior.SetMinimumValue(coilHeightValue, 220);
                 numericTextBox.TextBoxMaskBehavior.SetMaximumValue(coilHeightValue, 1640);
-            } else if (coilHeightType.SelectedItem == finnedHeight && coilTypeValue.SelectedItem != DXM1CWT && coilTypeValue.SelectedItem != DXM1CDE) {
-                topbottomFlangeValue.SelectedIndex = 2;
-                topbottomFlangeValue.IsEnabled = true;
+            } else if (coilHeightType.SelectedItem == finnedHeight) {
+                if (coilTypeValue.SelectedItem != DXM1CWT && coilTypeValue.SelectedItem != DXM1CDE) {
+                    topbottomFlangeValue.SelectedIndex = 2;
+                    topbottomFlangeValue.IsEnabled = true;
+                }
                 numericTextBox.TextBoxMaskBehavior.SetMinimumValue(coilHeightValue, 180);
                 numericTextBox.TextBoxMaskBehavior.SetMaximumValue(coilHeightValue, 1600);
             }
@@ -552,7 +554,7 @@ namespace RalneTec {
         /// </summary>
         private void schema(string s, int[] a) {
             //isvalomos visos buvusios reiksmes
-            Viewbox result = (Viewbox)System.Windows.Markup.XamlReader.Load(new System.Xml.XmlTextReader(System.Windows.Application.GetResourceStream(new Uri("ZendeNia;component/../schemos/" + s + ".xaml", UriKind.Relative)).Stream));
+            Viewbox result = (Viewbox)System.Windows.Markup.XamlReader.Load(new System.Xml.XmlTextReader(System.Windows.Application.GetResourceStream(new Uri("ZendeNia;component/schemos/" + s + ".xaml", UriKind.Relative)).Stream));
             sketch.Child = result;
             // From here on, any user edit counts as a change to calculated data and triggers
             // anyChanges. The result boxes written after this are read-only, so they do not
@@ -631,7 +633,7 @@ namespace RalneTec {
         /// <summary>
         /// Builds a separate dimensioned sketch for the printed report. Unlike the on-screen
         /// sketch, it also fills "d14_14" and draws every path in the "Clip" canvas in black. It
-        /// expects the array to have at least 22 entries.
+        /// expects the array to have at least 24 entries.
         /// </summary>
         public System.Windows.Controls.Viewbox koiloKodasOutside(string s, int[] a) {
             System.Windows.Controls.Viewbox result = (System.Windows.Controls.Viewbox)System.Windows.Markup.XamlReader.Load(new System.Xml.XmlTextReader(System.Windows.Application.GetResourceStream(new Uri("ZendeNia;component/schemos/" + s + ".xaml", UriKind.Relative)).Stream));
@@ -659,8 +661,8 @@ namespace RalneTec {
             dimensionTyping(result, "d19", a[19].ToString());
             dimensionTyping(result, "d20", a[20].ToString());
             dimensionTyping(result, "d21", a[21].ToString());
-            dimensionTyping(result, "d22", a[20].ToString());
-            dimensionTyping(result, "d23", a[21].ToString());
+            dimensionTyping(result, "d22", a[22].ToString());
+            dimensionTyping(result, "d23", a[23].ToString());
             dimensionTyping(result, "id", string.Empty);
 
             // The sketch resource must contain a Canvas named "Clip", or the cast on FindName
