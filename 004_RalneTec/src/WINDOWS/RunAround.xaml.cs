@@ -307,14 +307,14 @@ namespace RalneTec {
 
                 //casing gylis
                 int casingDepthSupply = 0, casingDepthExh = 0;
-                // Casing depth 0 means standard. The box holds the literal "Standard" set by
-                // casingDepth_SelectionChanged, which matches the resource only while the
-                // "standard" string is "Standard".
-                if (string.IsNullOrEmpty(casingDepthValueSupply.Text) || casingDepthValueSupply.Text == (string)Application.Current.Resources.MergedDictionaries[2]["standard"])
+                // Casing depth 0 means standard. The box then holds the literal "Standard" set by
+                // casingDepth_SelectionChanged, so the selection is read rather than that text,
+                // which is not the resource's word in every language.
+                if (casingDepth.SelectedItem == standardDepth || string.IsNullOrEmpty(casingDepthValueSupply.Text) || casingDepthValueSupply.Text == (string)Application.Current.Resources.MergedDictionaries[2]["standard"])
                     casingDepthSupply = 0;
                 else casingDepthSupply = int.Parse(casingDepthValueSupply.Text);
 
-                if (string.IsNullOrEmpty(casingDepthValueExhaust.Text) || casingDepthValueExhaust.Text == (string)Application.Current.Resources.MergedDictionaries[2]["standard"])
+                if (casingDepth.SelectedItem == standardDepth || string.IsNullOrEmpty(casingDepthValueExhaust.Text) || casingDepthValueExhaust.Text == (string)Application.Current.Resources.MergedDictionaries[2]["standard"])
                     casingDepthExh = 0;
                 else casingDepthExh = int.Parse(casingDepthValueExhaust.Text);
 
@@ -537,6 +537,11 @@ namespace RalneTec {
             if (CircuitsValueSupply.Visibility == Visibility.Visible && string.IsNullOrEmpty(CircuitsValueSupply.Text)) {
                 MessageBox.Show("Automatic circuiting is impossible. Please enter number of required circuits.", "Warning", MessageBoxButton.OK, MessageBoxImage.Warning);
                 CircuitsValueSupply.Focus();
+                return false;
+            }
+            if (CircuitsValueExhaust.Visibility == Visibility.Visible && string.IsNullOrEmpty(CircuitsValueExhaust.Text)) {
+                MessageBox.Show("Automatic circuiting is impossible. Please enter number of required circuits.", "Warning", MessageBoxButton.OK, MessageBoxImage.Warning);
+                CircuitsValueExhaust.Focus();
                 return false;
             }
             if (checkCoilSketch) if (checkCapacities) return checkAvailable;
@@ -783,7 +788,7 @@ namespace RalneTec {
             if (casingDepthValueSupply == null) return;
 
             // Standard depth puts the literal "Standard" in the box and locks it. calculate_Click
-            // reads that literal as depth 0.
+            // reads the standard selection as depth 0.
             if (casingDepth.SelectedItem == standardDepth) {
                 casingDepthValueSupply.Text = "Standard";
                 casingDepthValueSupply.IsEnabled = false;
