@@ -120,6 +120,12 @@ namespace RalneTec
 
         private void clienDownloadFileCompleted(object sender, System.ComponentModel.AsyncCompletedEventArgs e)
         {
+            if (e.Error != null || e.Cancelled)
+            {
+                try { File.Delete(AppDomain.CurrentDomain.BaseDirectory + "Updater.exe"); }
+                catch (Exception) { }
+                return;
+            }
             atnaujinam();
         }
 
