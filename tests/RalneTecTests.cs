@@ -64,6 +64,8 @@ public class RalneTecTests
         // Psychro's pressure box in Pa to HAProps' kPa; its output in kPa back to the Pa shown.
         Assert.Equal(101.325, Conversions.PressConvert(PressureDimensions.Pa, PressureDimensions.kPa, 101325), 9);
         Assert.Equal(101325, Conversions.PressConvert(PressureDimensions.kPa, PressureDimensions.Pa, 101.325), 6);
+        // A foot of mercury is twelve inches of it.
+        Assert.Equal(12 * 3386.389, Conversions.PressConvert(PressureDimensions.ftHg, PressureDimensions.Pa, 1), 1);
         Assert.Equal(0.5, Conversions.RelHumConvert(RelativeHumidityDimensions.proc, RelativeHumidityDimensions.ratio, 50), 12);
         Assert.Equal(9.9, Conversions.HumRatioConvert(HumidityRatioDimensions.kgkg, HumidityRatioDimensions.gkg, 0.0099), 9);
         Assert.Equal(7000, Conversions.HumRatioConvert(HumidityRatioDimensions.kgkg, HumidityRatioDimensions.grainslb, 1), 3);

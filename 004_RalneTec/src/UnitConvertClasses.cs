@@ -170,7 +170,7 @@ namespace RalneTec
                 case Units.PressureDimensions.inHg:
                     return (3386.389 * fromValue);
                 case Units.PressureDimensions.ftHg:
-                    return (4063.666 * fromValue);
+                    return (40636.67 * fromValue);
                 case Units.PressureDimensions.psf:
                     return (47.88026 * fromValue);
                 case Units.PressureDimensions.psi:
@@ -225,7 +225,7 @@ namespace RalneTec
                 case Units.PressureDimensions.inHg:
                     return (fromValue / 3386.389);
                 case Units.PressureDimensions.ftHg:
-                    return (fromValue / 4063.666);
+                    return (fromValue / 40636.67);
                 case Units.PressureDimensions.psf:
                     return (fromValue / 47.88026);
                 case Units.PressureDimensions.psi:
