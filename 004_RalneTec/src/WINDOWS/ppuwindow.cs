@@ -11,17 +11,27 @@ namespace RalneTec {
   /// </summary>
   public partial class PPUWindow : Elysium.Controls.Window {
     public System.Windows.Documents.FlowDocument flowDocument;
+    private static bool _classHandlersRegistered;
     public PPUWindow() {
       InitializeComponent();
 
       // These are class handlers, so they fire for every TextBox, CheckBox and ComboBox in the
       // whole application, not just in this window. Each handler therefore checks the owning
-      // window before it acts.
-      System.Windows.EventManager.RegisterClassHandler(typeof(System.Windows.Controls.TextBox), System.Windows.Controls.Primitives.TextBoxBase.TextChangedEvent, new System.Windows.RoutedEventHandler(this.AnyTextBox_OnTextChanged));
-      System.Windows.EventManager.RegisterClassHandler(typeof(System.Windows.Controls.CheckBox), System.Windows.Controls.Primitives.ToggleButton.CheckedEvent, new System.Windows.RoutedEventHandler(this.AnyCheckBox_OnChecked));
-      System.Windows.EventManager.RegisterClassHandler(typeof(System.Windows.Controls.ComboBox), System.Windows.Controls.Primitives.Selector.SelectionChangedEvent, new System.Windows.RoutedEventHandler(this.AnyComboBox_OnSelectionChanged));
-      // Selecting all text on focus lets the user type over a value without clearing it first.
-      System.Windows.EventManager.RegisterClassHandler(typeof(System.Windows.Controls.TextBox), System.Windows.UIElement.GotFocusEvent, new System.Windows.RoutedEventHandler(this.AnyTextBox_OnGotFocus));
+      // window before it acts. They are registered once and passed on to the owning PPUWindow.
+      if (!_classHandlersRegistered) {
+        _classHandlersRegistered = true;
+        System.Windows.EventManager.RegisterClassHandler(typeof(System.Windows.Controls.TextBox), System.Windows.Controls.Primitives.TextBoxBase.TextChangedEvent, new System.Windows.RoutedEventHandler((s, e) => ForwardToOwner(s, w => w.AnyTextBox_OnTextChanged(s, e))));
+        System.Windows.EventManager.RegisterClassHandler(typeof(System.Windows.Controls.CheckBox), System.Windows.Controls.Primitives.ToggleButton.CheckedEvent, new System.Windows.RoutedEventHandler((s, e) => ForwardToOwner(s, w => w.AnyCheckBox_OnChecked(s, e))));
+        System.Windows.EventManager.RegisterClassHandler(typeof(System.Windows.Controls.ComboBox), System.Windows.Controls.Primitives.Selector.SelectionChangedEvent, new System.Windows.RoutedEventHandler((s, e) => ForwardToOwner(s, w => w.AnyComboBox_OnSelectionChanged(s, e))));
+        // Selecting all text on focus lets the user type over a value without clearing it first.
+        System.Windows.EventManager.RegisterClassHandler(typeof(System.Windows.Controls.TextBox), System.Windows.UIElement.GotFocusEvent, new System.Windows.RoutedEventHandler(AnyTextBox_OnGotFocus));
+      }
+    }
+
+    private static void ForwardToOwner(object sender, System.Action<PPUWindow> handler) {
+      PPUWindow owner = GetParentWindow((System.Windows.DependencyObject)sender) as PPUWindow;
+      if (owner != null)
+        handler(owner);
     }
 
     /// <summary>
@@ -146,7 +156,7 @@ namespace RalneTec {
       resultsExpander.IsEnabled = false;
     }
 
-    private void AnyTextBox_OnGotFocus(object sender, System.Windows.RoutedEventArgs e) {
+    private static void AnyTextBox_OnGotFocus(object sender, System.Windows.RoutedEventArgs e) {
       System.Windows.Controls.TextBox tb = (System.Windows.Controls.TextBox)sender;
       tb.SelectAll();
     }
