@@ -209,11 +209,14 @@ namespace RalneTec
                     numericTextBox.TextBoxMaskBehavior.SetMinimumValue(coilHeightValue, 220);
                     numericTextBox.TextBoxMaskBehavior.SetMaximumValue(coilHeightValue, 2480);
                 }
-                else if (coilHeightType.SelectedItem == finnedHeight && (coilTypeValue.SelectedItem != H2OM1CWT && coilTypeValue.SelectedItem != H2OM1CDE))
+                else if (coilHeightType.SelectedItem == finnedHeight)
                 {
-                    // Index 2 is the "40" item in the flange list.
-                    topbottomFlangeValue.SelectedIndex = 2;
-                    topbottomFlangeValue.IsEnabled = true;
+                    if (coilTypeValue.SelectedItem != H2OM1CWT && coilTypeValue.SelectedItem != H2OM1CDE)
+                    {
+                        // Index 2 is the "40" item in the flange list.
+                        topbottomFlangeValue.SelectedIndex = 2;
+                        topbottomFlangeValue.IsEnabled = true;
+                    }
                     numericTextBox.TextBoxMaskBehavior.SetMinimumValue(coilHeightValue, 180);
                     numericTextBox.TextBoxMaskBehavior.SetMaximumValue(coilHeightValue, 2400);
 

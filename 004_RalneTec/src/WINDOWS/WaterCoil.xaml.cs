@@ -199,10 +199,9 @@ namespace RalneTec
                     // Index 2 is the "150" item of the flange list.
                     topbottomFlangeValue.SelectedIndex = 2;
                     topbottomFlangeValue.IsEnabled = true;
-                    
-                    numericTextBox.TextBoxMaskBehavior.SetMinimumValue(coilHeightValue, 180);
-                    numericTextBox.TextBoxMaskBehavior.SetMaximumValue(coilHeightValue, 2400);
                 }
+                numericTextBox.TextBoxMaskBehavior.SetMinimumValue(coilHeightValue, 180);
+                numericTextBox.TextBoxMaskBehavior.SetMaximumValue(coilHeightValue, 2400);
 
 
 
