@@ -53,19 +53,23 @@ namespace RalneTec
         private CalcCoil.DorlaniaWaterCoil awc;
         public FlowDocument flowDocument;
 
-        public DorlaniaProduct()
+        static DorlaniaProduct()
         {
-            InitializeComponent();
             // These class handlers are global: they fire for every TextBox, CheckBox, ComboBox and
-            // Window in the application, and one more set is added each time this window is built.
-            // That is why the handlers below check which window the sender belongs to.
-            EventManager.RegisterClassHandler(typeof(TextBox), TextBoxBase.TextChangedEvent, new RoutedEventHandler(AnyTextBox_OnTextChanged));
-            EventManager.RegisterClassHandler(typeof(CheckBox), ToggleButton.CheckedEvent, new RoutedEventHandler(AnyCheckBox_OnChecked));
-            EventManager.RegisterClassHandler(typeof(ComboBox), Selector.SelectionChangedEvent, new RoutedEventHandler(AnyComboBox_OnSelectionChanged));
+            // Window in the application. They are registered once and passed on to the
+            // DorlaniaProduct window that the sender belongs to.
+            EventManager.RegisterClassHandler(typeof(TextBox), TextBoxBase.TextChangedEvent, new RoutedEventHandler((s, e) => (GetParentWindow((DependencyObject)s) as DorlaniaProduct)?.AnyTextBox_OnTextChanged(s, e)));
+            EventManager.RegisterClassHandler(typeof(CheckBox), ToggleButton.CheckedEvent, new RoutedEventHandler((s, e) => (GetParentWindow((DependencyObject)s) as DorlaniaProduct)?.AnyCheckBox_OnChecked(s, e)));
+            EventManager.RegisterClassHandler(typeof(ComboBox), Selector.SelectionChangedEvent, new RoutedEventHandler((s, e) => (GetParentWindow((DependencyObject)s) as DorlaniaProduct)?.AnyComboBox_OnSelectionChanged(s, e)));
             EventManager.RegisterClassHandler(typeof(TextBox), UIElement.GotFocusEvent, new RoutedEventHandler(AnyTextBox_OnGotFocus));
             // The final true makes the key handler run even for key presses that a focused control
             // has already marked handled.
-            EventManager.RegisterClassHandler(typeof(Window), Keyboard.KeyDownEvent, new KeyEventHandler(Window_KeyDown), true);
+            EventManager.RegisterClassHandler(typeof(Window), Keyboard.KeyDownEvent, new KeyEventHandler((s, e) => (s as DorlaniaProduct)?.Window_KeyDown(s, e)), true);
+        }
+
+        public DorlaniaProduct()
+        {
+            InitializeComponent();
             if (con.State == ConnectionState.Closed)
             {
                 con.Open();
@@ -95,7 +99,7 @@ namespace RalneTec
             DorlaniaProductsList.SelectedIndex = 0;
         }
 
-        private void AnyTextBox_OnGotFocus(object sender, RoutedEventArgs e)
+        private static void AnyTextBox_OnGotFocus(object sender, RoutedEventArgs e)
         {
             TextBox textBox = (TextBox)sender;
             textBox.SelectAll();

@@ -33,18 +33,20 @@ namespace RalneTec
         bool _paskaiciuota;
         private Report rp;
         internal static DorlaniaPPULCHX apump;
+        static PPU_LCHX()
+        {
+            // Class handlers fire for every TextBox, CheckBox and ComboBox of their type in the
+            // whole application, not just this window. They are registered once and passed on to
+            // the PPU_LCHX window that owns the sender.
+            EventManager.RegisterClassHandler(typeof(System.Windows.Controls.TextBox), System.Windows.Controls.Primitives.TextBoxBase.TextChangedEvent, new RoutedEventHandler((s, e) => (GetParentWindow((DependencyObject)s) as PPU_LCHX)?.AnyTextBox_OnTextChanged(s, e)));
+            EventManager.RegisterClassHandler(typeof(System.Windows.Controls.CheckBox), System.Windows.Controls.Primitives.ToggleButton.CheckedEvent, new RoutedEventHandler((s, e) => (GetParentWindow((DependencyObject)s) as PPU_LCHX)?.AnyCheckBox_OnChecked(s, e)));
+            EventManager.RegisterClassHandler(typeof(System.Windows.Controls.ComboBox), System.Windows.Controls.Primitives.Selector.SelectionChangedEvent, new RoutedEventHandler((s, e) => (GetParentWindow((DependencyObject)s) as PPU_LCHX)?.AnyComboBox_OnSelectionChanged(s, e)));
+            EventManager.RegisterClassHandler(typeof(System.Windows.Controls.TextBox), System.Windows.Controls.Control.GotFocusEvent, new RoutedEventHandler(AnyTextBox_OnGotFocus));
+        }
+
         public PPU_LCHX()
         {
             InitializeComponent();
-
-            // Class handlers fire for every TextBox, CheckBox and ComboBox of their type in the
-            // whole application, not just this window. Each handler therefore checks the owning
-            // window before acting, and each new instance of this window adds one more
-            // registration.
-            EventManager.RegisterClassHandler(typeof(System.Windows.Controls.TextBox), System.Windows.Controls.Primitives.TextBoxBase.TextChangedEvent, new RoutedEventHandler(AnyTextBox_OnTextChanged));
-            EventManager.RegisterClassHandler(typeof(System.Windows.Controls.CheckBox), System.Windows.Controls.Primitives.ToggleButton.CheckedEvent, new RoutedEventHandler(AnyCheckBox_OnChecked));
-            EventManager.RegisterClassHandler(typeof(System.Windows.Controls.ComboBox), System.Windows.Controls.Primitives.Selector.SelectionChangedEvent, new RoutedEventHandler(AnyComboBox_OnSelectionChanged));
-            EventManager.RegisterClassHandler(typeof(System.Windows.Controls.TextBox), System.Windows.Controls.Control.GotFocusEvent, new RoutedEventHandler(AnyTextBox_OnGotFocus));
         }
 
         private void AnyComboBox_OnSelectionChanged(object sender, RoutedEventArgs e)
@@ -137,7 +139,7 @@ namespace RalneTec
             resultsExpander.IsEnabled = false;
         }
 
-        private void AnyTextBox_OnGotFocus(object sender, RoutedEventArgs e)
+        private static void AnyTextBox_OnGotFocus(object sender, RoutedEventArgs e)
         {
             ((System.Windows.Controls.TextBox)sender).SelectAll();
         }

@@ -40,23 +40,24 @@ namespace RalneTec {
         //report
         public FlowDocument flowDocument;
 
-        public ReversibleCoil() {
-            InitializeComponent();
-
+        static ReversibleCoil() {
             // These handlers are registered on the class, so they fire for every TextBox, CheckBox
-            // and ComboBox in the application, not only in this window. That is why each handler
-            // checks the owning window's type name before reacting. A new registration is added
-            // each time this window is constructed.
-            EventManager.RegisterClassHandler(typeof(TextBox), TextBoxBase.TextChangedEvent, new RoutedEventHandler(AnyTextBox_OnTextChanged));
-            EventManager.RegisterClassHandler(typeof(CheckBox), ToggleButton.CheckedEvent, new RoutedEventHandler(AnyCheckBox_OnChecked));
-            EventManager.RegisterClassHandler(typeof(ComboBox), Selector.SelectionChangedEvent, new RoutedEventHandler(AnyComboBox_OnSelectionChanged));
+            // and ComboBox in the application, not only in this window. They are registered once
+            // and passed on to the ReversibleCoil window that owns the sender.
+            EventManager.RegisterClassHandler(typeof(TextBox), TextBoxBase.TextChangedEvent, new RoutedEventHandler((s, e) => (GetParentWindow((DependencyObject)s) as ReversibleCoil)?.AnyTextBox_OnTextChanged(s, e)));
+            EventManager.RegisterClassHandler(typeof(CheckBox), ToggleButton.CheckedEvent, new RoutedEventHandler((s, e) => (GetParentWindow((DependencyObject)s) as ReversibleCoil)?.AnyCheckBox_OnChecked(s, e)));
+            EventManager.RegisterClassHandler(typeof(ComboBox), Selector.SelectionChangedEvent, new RoutedEventHandler((s, e) => (GetParentWindow((DependencyObject)s) as ReversibleCoil)?.AnyComboBox_OnSelectionChanged(s, e)));
             EventManager.RegisterClassHandler(typeof(TextBox), GotFocusEvent, new RoutedEventHandler(AnyTextBox_OnGotFocus));
             // handledEventsToo is true, so key presses still reach the key-sequence check even
             // when a focused control has already handled them.
-            EventManager.RegisterClassHandler(typeof(Window), Keyboard.KeyDownEvent, new KeyEventHandler(Window_KeyDown), true);
+            EventManager.RegisterClassHandler(typeof(Window), Keyboard.KeyDownEvent, new KeyEventHandler((s, e) => (s as ReversibleCoil)?.Window_KeyDown(s, e)), true);
         }
 
-        private void AnyTextBox_OnGotFocus(object sender, RoutedEventArgs e) {
+        public ReversibleCoil() {
+            InitializeComponent();
+        }
+
+        private static void AnyTextBox_OnGotFocus(object sender, RoutedEventArgs e) {
             ((TextBox)sender).SelectAll();
         }
 

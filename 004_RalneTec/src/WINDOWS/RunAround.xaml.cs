@@ -32,20 +32,22 @@ namespace RalneTec {
         private DorlaniaWaterCoil awc1, awc2;
 
         public FlowDocument flowDocument;
-        public RunAround() {
+        static RunAround() {
             // These class handlers are registered on every TextBox, CheckBox, ComboBox and Window
-            // type in the application, not just on this window. Each time a RunAround is created,
-            // another copy is registered. That is why the handlers below check that the sender's
-            // window really is a RunAround.
-            InitializeComponent();
+            // type in the application, not just on this window. They are registered once and
+            // passed on to the RunAround that the sender belongs to.
 
             // Standartiniai Event Handleriai
-            EventManager.RegisterClassHandler(typeof(TextBox), TextBox.TextChangedEvent, new RoutedEventHandler(AnyTextBox_OnTextChanged));
-            EventManager.RegisterClassHandler(typeof(CheckBox), CheckBox.CheckedEvent, new RoutedEventHandler(AnyCheckBox_OnChecked));
-            EventManager.RegisterClassHandler(typeof(ComboBox), ComboBox.SelectionChangedEvent, new RoutedEventHandler(AnyComboBox_OnSelectionChanged));
+            EventManager.RegisterClassHandler(typeof(TextBox), TextBox.TextChangedEvent, new RoutedEventHandler((s, e) => (GetParentWindow((DependencyObject)s) as RunAround)?.AnyTextBox_OnTextChanged(s, e)));
+            EventManager.RegisterClassHandler(typeof(CheckBox), CheckBox.CheckedEvent, new RoutedEventHandler((s, e) => (GetParentWindow((DependencyObject)s) as RunAround)?.AnyCheckBox_OnChecked(s, e)));
+            EventManager.RegisterClassHandler(typeof(ComboBox), ComboBox.SelectionChangedEvent, new RoutedEventHandler((s, e) => (GetParentWindow((DependencyObject)s) as RunAround)?.AnyComboBox_OnSelectionChanged(s, e)));
 
             EventManager.RegisterClassHandler(typeof(TextBox), GotFocusEvent, new RoutedEventHandler(AnyTextBox_OnGotFocus));
-            EventManager.RegisterClassHandler(typeof(Window), KeyDownEvent, (KeyEventHandler)Window_KeyDown, true);
+            EventManager.RegisterClassHandler(typeof(Window), KeyDownEvent, new KeyEventHandler((s, e) => (s as RunAround)?.Window_KeyDown(s, e)), true);
+        }
+
+        public RunAround() {
+            InitializeComponent();
 
             // The initial star heights of the two sketch rows are kept so that a collapsed
             // expander can get its proportional height back when it is opened again.
@@ -78,7 +80,7 @@ namespace RalneTec {
             }
         }
 
-        private void AnyTextBox_OnGotFocus(object sender, RoutedEventArgs e) {
+        private static void AnyTextBox_OnGotFocus(object sender, RoutedEventArgs e) {
             TextBox tb = (TextBox)sender;
             tb.SelectAll();
         }

@@ -47,19 +47,23 @@ namespace RalneTec
               
       
 
-        public WaterCoil()
+        static WaterCoil()
         {
-            InitializeComponent();
             // These are class handlers, so they fire for every TextBox, CheckBox and ComboBox in
-            // the application, not just this window. That is why each handler checks which window
-            // owns the sender.
-            EventManager.RegisterClassHandler(typeof(TextBox), TextBoxBase.TextChangedEvent, new RoutedEventHandler(AnyTextBox_OnTextChanged));
-            EventManager.RegisterClassHandler(typeof(CheckBox), ToggleButton.CheckedEvent, new RoutedEventHandler(AnyCheckBox_OnChecked));
-            EventManager.RegisterClassHandler(typeof(ComboBox), Selector.SelectionChangedEvent, new RoutedEventHandler(AnyComboBox_OnSelectionChanged));
+            // the application, not just this window. They are registered once and passed on to
+            // the WaterCoil that owns the sender.
+            EventManager.RegisterClassHandler(typeof(TextBox), TextBoxBase.TextChangedEvent, new RoutedEventHandler((s, e) => (GetParentWindow((DependencyObject)s) as WaterCoil)?.AnyTextBox_OnTextChanged(s, e)));
+            EventManager.RegisterClassHandler(typeof(CheckBox), ToggleButton.CheckedEvent, new RoutedEventHandler((s, e) => (GetParentWindow((DependencyObject)s) as WaterCoil)?.AnyCheckBox_OnChecked(s, e)));
+            EventManager.RegisterClassHandler(typeof(ComboBox), Selector.SelectionChangedEvent, new RoutedEventHandler((s, e) => (GetParentWindow((DependencyObject)s) as WaterCoil)?.AnyComboBox_OnSelectionChanged(s, e)));
             EventManager.RegisterClassHandler(typeof(TextBox), TextBox.GotFocusEvent, new RoutedEventHandler(AnyTextBox_OnGotFocus));
             // Passing true for handledEventsToo lets keys that the focused control already handled
             // still reach the key-sequence check.
-            EventManager.RegisterClassHandler(typeof(Window), KeyDownEvent, new KeyEventHandler(Window_KeyDown), true);
+            EventManager.RegisterClassHandler(typeof(Window), KeyDownEvent, new KeyEventHandler((s, e) => (s as WaterCoil)?.Window_KeyDown(s, e)), true);
+        }
+
+        public WaterCoil()
+        {
+            InitializeComponent();
         }
 
         /// <summary>
@@ -167,7 +171,7 @@ namespace RalneTec
             
         }
 
-        private void AnyTextBox_OnGotFocus(object sender, RoutedEventArgs e)
+        private static void AnyTextBox_OnGotFocus(object sender, RoutedEventArgs e)
         {
             TextBox s = (TextBox)sender;
             s.SelectAll();
