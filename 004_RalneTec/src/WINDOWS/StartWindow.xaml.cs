@@ -83,10 +83,10 @@ namespace RalneTec
                     var xmlUpdateDoc = new XmlDocument();
                     xmlUpdateDoc.LoadXml(xmlUpdate);
 
-                    var asd = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version;
-                    var qwe = Version.Parse(xmlUpdateDoc["root"]["install"]["version"].InnerText);
+                    var version = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version;
+                    var serverVersion = Version.Parse(xmlUpdateDoc["root"]["install"]["version"].InnerText);
 
-                    if (asd < qwe)
+                    if (version < serverVersion)
                     {
 
                         if (File.Exists(AppDomain.CurrentDomain.BaseDirectory + "Updater.exe") == true)
@@ -167,13 +167,13 @@ namespace RalneTec
             var contrastColor = doc["root"]["style"]["contrastColor"];
             var theme = doc["root"]["style"]["theme"];
 
-            Theme qwe;
+            Theme appliedTheme;
             if (theme.InnerText.ToLower() == "dark")
-                qwe = Theme.Dark;
+                appliedTheme = Theme.Dark;
             else
-                qwe = Theme.Light;
+                appliedTheme = Theme.Light;
 
-            Manager.Apply(Application.Current, qwe, (SolidColorBrush)(new BrushConverter().ConvertFrom(accentColor.InnerText)), (SolidColorBrush)(new BrushConverter().ConvertFrom(contrastColor.InnerText)));
+            Manager.Apply(Application.Current, appliedTheme, (SolidColorBrush)(new BrushConverter().ConvertFrom(accentColor.InnerText)), (SolidColorBrush)(new BrushConverter().ConvertFrom(contrastColor.InnerText)));
 
         }
 
