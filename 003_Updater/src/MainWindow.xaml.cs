@@ -222,8 +222,8 @@ namespace Updater
         /// </summary>
         private void clientProgressChanged(object sender, DownloadProgressChangedEventArgs e)
         {
-            double bytesIn = double.Parse(e.BytesReceived.ToString());
-            double totalBytes = double.Parse(e.TotalBytesToReceive.ToString());
+            double bytesIn = e.BytesReceived;
+            double totalBytes = e.TotalBytesToReceive;
             double percentage = bytesIn / totalBytes * 100;
             DownloadProgress.Value = int.Parse(Math.Truncate(percentage).ToString());
         }

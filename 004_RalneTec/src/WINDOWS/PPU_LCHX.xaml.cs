@@ -607,11 +607,11 @@ namespace RalneTec
             subtitulas.FontFamily = fontFamily;
             if (fontFamily.Source == "Calibri")
             {
-                subtitulas.FontSize = Convert.ToDouble(7);
+                subtitulas.FontSize = 7;
             }
             else
             {
-                subtitulas.FontSize = Convert.ToDouble(6);
+                subtitulas.FontSize = 6;
             }
             subtitulas.Foreground = new SolidColorBrush(Color.FromArgb(255, 32, 65, 154));
 
