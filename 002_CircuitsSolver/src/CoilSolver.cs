@@ -472,8 +472,7 @@ namespace CircuitsSolver
             {
                 if (ejimas != 0)
                 {
-                    int[] ejimaiki = ejimai;
-                    foreach (int i in ejimaiki.Where(s => s != ejimas))
+                    foreach (int i in ejimai.Where(s => s != ejimas))
                     {
                         switch (i)
                         {

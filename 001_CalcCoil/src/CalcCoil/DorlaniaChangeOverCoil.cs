@@ -204,7 +204,6 @@ namespace CalcCoil
                     // The row count is kept and only circuits change. More circuits split the flow
                     // and are meant to lower the pressure drop.
                     int[] intCircuits = CommonCoilCalculation.hydraulicCircuits(HeaterOutputCoil.RowsNumber, HeaterOutputCoil.FinnedHeight / 30);
-                    intCircuits = CommonCoilCalculation.hydraulicCircuits(HeaterOutputCoil.RowsNumber, HeaterOutputCoil.FinnedHeight / 30);
                     for (int i = intCircuits.Length - 1; i >= 0; i--)
                     {
                         // The test is strict here, so the chosen option always has more circuits

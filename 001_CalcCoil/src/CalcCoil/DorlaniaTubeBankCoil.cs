@@ -991,16 +991,15 @@ namespace CalcCoil
             double reynoldsNumber = 0.5 * (reynoldsNumberInlet + reynoldsNumberOutlet);
 
             // Transition region friction factor, head loss and pressure drop
-            int rL = rowNumber;
             double transitionRegionFrictionFactor = CommonCoilCalculation.FrictionFactor(koilas._inTubeDiameter, reynoldsNumber, TubeRoughness); // FrictionFactor excel:28
-            double transitionRegionFrictionalHeadLoss = CommonCoilCalculation.FrictionalHeadLoss(transitionRegionFrictionFactor, koilas.TubesNumberPerHeight, rL, koilas.FinnedLength, circNumber, koilas._inTubeDiameter, fluidVelocity); // FrictionalHeadLoss excel:29
+            double transitionRegionFrictionalHeadLoss = CommonCoilCalculation.FrictionalHeadLoss(transitionRegionFrictionFactor, koilas.TubesNumberPerHeight, rowNumber, koilas.FinnedLength, circNumber, koilas._inTubeDiameter, fluidVelocity); // FrictionalHeadLoss excel:29
             double transitionRegionFrictionalPD = CommonCoilCalculation.frictionalPressureDrop(koilas.averWaterDensity, transitionRegionFrictionalHeadLoss);
 
             // Bends head loss
             double pdAtBendCoef = CommonCoilCalculation.PdAtBendCoef(koilas._inTubeDiameter);
             double bendFrictionalHeadLoss = CommonCoilCalculation.FrictionalHeadLoss(pdAtBendCoef, fluidVelocity);
             double OneBendPD = CommonCoilCalculation.OneBendPd(koilas.averWaterDensity, bendFrictionalHeadLoss);
-            int bendsNumber = CommonCoilCalculation.BendsNumber(koilas.TubesNumberPerHeight, rL, circNumber);
+            int bendsNumber = CommonCoilCalculation.BendsNumber(koilas.TubesNumberPerHeight, rowNumber, circNumber);
             double bendsPD = CommonCoilCalculation.BendsPd(bendsNumber, OneBendPD);
 
             //Header head loss and PD

@@ -1196,15 +1196,14 @@ namespace CalcCoil {
             double outletReynoldsNumber = CommonCoilCalculation.GetReynoldsNumber(koilas._inTubeDiameter, totalWaterVelocity, koilas._outWaterDensity, koilas._outletDynamicViscosity);
             double averReynoldsNumber = 0.5 * (inletReynoldsNumber + outletReynoldsNumber);
 
-            int rowsNumber = rowNumber;
             double transitionRegionFrictionFactor = CommonCoilCalculation.FrictionFactor(koilas._inTubeDiameter, averReynoldsNumber, 0.0015);
-            double transitionRegionFrictionalHeadLoss = CommonCoilCalculation.FrictionalHeadLoss(transitionRegionFrictionFactor, koilas.TubesNumberPerHeight, rowsNumber,koilas.FinnedLength, circNumber, koilas._inTubeDiameter, totalWaterVelocity);
+            double transitionRegionFrictionalHeadLoss = CommonCoilCalculation.FrictionalHeadLoss(transitionRegionFrictionFactor, koilas.TubesNumberPerHeight, rowNumber,koilas.FinnedLength, circNumber, koilas._inTubeDiameter, totalWaterVelocity);
             double transitionRegionFrictionalPD = CommonCoilCalculation.frictionalPressureDrop(koilas.averWaterDensity, transitionRegionFrictionalHeadLoss);
 
             double pdAtBendCoef = CommonCoilCalculation.PdAtBendCoef(koilas._inTubeDiameter);
             double bendFrictionalHeadLoss = CommonCoilCalculation.FrictionalHeadLoss(pdAtBendCoef, totalWaterVelocity);
             double oneBendPD = CommonCoilCalculation.OneBendPd(koilas.averWaterDensity, bendFrictionalHeadLoss);
-            int bendsNumber = CommonCoilCalculation.BendsNumber(koilas.TubesNumberPerHeight, rowsNumber, circNumber);
+            int bendsNumber = CommonCoilCalculation.BendsNumber(koilas.TubesNumberPerHeight, rowNumber, circNumber);
             double bendsPD = CommonCoilCalculation.BendsPd(bendsNumber, oneBendPD);
 
             double headerLength = 0.002 * (koilas.FinnedHeight + koilas.ConnectionLength - 85);
