@@ -123,13 +123,13 @@ namespace CalcCoil
                 MixedFiksuojam();
             }
 
-            bool capatity = false, pd = false;
+            bool capacity = false, pd = false;
             // Both flags need the air outlet type to be something other than Temperatures.
             // Capacity is met only when heater and cooler each reach their own required
             // totalCapacity.
             if (_heaterInputCoil.AirOutParameterType != (int)CalculationTypes.Temperatures && HeaterOutputCoil.MaxCapacityByTemperatures >= _heaterInputCoil.totalCapacity && CoolerOutputCoil.MaxCapacityByTemperatures >= _coolerInputCoil.totalCapacity)
             {
-                capatity = true;
+                capacity = true;
             }
             // Both shared coils must stay within their own preferred hydraulic pressure drop.
             if (_heaterInputCoil.AirOutParameterType != (int)CalculationTypes.Temperatures &&
@@ -137,9 +137,9 @@ namespace CalcCoil
             {
                 pd = true;
             }
-            while (!capatity || !pd)
+            while (!capacity || !pd)
             {
-                if (!capatity)
+                if (!capacity)
                 {
                     // Twelve rows is the limit. A heater already at twelve rows is marked
                     // UnachievableParameters.
@@ -167,7 +167,7 @@ namespace CalcCoil
                     // A zero means no circuit option for the new row count is large enough.
                     if (calculatedCircuits == 0)
                     {
-                        capatity = false;
+                        capacity = false;
                         return;
                     }
                     // The heater is rebuilt from its current output with only the circuits and
@@ -194,7 +194,7 @@ namespace CalcCoil
                     // rebuilt coils' own inputs.
                     if (HeaterOutputCoil.MaxCapacityByTemperatures >= _heaterInputCoil.totalCapacity && CoolerOutputCoil.MaxCapacityByTemperatures >= _coolerInputCoil.totalCapacity)
                     {
-                        capatity = true;
+                        capacity = true;
                     }
                     continue;
                 }
@@ -216,7 +216,7 @@ namespace CalcCoil
                     }
                     if (calculatedCircuits == 0)
                     {
-                        capatity = false;
+                        capacity = false;
                         return;
                     }
                     // Only the circuit count differs from the current heater output.
