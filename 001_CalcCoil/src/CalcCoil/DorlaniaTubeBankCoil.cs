@@ -1048,7 +1048,6 @@ namespace CalcCoil
                 koilas.calculatedHeaderInsdiameter = CommonCoilCalculation.headerInDiameter(koilas.HeaderSize);
                 koilas.actualHeaderVelocity = CommonCoilCalculation.actualHeaderVelocity(koilas.WaterFlowRate / 3.6e+06, koilas.calculatedHeaderInsdiameter);
                 koilas.headerReynoldsNumber = CommonCoilCalculation.GetReynoldsNumber(koilas.calculatedHeaderInsdiameter, koilas.actualHeaderVelocity, koilas.averWaterDensity, koilas._averDynamicViscosity);
-                koilas.headerCount = (koilas.ConnectionSize == 3.5 || koilas.ConnectionSize == 4.0) ? 2 : 1;
                 if (koilas.actualHeaderVelocity > 2)
                 {
                     koilas.ErrorCode = 224;

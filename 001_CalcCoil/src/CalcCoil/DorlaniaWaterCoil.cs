@@ -1270,7 +1270,6 @@ namespace CalcCoil {
                 koilas.calculatedHeaderInsdiameter = CommonCoilCalculation.headerInDiameter(koilas.HeaderSize);
                 koilas.actualHeaderVelocity = CommonCoilCalculation.actualHeaderVelocity(koilas.WaterFlowRate / 3600000, koilas.calculatedHeaderInsdiameter);
                 koilas.headerReynoldsNumber = CommonCoilCalculation.GetReynoldsNumber(koilas.calculatedHeaderInsdiameter, koilas.actualHeaderVelocity, koilas.averWaterDensity, koilas._averDynamicViscosity);
-                koilas.headerCount = (koilas.ConnectionSize == 3.5 || koilas.ConnectionSize == 4) ? 2 : 1;
 
                 if (koilas.actualHeaderVelocity > 2) {
                     koilas.ErrorCode = 224;
