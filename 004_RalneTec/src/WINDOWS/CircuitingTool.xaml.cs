@@ -427,16 +427,10 @@ namespace RalneTec
 
         /// <summary>
         /// Rebuilds the allowed circuit counts whenever tubes or rows change and selects the first
-        /// one. If either field is empty, the list is cleared.
+        /// one. If either field is empty or not a whole number, the list is cleared.
         /// </summary>
         private void availableCircuitCalc()
         {
-            if (String.IsNullOrEmpty(tubesNumber.Text) || String.IsNullOrEmpty(rowsNumber.Text))
-            {
-                circuitsNumber.ItemsSource = new int[0];
-                return;
-            }
-
             int r, t;
             if (!Int32.TryParse(rowsNumber.Text, out r) || !Int32.TryParse(tubesNumber.Text, out t))
             {
