@@ -86,7 +86,6 @@ namespace RalneTec
             this.InitializeComponent();
 
             _openWindows.Add(this);
-            this.Closed += (s, e) => _openWindows.Remove(this);
         }
         private void AnyTextBox_OnGotFocus(object sender, RoutedEventArgs e)
         {
@@ -1459,7 +1458,7 @@ namespace RalneTec
         }
         private void Window_Closed(object sender, EventArgs e)
         {
-
+            _openWindows.Remove(this);
         }
         /// <summary>
         /// Pure water forces concentration 0 and locks the field; the calculation parses this text,
