@@ -222,6 +222,35 @@ public class CalcCoilTests
     }
 
     [Fact]
+    public void EvaporatorCoolsAirBelowFreezing()
+    {
+        // A cold room: 2 °C / 50 % air on a −10 °C evaporator, to a typed outlet of −3 °C and of
+        // −2.2 °C at 1000 m³/h, and with a typed 6 kW. The outlet is the air's, below zero.
+        double w = HumidityRatio(2, 50);
+        foreach (var (k, air) in new[] { (Evaporator(tIn: 2, outValue: -3, evaporating: -10), 3000.0),
+                                         (Evaporator(tIn: 2, air: 1000, outValue: -2.2, evaporating: -10), 1000),
+                                         (Evaporator(tIn: 2, outValue: 6, outType: 1, evaporating: -10), 3000) })
+        {
+            Assert.Equal(0, k.ErrorCode);
+            Assert.InRange(k.AirOutT, -9.9, -1);
+            Near(k.totalCapacity, AirMass(air) * (Enthalpy(2, w) - Enthalpy(k.AirOutT, k.HumRatioOut)), 0.03);
+        }
+    }
+
+    [Fact]
+    public void EachStepsDistributorIsSizedForItsOwnCircuits()
+    {
+        // 900 mm, two steps of 17 kW: 7 and 8 circuits, the first step's header resized. Up to
+        // 7 circuits a step's distributor is 30 mm; 8 give 8·9/3.14 + 8.
+        var k = new DorlaniaEvaporatorCoil(900, 1, 1000, 1, 2.4, 1, 4500, 27, 50, 34, 1, 7, 45, 5, 5, 30, 0,
+            Steps.TwoStepsIL, new double[] { 17, 17, 0, 0, 0, 0 }, 0, 0, 40, 150, 0, 0, 0, 0, 0, 0, 0, 0, P, 0, 0);
+        k.Calculation(k);
+        Assert.Equal((0, 7, 8), (k.ErrorCode, k.circuitsPerSteps[0], k.circuitsPerSteps[1]));
+        var diameters = (double[])typeof(DorlaniaEvaporatorCoil).GetField("distributorDiam", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(k);
+        Assert.Equal(new[] { 30, 8 * 9 / 3.14 + 8 }, diameters.Take(2));
+    }
+
+    [Fact]
     public void EvaporatorsDistributorCodeIsAcceptedByFactoryReport()
     {
         // Two steps: "count×D<inlet>-<passage>-<circuits>-<capillary>" blocks that FactoryReport
@@ -260,6 +289,17 @@ public class CalcCoilTests
         Near(k.totalCapacity, k.RefrigerantFlowRate * (k.RefrCycle.Point23.Enthalpy - k.RefrCycle.Point4.Enthalpy), 0.01);
         Assert.InRange(k.TotalCoilPd, 0.01, 100);
         Assert.Matches("^CD-G10-03R-1000-0600-\\d{3}-1×6C-", k.coilNomenclature);
+    }
+
+    [Fact]
+    public void CondenserShortOfCircuitsNeedsTheSurfaceItsRowsGive()
+    {
+        // 40 kW on 550 mm wants 11 circuits, more than its rows offer: the largest count is
+        // taken, and the surface needed stays that of the duty with the rows' own reserve.
+        var k = Condenser(air: 8800, outValue: 40, outType: 1, height: 550);
+        Assert.Equal(0, k.ErrorCode);
+        Assert.True(k.CircuitsNumber < CommonCoilCalculation.GetCondenserMinCircNumber(40, 0));
+        Assert.InRange(k.SurfaceNeeded, 0.5 * k.TotalSurfaceArea, k.TotalSurfaceArea);
     }
 
     [Fact]
@@ -403,6 +443,8 @@ public class CalcCoilTests
     {
         Assert.Equal(237, Evaporator(outValue: 17, outType: 1, steps: Steps.TwoStepsIL, stepCapacities: new double[] { 8, 8, 0, 0, 0, 0 }).ErrorCode);
         Assert.Equal(237, Condenser(outValue: 10, outType: 1, steps: Steps.TwoStepsIL, stepCapacities: new double[] { 5, 4, 0, 0, 0, 0 }).ErrorCode);
+        // 1.1 + 2.2 is 3.3000000000000003 in doubles: the steps do add up to 3.3.
+        Assert.Equal(0, Condenser(outValue: 3.3, outType: 1, steps: Steps.TwoStepsIL, stepCapacities: new double[] { 1.1, 2.2, 0, 0, 0, 0 }).ErrorCode);
 
         // Six steps want 12 circuits, but 300 mm (10 tubes) offers at most 10: the condenser
         // still ends on a serpentine its rows and tubes can take, with every step fed.

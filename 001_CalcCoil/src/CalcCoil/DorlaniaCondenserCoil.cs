@@ -271,11 +271,11 @@ namespace CalcCoil
 
                                     if (galiosPaskirstymas != null)
                                     {
-                                        // The step capacities must sum exactly to totalCapacity,
-                                        // using floating-point equality. totalCapacity is only set
+                                        // The step capacities must sum to totalCapacity within
+                                        // 0.0001, as the evaporator's do. totalCapacity is only set
                                         // when outParameterType is 1, so with any other type it is
                                         // 0 here.
-                                        if (galiosPaskirstymas.Sum() != totalCapacity)
+                                        if (Math.Abs(totalCapacity - galiosPaskirstymas.Sum()) > 0.0001)
                                             { ErrorCode = 237; return; }
                                         StepsCapacities = galiosPaskirstymas;
                                     }
@@ -946,9 +946,11 @@ namespace CalcCoil
                     koilas._calculatedCircuitsNumber = koilas.availableCircuits.Where(x => x >= mincircnumber).Min();
                 else
                 {
-                    // If no available count reaches the minimum, the capacity reserve is raised by
-                    // 0.2 and the count nearest the minimum, the largest available, is taken.
-                    double reserve = CommonCoilCalculation.getReserve(koilas.MaxCapacityByTemperatures, koilas.totalCapacity);
+                    // If no available count reaches the minimum, the capacity reserve is set 0.2
+                    // above the one the current rows give (their surface at the last U and LMTD;
+                    // the maximum capacity is only known after the row loop), and the count nearest
+                    // the minimum, the largest available, is taken.
+                    double reserve = CommonCoilCalculation.getReserve(CommonCoilCalculation.getMaxCapacity(CommonCoilCalculation.getTotalSurfaceArea(koilas._calculatedRowNumber, koilas._oneRowExternalSurfaceArea), koilas._coilHeatTransferCoef, koilas._lmtd), koilas.totalCapacity);
                     koilas.ReserveOnCapacity = reserve + 0.2;
                     koilas._calculatedCircuitsNumber = koilas.availableCircuits.Max();
                 }                    

@@ -289,6 +289,8 @@ namespace CalcCoil
                                     AirInRh = rhAirIn;
                                     AirOutParameterType = outParameterType;
                                     AirOutParameterValue = outParameterValue;
+                                    // Set first: the AirOutT setter compares the outlet with it.
+                                    EvaporatingTemperature = evaporatingTemp;
 
                                     switch (outParameterType)
                                     {
@@ -298,7 +300,6 @@ namespace CalcCoil
                                         default: { ErrorCode = 205; return; }
                                     }
 
-                                    EvaporatingTemperature = evaporatingTemp;
                                     CondensingTemperature = condensingTemp;
                                     SubcoolingTemperature = subcoolTemp;
                                     SuperHeatingTemperature = superheatTemp;
@@ -1489,13 +1490,14 @@ namespace CalcCoil
                     {
                         // The upper bound is pulled 20 % toward the lower bound until it becomes
                         // feasible. For example, with min 10 and max 30, the tries are 26, then
-                        // 22.8, and so on. If no point above capaMin is ever feasible, this loop
-                        // does not end.
+                        // 22.8, and so on. Once it is within the cache's 0.00001 of capaMin no
+                        // point above capaMin is feasible, and the 228 or 240 stands.
                         do
                         {
                             capaMax = 0.8 * capaMax + 0.2 * capaMin;
                             PagalTemperatura(koilas, capaMax, tikrasAirOutT, tikrasStepsCount);
-                        } while (koilas.ErrorCode == 228 || koilas.ErrorCode == 240);
+                        } while ((koilas.ErrorCode == 228 || koilas.ErrorCode == 240) && capaMax - capaMin > 0.00001);
+                        if (koilas.ErrorCode == 228 || koilas.ErrorCode == 240) return;
                     }
 
                     // The secant tolerance is 0.001 on the outlet temperature difference that
@@ -1828,9 +1830,9 @@ namespace CalcCoil
                 koilas.inletHeaderSize[stepas] = koilas.InletConnectionSize[stepas] * 25.4;
                 koilas.calculatedInletHeaderInsdiameter[stepas] = koilas.inletHeaderSize[stepas] - 2;
                 koilas.actualInletHeaderVelocity[stepas] = CommonCoilCalculation.actualHeaderVelocity(koilas.volFlowInletHeader[stepas], koilas.calculatedInletHeaderInsdiameter[stepas]);
-                // Up to 7 circuits use a fixed 30 mm distributor. Above that, the diameter grows
-                // with the circuit count, for example 16 circuits give 16*9/3.14 + 8 ≈ 53.9 mm.
-                koilas.distributorDiam[stepas] = koilas._calculatedCircuitsNumber <= 7 ? 30 : koilas._calculatedCircuitsNumber * 9 / 3.14 + 8;
+                // Up to 7 circuits of the step use a fixed 30 mm distributor. Above that, the diameter
+                // grows with them, for example 16 circuits give 16*9/3.14 + 8 ≈ 53.9 mm.
+                koilas.distributorDiam[stepas] = koilas.circuitsPerSteps[stepas] <= 7 ? 30 : koilas.circuitsPerSteps[stepas] * 9 / 3.14 + 8;
                 // Distributor plus capillaries take 1.5 times the distributor diameter, rounded up
                 // to 10 mm, for example 53.9 → 90.
                 koilas.distributorAndCapilDiam[stepas] = Math.Ceiling(koilas.distributorDiam[stepas] * 1.5 / 10.0) * 10;
@@ -2217,13 +2219,14 @@ namespace CalcCoil
                 return;
             }
 
+            int passes = 0;
             while (true)
             {
                 double aa = userCoil.surfaceTemp;
 
-                // The outlet is the lowest positive row temperature. Unused ta2 slots are zero and
-                // are excluded, which means an outlet of 0 °C or below is never picked here.
-                userCoil.AirOutT = userCoil.ta2.Where(x => (x > 0)).Min();
+                // The outlet is the lowest row temperature. Unused ta2 slots are zero and are
+                // excluded; below 0 °C the air is cooled further, so those rows count.
+                userCoil.AirOutT = userCoil.ta2.Where(x => (x != 0)).Min();
 
                 userCoil.surfaceTemp = CommonCoilCalculation.GetCoolerSurfTempFromTotalCapacity(userCoil.AirInT, userCoil.AirOutT, userCoil.HumRatioIn, userCoil.HumRatioOut, 1.0, userCoil.AtmPressure);
 
@@ -2243,8 +2246,9 @@ namespace CalcCoil
                 if (userCoil.ErrorCode != 0) return;
 
                 // Stops once the surface temperature changes by no more than 0.01 K between
-                // passes. There is no iteration cap.
-                if (Math.Abs(aa - userCoil.surfaceTemp) <= 0.01) break;
+                // passes, or after 100 passes, where the row count can flip between two
+                // neighbours for good (seen below 0 °C).
+                if (Math.Abs(aa - userCoil.surfaceTemp) <= 0.01 || ++passes == 100) break;
             }
         }
         void AirCalcAirOutTemp(DorlaniaEvaporatorCoil userCoil)
