@@ -1182,11 +1182,13 @@ namespace RalneTec
                 int[] circuitsArray = CommonCoilCalculation.hydraulicCircuits(noOfRows, availableNoOfTubesDuringCircuits);
 
                 // With no valid counts the box becomes editable and the user is warned to type a
-                // value; otherwise the first valid count is preselected and free entry is blocked.
+                // value (not while the height is typed: Calculate warns then); otherwise the first
+                // valid count is preselected and free entry is blocked.
                 if (circuitsArray.Length == 0)
                 {
                     CircuitsValue.ItemsSource = new int[0];
                     CircuitsValue.IsEditable = true;
+                    if (coilHeightValue.IsKeyboardFocused) return;
                     string duplicate = (string)Application.Current.Resources.MergedDictionaries[2]["warning"];
                     string error = (string)Application.Current.Resources.MergedDictionaries[2]["autoCircuiting"];
                     System.Windows.MessageBox.Show(error, duplicate, MessageBoxButton.OK, MessageBoxImage.Warning);
@@ -2500,6 +2502,8 @@ namespace RalneTec
         /// </summary>
         private void reportGenerator_Click(object sender, RoutedEventArgs e)
         {
+            // Another window's calculation may have stored its own prime cost since.
+            Settings.Default.primeCost = (double)awc2.price;
             setDocument(awc1, awc2);
             rp.Show();
         }

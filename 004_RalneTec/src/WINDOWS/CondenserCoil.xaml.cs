@@ -545,6 +545,8 @@ namespace RalneTec
         #region Report
         private void reportGenerator_Click(object sender, RoutedEventArgs e)
         {
+            // Another window's calculation may have stored its own prime cost since.
+            Properties.Settings.Default.primeCost = (double)acc.price;
             setDocument(acc);
             rp.Show();
         }

@@ -1700,7 +1700,8 @@ namespace RalneTec
         private void reportGenerator_Click(object sender, RoutedEventArgs e)
         {
             // setDocument already shows the report window. This call brings the same window
-            // forward again.
+            // forward again. Another window's calculation may have stored its own prime cost since.
+            Properties.Settings.Default.primeCost = (double)awc.price;
             setDocument(awc);
             rp.Show();
         }

@@ -551,6 +551,8 @@ namespace RalneTec
         #region Report
         private void reportGenerator_Click(object sender, RoutedEventArgs e)
         {
+            // Another window's calculation may have stored its own prime cost since.
+            Properties.Settings.Default.primeCost = (double)aec.price;
             setDocument(aec);
             rp.Show();
         }

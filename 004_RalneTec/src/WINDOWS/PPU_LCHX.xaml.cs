@@ -32,7 +32,7 @@ namespace RalneTec
     {
         bool _paskaiciuota;
         private Report rp;
-        internal static DorlaniaPPULCHX apump;
+        internal DorlaniaPPULCHX apump;
         static PPU_LCHX()
         {
             // Class handlers fire for every TextBox, CheckBox and ComboBox of their type in the
@@ -344,7 +344,7 @@ namespace RalneTec
                 }
 
                 // Parsing uses the current culture, so the decimal separator must match the system
-                // settings. Non-numeric text throws here and is rethrown to the caller; only empty
+                // settings. Non-numeric text throws here and is shown as an error below; empty
                 // fields are caught by the check above.
                 double qq = double.Parse(flowRateCapacityValue.Text);
                 double hH1 = double.Parse(hydrPD1Value.Text);
@@ -358,8 +358,7 @@ namespace RalneTec
 
                 if (ppu.ErrorCode == 0)
                 {
-                    // apump is static and shared by every open instance of this window. The report
-                    // and valve catalogue use whichever calculation succeeded last.
+                    // The report and valve catalogue use this window's last successful calculation.
                     apump = ppu;
                     setResults(ppu);
                     // The prime cost is kept in application settings because setDocument reads the
@@ -382,9 +381,13 @@ namespace RalneTec
 
                 return;
             }
-            catch (Exception)
+            catch (FormatException ex)
             {
-                throw;
+                var mb = new MessageDialog((string)Application.Current.Resources.MergedDictionaries[2]["error"],
+                    ex.Message, Left, Top, ActualWidth, ActualHeight, WindowState);
+                mb.Owner = this;
+                Mouse.OverrideCursor = System.Windows.Input.Cursors.Arrow;
+                mb.ShowDialog();
             }
             finally
             {
@@ -475,7 +478,9 @@ namespace RalneTec
         private void reportGenerator_Click(object sender, RoutedEventArgs e)
         {
             // Relies on apump from a successful Calculate. The Report button sits inside the
-            // results expander, which is only enabled after one.
+            // results expander, which is only enabled after one. Another window's calculation may
+            // have stored its own prime cost since.
+            Settings.Default.primeCost = apump.PrimeCost;
             setDocument(apump);
 
             rp.Show();

@@ -853,10 +853,12 @@ namespace RalneTec {
             }
             int[] hydraulicCircuits = CommonCoilCalculation.hydraulicCircuits(rows, geometryType);
             // With no valid combination, the combo box becomes editable so that a count can be
-            // typed. The input check then requires it not to be empty.
+            // typed. The input check then requires it not to be empty; while the height is still
+            // typed, the warning is left to it.
             if (hydraulicCircuits.Length == 0) {
                 CircuitsValue.ItemsSource = new int[0];
                 CircuitsValue.IsEditable = true;
+                if (coilHeightValue.IsKeyboardFocused) return;
                 var s = (string)Application.Current.Resources.MergedDictionaries[2]["warning"];
                 MessageBox.Show((string)Application.Current.Resources.MergedDictionaries[2]["autoCircuiting"], s, MessageBoxButton.OK, MessageBoxImage.Warning);
                 CircuitsValue.Focus();
@@ -1865,6 +1867,8 @@ namespace RalneTec {
             // setting becomes 42.
             int i = Properties.Settings.Default.referenceNo++;
             IssaugomFaila(rp + directory + i.ToString("00000"));
+            // Another window's calculation may have stored its own prime cost since.
+            Properties.Settings.Default.primeCost = coilCooler.FreonResults.CalculatedPrice;
             setDocument();
             this.rp.Show();
         }

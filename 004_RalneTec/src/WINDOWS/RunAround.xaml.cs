@@ -907,6 +907,9 @@ namespace RalneTec {
             int availableCircuitsExhaust;
             int topBottomFlangeInt = 0;
             int[] availableCircuitsSupplyArray;
+            // While a height is typed its first digits fit no circuits; Calculate warns if it
+            // still fits none.
+            bool heightTyped = coilHeightValueSupply.IsKeyboardFocused || coilHeightValueExhaust.IsKeyboardFocused;
 
             if (coilHeightValueSupply != null && !string.IsNullOrEmpty(coilHeightValueSupply.Text) && !string.IsNullOrEmpty(airOutlTempCapacityRowsValueSupply.Text)) {
                 noOfRows = int.Parse(airOutlTempCapacityRowsValueSupply.Text);
@@ -929,9 +932,11 @@ namespace RalneTec {
                 if (availableCircuitsSupplyArray.Length == 0) {
                     CircuitsValueSupply.ItemsSource = new int[] { };
                     CircuitsValueSupply.IsEditable = true;
-                    MessageBox.Show("Automatic circuiting is impossible. Please enter number of required circuits.",
-                        "Warning", MessageBoxButton.OK, MessageBoxImage.Warning);
-                    CircuitsValueSupply.Focus();
+                    if (!heightTyped) {
+                        MessageBox.Show("Automatic circuiting is impossible. Please enter number of required circuits.",
+                            "Warning", MessageBoxButton.OK, MessageBoxImage.Warning);
+                        CircuitsValueSupply.Focus();
+                    }
                 } else {
                     CircuitsValueSupply.ItemsSource = availableCircuitsSupplyArray;
                     CircuitsValueSupply.SelectedIndex = 0;
@@ -957,9 +962,11 @@ namespace RalneTec {
                 if (availableCircuitsSupplyArray.Length == 0) {
                     CircuitsValueExhaust.ItemsSource = new int[] { };
                     CircuitsValueExhaust.IsEditable = true;
-                    MessageBox.Show("Automatic circuiting is impossible. Please enter number of required circuits.",
-                        "Warning", MessageBoxButton.OK, MessageBoxImage.Warning);
-                    CircuitsValueExhaust.Focus();
+                    if (!heightTyped) {
+                        MessageBox.Show("Automatic circuiting is impossible. Please enter number of required circuits.",
+                            "Warning", MessageBoxButton.OK, MessageBoxImage.Warning);
+                        CircuitsValueExhaust.Focus();
+                    }
                 } else {
                     CircuitsValueExhaust.ItemsSource = availableCircuitsSupplyArray;
                     CircuitsValueExhaust.SelectedIndex = 0;
@@ -2364,6 +2371,8 @@ namespace RalneTec {
         /// after setDocument has already shown it.
         /// </summary>
         private void reportGenerator_Click(object sender, RoutedEventArgs e) {
+            // Another window's calculation may have stored its own prime cost since.
+            Properties.Settings.Default.primeCost = (double)(awc1.price + awc2.price);
             setDocument(awc1, awc2);
             rp.Show();
         }

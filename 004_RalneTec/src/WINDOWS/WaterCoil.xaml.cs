@@ -1088,12 +1088,14 @@ namespace RalneTec
 
 
             // An empty list means no automatic circuiting. The box becomes editable so the user
-            // can type a count.
+            // can type a count. While the height is typed its first digits fit no circuits, so the
+            // warning waits; Calculate gives it if the height still fits none.
             int[] a = CalcCoil.CommonCoilCalculation.hydraulicCircuits(nominalHeight, hardVar);
             if (a.Length == 0)
             {
                 CircuitsValue.ItemsSource = new int[] { };
                 CircuitsValue.IsEditable = true;
+                if (coilHeightValue.IsKeyboardFocused) return;
                 string title = (string)System.Windows.Application.Current.Resources.MergedDictionaries[2]["warning"];
                 string warning = (string)System.Windows.Application.Current.Resources.MergedDictionaries[2]["autoCircuiting"];
 
@@ -2319,6 +2321,8 @@ namespace RalneTec
 
         private void reportGenerator_Click(object sender, RoutedEventArgs e)
         {
+            // Another window's calculation may have stored its own prime cost since.
+            Properties.Settings.Default.primeCost = (double)awc.price;
             setDocument(awc);
             rp.Show();
         }
@@ -2478,17 +2482,13 @@ namespace RalneTec
             // Two headers map to the two-step configuration. Any other count maps to OneStep.
             var a = new FactoryReport(awc.coilNomenclature,
                 awc.headerCount == 2 ? CalcCoil.CommonCoilCalculation.RefrigerantStepsConfiguration.TwoStepsIL : CalcCoil.CommonCoilCalculation.RefrigerantStepsConfiguration.OneStep, awc.ConnectionLength, "");
-            a.MakeReport(this);
-
-            var b = new FactoryReport("DX-G10-06R-1055-0540-000-2×12C_1×6C-24F-M1-C30-IS1-XX-2×½_1×⅝/3×22", CalcCoil.CommonCoilCalculation.RefrigerantStepsConfiguration.TwoStepsIL, 150,
-                "2×D58-4-12-14_1×D118-14-6-316");
-            if (b.errorMessage == string.Empty)
+            if (a.errorMessage == string.Empty)
             {
-                b.MakeReport(this);
+                a.MakeReport(this);
             }
             else
             {
-                MessageBox.Show(b.errorMessage);
+                MessageBox.Show(a.errorMessage);
             }
         }
 

@@ -280,7 +280,7 @@ namespace RalneTec {
         #region Skaiciavimai
 
         // double.Parse uses the current culture and throws on text it cannot read. The exception
-        // is rethrown unchanged, after the cursor is reset.
+        // is shown as an error below, and the cursor is reset.
         double rate = double.Parse(flowRateCapacityValue.Text);
         double tmpin = double.Parse(waterInTempValue.Text);
         double tmpout = double.Parse(waterOutTempValue.Text);
@@ -353,8 +353,11 @@ namespace RalneTec {
 
         #endregion
       }
-      catch (System.Exception) {
-        throw;
+      catch (System.FormatException ex) {
+        MessageDialog mess = new MessageDialog((string)System.Windows.Application.Current.Resources.MergedDictionaries[2]["error"], ex.Message, this.Left, this.Top, this.ActualWidth, this.ActualHeight, this.WindowState);
+        mess.Owner = this;
+        System.Windows.Input.Mouse.OverrideCursor = System.Windows.Input.Cursors.Arrow;
+        mess.ShowDialog();
       }
       finally {
         System.Windows.Input.Mouse.OverrideCursor = null;
@@ -472,6 +475,8 @@ namespace RalneTec {
     /// calculation, so apump has already been set.
     /// </summary>
     private void reportGenerator_Click(object sender, System.Windows.RoutedEventArgs e) {
+      // Another window's calculation may have stored its own prime cost since.
+      RalneTec.Properties.Settings.Default.primeCost = (double)apump.PrimeCost;
       setDocument(apump);
       rp.Show();
     }
