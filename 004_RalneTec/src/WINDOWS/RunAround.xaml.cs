@@ -909,7 +909,7 @@ namespace RalneTec {
             int[] availableCircuitsSupplyArray;
             // While a height is typed its first digits fit no circuits; Calculate warns if it
             // still fits none.
-            bool heightTyped = coilHeightValueSupply.IsKeyboardFocused || coilHeightValueExhaust.IsKeyboardFocused;
+            bool heightTyped = coilHeightValueSupply?.IsKeyboardFocused == true || coilHeightValueExhaust?.IsKeyboardFocused == true;
 
             if (coilHeightValueSupply != null && !string.IsNullOrEmpty(coilHeightValueSupply.Text) && !string.IsNullOrEmpty(airOutlTempCapacityRowsValueSupply.Text)) {
                 noOfRows = int.Parse(airOutlTempCapacityRowsValueSupply.Text);
